@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Uses the default Menu behaviour unchanged.
+/// </summary>
+public class LeaderboardMenu : Menu {
+}

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs an ordered list of stages, and saving is restricted from Begin until TutorialComplete.
+/// </summary>
+public class Tutorial : MonoBehaviour
+{
+	[SerializeField]
+	private TutorialTypes tutorialType;
+
+	[SerializeField]
+	protected List<TutorialStage> Stages;
+
+	private int stageIdx;
+
+	[SerializeField]
+	protected GameObject raycastBlocker;
+
+	public virtual void Begin()
+	{
+		// The blocker is moved last among its siblings so that it draws over, and receives
+		// raycasts before, every other child.
+		if ((bool)raycastBlocker)
+		{
+			raycastBlocker.transform.SetAsLastSibling();
+		}
+		stageIdx = 0;
+		// Stages must contain at least one entry.
+		Stages[stageIdx].OpenStage();
+		AnalyticsHandler.Tutorial_Start(tutorialType.ToString());
+		PlayerProfileBackend.SavingHandler.RestrictSaving();
+	}
+
+	public virtual void TutorialComplete()
+	{
+		PlayerProfileHandler.GetTutorialCompletionProfile().TutorialComplete(tutorialType);
+		PlayerProfileHandler.SavePlayerProfile();
+		AnalyticsHandler.Tutorial_Complete(tutorialType.ToString());
+		// TutorialHandler destroys this object, so anything that runs after this line cannot rely
+		// on it still existing.
+		TutorialHandler.DestroyCurrentTutorial();
+		PlayerProfileBackend.SavingHandler.LiftSavingRestriction();
+	}
+
+	/// <summary>
+	/// This calls TutorialComplete first and then also applies the debug completion flag before
+	/// returning to MainMenu.
+	/// </summary>
+	public virtual void DebugTutorialComplete()
+	{
+		TutorialComplete();
+		PlayerProfileHandler.GetTutorialCompletionProfile().DebugMakeTutorialComplete(tutorialType);
+		SceneHandler.LoadScene("MainMenu");
+	}
+
+	public int GetIndexOfStage(TutorialStage stage)
+	{
+		int num = -1;
+		num = Stages.IndexOf(stage);
+		if (num == -1)
+		{
+			Debug.LogWarning("There is no matching TutorialStage in this list.", base.gameObject);
+			return num;
+		}
+		return num;
+	}
+
+	public void SetStageIndex(int index)
+	{
+		if (index >= 0 && index < Stages.Count)
+		{
+			stageIdx = index;
+		}
+		else
+		{
+			Debug.LogWarning("SetStageIndes( " + index + " ): index is invalid, aborted.", base.gameObject);
+		}
+	}
+
+	public GameObject GetRaycastBlocker()
+	{
+		if (raycastBlocker != null)
+		{
+			return raycastBlocker;
+		}
+		return null;
+	}
+}
