@@ -40,7 +40,7 @@ public class BiomeMusicPlayer : MonoBehaviour
         biomeMusicType = LevelGenerator.GetCurrentBiome().GetMusicType();
 
 
-        if (biomeMusicType == BiomeDefinition.MusicType.Mountain)
+        if (biomeMusicType == BiomeDefinition.MusicType.MooMeadows)
         {
             return 0;
         }

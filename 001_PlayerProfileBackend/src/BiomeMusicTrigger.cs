@@ -46,7 +46,7 @@ public class BiomeMusicTrigger : MonoBehaviour
     /// </summary>
     void SetMidRunFmodParam(BiomeDefinition.MusicType biomeMusicType)
     {
-        if (biomeMusicType == BiomeDefinition.MusicType.Mountain)
+        if (biomeMusicType == BiomeDefinition.MusicType.MooMeadows)
         {
             AudioManager.Set_MusicParameterValue("Gameplay Music", "MidRun", 1f);
         }

@@ -241,7 +241,7 @@ public class GlidingMount : MountBase
 
     private void CheckAchievement()
     {
-        CosmeticMountDefinition glider = PlayerProfileHandler.GetMountUnlockProfile().GetEquippedMount(MountTypes.Glider);
+        MountInfo glider = PlayerProfileHandler.GetMountUnlockProfile().GetEquippedMount(MountTypes.Glider);
         // The achievement depends on the localization key of the equipped glider, so renaming that
         // key breaks it.
         if (glider.nameLocalizationKey == "MN_CropDuster")

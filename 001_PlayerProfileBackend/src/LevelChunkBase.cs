@@ -321,7 +321,7 @@ public abstract class LevelChunkBase : MonoBehaviour
             for(int i = 0; i < biomeObjects.Length; i++)
             {
                 GameObject[] potentialGameObjects = null;
-                if(artKit.GetObjects(biomeObjects[i].GetObjectType(), out potentialGameObjects))
+                if(artKit.GetObjects(biomeObjects[i].GetObjectType(), ref potentialGameObjects))
                 {
                     if(potentialGameObjects.Length > 0)
                     {

@@ -179,23 +179,23 @@ public class MountUnlockProfile
     /// </summary>
     public void LoadFromChunk(SaveChunk saveChunk)
     {
-        int[] unlockedLand;
+        int[] unlockedLand = null;
 
-        if (saveChunk.GetData("unlockedLandMounts", out unlockedLand))
+        if (saveChunk.GetData("unlockedLandMounts", ref unlockedLand))
         {
             unlockedLandMounts = new List<int>(unlockedLand);
         }
 
-        int[] unlockedGliding;
+        int[] unlockedGliding = null;
 
-        if (saveChunk.GetData("unlockedGlidingMounts", out unlockedGliding))
+        if (saveChunk.GetData("unlockedGlidingMounts", ref unlockedGliding))
         {
             unlockedGlidingMounts = new List<int>(unlockedGliding);
         }
 
-        saveChunk.GetData("equippedLandMount", out equippedLandMount);
+        saveChunk.GetData("equippedLandMount", ref equippedLandMount);
 
-        saveChunk.GetData("equippedGlidingMount", out equippedGlidingMount);
+        saveChunk.GetData("equippedGlidingMount", ref equippedGlidingMount);
     }
     #endregion Saving
 }

@@ -142,7 +142,7 @@ public class PersistantDistanceProfile
 
     public void LoadFromChunk(SaveChunk saveChunk)
     {
-        saveChunk.GetData("currentCannonLevel", out currentCannonLevel);
+        saveChunk.GetData("currentCannonLevel", ref currentCannonLevel);
     }
 
     #endregion Saving/Loading

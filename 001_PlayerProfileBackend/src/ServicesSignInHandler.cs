@@ -79,7 +79,7 @@ public class ServicesSignInHandler : MonoBehaviour
     /// <summary>
     /// Ensures the handler object exists before using instance.
     /// </summary>
-    public static void SignIn(SignedInAction callback)
+    public static void SignIn(SignedInAction callback = null)
     {
         InitializationCheck();
 

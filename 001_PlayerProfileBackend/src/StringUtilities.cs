@@ -58,7 +58,7 @@ public static class StringUtilities
             output += c;
         }
     }
-    public static void ClearTMProColor(TextMeshProUGUI target)
+    public static void ClearTMProColor(this TextMeshProUGUI target)
     {
         if (target && target.color != Color.white)
         {
@@ -81,7 +81,7 @@ public static class StringUtilities
     {
         return $"<color={COLOR_HEX_NOTINTERACTABLE}>" + input + "</color>";
     }
-    public static void FormatNotInteractable(TextMeshProUGUI target)
+    public static void FormatNotInteractable(this TextMeshProUGUI target)
     {
         CheckNotInteractableColor();
         // Unity's bool check also rejects destroyed components, not only null.

@@ -40,7 +40,7 @@ public class TwoStepSystemHandler : MonoBehaviour
         return true;
     }
 
-    public static TwoStepSystem OpenTwoStepPrompt_Basic(string descriptionKey, string[] optionalParams, Confirm onConfirm, Cancel onCancel)
+    public static TwoStepSystem OpenTwoStepPrompt_Basic(string descriptionKey, string[] optionalParams, Confirm onConfirm, Cancel onCancel = null)
     {
         if (InstanceCheck() == false)
         {
@@ -53,7 +53,7 @@ public class TwoStepSystemHandler : MonoBehaviour
         return spawnedSystem;
     }
 
-    public static TwoStepSystem OpenTwoStepPrompt_Purchase(string descriptionKey, string[] optionalParams, string confirmTitleKey, string confirmCost, Confirm onConfirm, Cancel onCancel)
+    public static TwoStepSystem OpenTwoStepPrompt_Purchase(string descriptionKey, string[] optionalParams, string confirmTitleKey, string confirmCost, Confirm onConfirm, Cancel onCancel = null)
     {
         if (InstanceCheck() == false)
         {
@@ -75,5 +75,11 @@ public class TwoStepSystemHandler : MonoBehaviour
     {
         Debug.Log("Cancel button pressed.");
         Invoke("Test", 3f);
+    }
+
+    // Re-opens a prompt wired to the debug callbacks, so confirm/cancel can be tried in a loop.
+    void Test()
+    {
+        OpenTwoStepPrompt_Basic("Verifications/ExitApp", null, DebugConfirmPressed, DebugCancelPressed);
     }
 }

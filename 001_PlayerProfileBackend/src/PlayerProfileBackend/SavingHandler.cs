@@ -357,7 +357,7 @@ namespace PlayerProfileBackend
                 saveChunk.UpdateData("saveVersion", SAVESYSTEM_VERSIONNUMBER);
 
                 SavedGameInfoUpdate metadataUpdate = new SavedGameInfoUpdate.Builder()
-                 .WithUpdatedPngCoverImage(Resources.Load<Texture2D>("System/Save_Cover_Image.png").EncodeToPNG())
+                 .WithUpdatedPngCoverImage(Resources.Load<Texture2D>("System/Save_Cover_Image").EncodeToPNG())
                  .WithUpdatedDescription("Farm Punks Save Data")
                  .WithUpdatedPlayedTime(savedGame.TotalTimePlayed.Add(TimeSpan.FromSeconds(timeSinceLastSave)))
                  .Build();

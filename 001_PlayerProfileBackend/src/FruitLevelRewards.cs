@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Rewards for a fruit type's challenge level (1..10, from ChallengeProgressProfile). Every level
+/// gained above 1 adds a fixed step of the base max health and of the base decay time (a longer
+/// decay time drains health more slowly).
+/// </summary>
+public static class FruitLevelRewards
+{
+    // The step is our own choice: the game holds no tuning data for level rewards. 5% per level
+    // gained gives +45% at level 10.
+    private const float HEALTH_STEP_PER_LEVEL = 0.05f;
+    private const float DECAY_TIME_STEP_PER_LEVEL = 0.05f;
+
+    private const int MAX_LEVEL = 10;
+
+    private static int GetLevelsGained(FruitTypes fruitType)
+    {
+        int level = PlayerProfileHandler.GetChallengeProfile().GetProgress(fruitType).GetCurrentLevel();
+        return Mathf.Clamp(level, 1, MAX_LEVEL) - 1;
+    }
+
+    public static float GetModifiedHealth(FruitTypes fruitType, float baseMaxHealth)
+    {
+        return baseMaxHealth * (1f + HEALTH_STEP_PER_LEVEL * GetLevelsGained(fruitType));
+    }
+
+    public static float GetModifiedDecayTime(FruitTypes fruitType, float baseHealthLossTime)
+    {
+        return baseHealthLossTime * (1f + DECAY_TIME_STEP_PER_LEVEL * GetLevelsGained(fruitType));
+    }
+
+    /// <summary>
+    /// Term describing the reward for finishing the given level, e.g. "LevelRewards/LR_Level3".
+    /// </summary>
+    public static string GetRewardLocalizationKeyForLevelGain(int level)
+    {
+        return "LevelRewards/LR_Level" + Mathf.Clamp(level, 1, MAX_LEVEL);
+    }
+}

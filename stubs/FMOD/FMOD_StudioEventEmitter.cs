@@ -1,0 +1,6 @@
+// Stand-in for the legacy FMOD Unity integration's FMOD_StudioEventEmitter: an emitter component with no event assigned; no sound is made.
+using UnityEngine;
+
+public class FMOD_StudioEventEmitter : MonoBehaviour
+{
+}

@@ -1,0 +1,423 @@
+// Stand-in for Unity's asset loading (engine host, not rebuilt): AssetBundle, AssetBundleManifest and Resources read a plain JSON form defined here.
+//
+// Bundle file (any file name, e.g. StreamingAssets/fruit_data_0):
+//   { "assets": { "<Asset Name>": <asset>, ... } }
+// Resources file: <program folder>/Resources/<Folder>/<Name>.json holding one <asset>; an image is <Name>.png (a blank
+//   Texture2D/Sprite of the PNG's size). Paths are given without extension, as in Unity.
+// <asset>:
+//   { "type": "FruitTreeDefinition", "fields": { "<field>": <value>, ... } }      a ScriptableObject (or other Object)
+//   { "type": "Sprite", "width": 4, "height": 4 } / { "type": "Texture2D", ... }  a blank image placeholder
+//   { "type": "GameObject", "active": true, "layer": 0, "tag": "Untagged",
+//     "localPosition": {"x":0,"y":0,"z":0}, "localEulerAngles": {...}, "localScale": {...},
+//     "components": [ { "type": "X", "enabled": true, "fields": { ... } } ], "children": [ <GameObject asset>, ... ] }   a prefab
+//   { "type": "AssetBundleManifest", "bundles": { "<bundle>": ["<direct dependency>", ...], ... } }
+// <value>: a JSON number / string / bool / null; an enum by name (or number); an array (for T[] or List<T>);
+//   {"x":..,"y":..,"z":..,"w":..} for Vector2/3/4/Quaternion, {"r":..,"g":..,"b":..,"a":..} for Color/Color32,
+//   {"x":..,"y":..,"width":..,"height":..} for Rect; an object of field values for a [Serializable] class or struct;
+//   {"ref": "<Other Asset Name>"} for a reference to another asset of the same bundle (Resources: its path),
+//   {"ref": "<name>", "bundle": "<other bundle file>"} for one in another bundle of the same folder;
+//   an inline <asset> (an object with "type") for an Object-typed field.
+// Fields filled are the ones Unity saves: public or [SerializeField] (base-class private ones too), not [NonSerialized].
+// Assets are built once per bundle (references are shared); ScriptableObjects get Awake/OnEnable after their fields are set.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public class AssetBundle : Object
+    {
+        internal static readonly List<AssetBundle> loaded = new List<AssetBundle>();
+        internal AssetSource source;
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            string full = Path.GetFullPath(path);
+            foreach (AssetBundle b in loaded)
+                if (b.source.file == full)
+                {
+                    Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
+                    return null;
+                }
+            if (!File.Exists(full))
+            {
+                Debug.LogError("Unable to open archive file: " + path);
+                return null;
+            }
+            var bundle = new AssetBundle { source = AssetSource.OpenBundle(full) };
+            bundle.name = Path.GetFileName(full);
+            loaded.Add(bundle);
+            return bundle;
+        }
+
+        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
+        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
+        public Object LoadAsset(string name, Type type)
+        {
+            Object o = source.Get(name);
+            return o != null && type.IsInstanceOfType(o) ? o : null;
+        }
+        public Object[] LoadAllAssets() => LoadAllAssets<Object>();
+        public T[] LoadAllAssets<T>() where T : Object
+        {
+            var l = new List<T>();
+            foreach (string n in source.Names()) if (source.Get(n) is T t) l.Add(t);
+            return l.ToArray();
+        }
+        public string[] GetAllAssetNames() => new List<string>(source.Names()).ToArray();
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            loaded.Remove(this);
+            if (unloadAllLoadedObjects) source.DestroyAll();
+            isDestroyed = true;
+        }
+
+        public static void UnloadAllAssetBundles(bool unloadAllObjects)
+        {
+            foreach (AssetBundle b in loaded.ToArray()) b.Unload(unloadAllObjects);
+        }
+    }
+
+    public class AssetBundleManifest : Object
+    {
+        internal readonly Dictionary<string, string[]> direct = new Dictionary<string, string[]>();
+
+        public string[] GetAllAssetBundles() => new List<string>(direct.Keys).ToArray();
+        public string[] GetDirectDependencies(string assetBundleName) => direct.TryGetValue(assetBundleName, out var d) ? (string[])d.Clone() : new string[0];
+
+        // Every bundle the given one needs, directly or through others.
+        public string[] GetAllDependencies(string assetBundleName)
+        {
+            var result = new List<string>();
+            var todo = new Stack<string>(GetDirectDependencies(assetBundleName));
+            while (todo.Count > 0)
+            {
+                string d = todo.Pop();
+                if (d == assetBundleName || result.Contains(d)) continue;
+                result.Add(d);
+                foreach (string x in GetDirectDependencies(d)) todo.Push(x);
+            }
+            return result.ToArray();
+        }
+    }
+
+    public static class Resources
+    {
+        static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Object o = AssetSource.Resources.Get(path);
+            return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var l = new List<T>();
+            foreach (Object o in LoadAll(path, typeof(T))) l.Add((T)o);
+            return l.ToArray();
+        }
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            var l = new List<Object>();
+            string dir = Path.Combine(Root, path);
+            if (!Directory.Exists(dir)) return l.ToArray();
+            var files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
+            files.Sort(StringComparer.Ordinal);
+            foreach (string f in files)
+            {
+                string ext = Path.GetExtension(f);
+                if (ext != ".json" && ext != ".png") continue;
+                string rel = Path.GetRelativePath(Root, f);
+                rel = rel.Substring(0, rel.Length - ext.Length).Replace('\\', '/');
+                Object o = AssetSource.Resources.Get(rel);
+                if (o != null && systemTypeInstance.IsInstanceOfType(o)) l.Add(o);
+            }
+            return l.ToArray();
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() => AsyncOperation.Finished();
+        public static void UnloadAsset(Object assetToUnload) { }
+    }
+
+    // One source of assets: a bundle file (named assets) or the Resources folder (paths).
+    internal sealed class AssetSource
+    {
+        internal string file;
+        JsonElement assets;             // bundle: the "assets" object
+        string resourcesRoot;           // Resources: the folder
+        readonly Dictionary<string, Object> built = new Dictionary<string, Object>();
+
+        static AssetSource resources;
+        internal static AssetSource Resources => resources ??= new AssetSource { resourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources") };
+
+        static readonly JsonDocumentOptions Options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
+
+        internal static AssetSource OpenBundle(string file)
+        {
+            using var doc = JsonDocument.Parse(File.ReadAllText(file), Options);
+            JsonElement a = doc.RootElement.TryGetProperty("assets", out var x) ? x.Clone() : default;
+            return new AssetSource { file = file, assets = a };
+        }
+
+        internal IEnumerable<string> Names()
+        {
+            if (assets.ValueKind != JsonValueKind.Object) yield break;
+            foreach (JsonProperty p in assets.EnumerateObject()) yield return p.Name;
+        }
+
+        internal Object Get(string name)
+        {
+            if (name == null) return null;
+            if (built.TryGetValue(name, out Object o)) return o;
+            if (resourcesRoot != null) return LoadResource(name);
+            if (assets.ValueKind != JsonValueKind.Object) return null;
+            foreach (JsonProperty p in assets.EnumerateObject())
+                if (p.Name == name || string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    if (built.TryGetValue(p.Name, out o)) return o;
+                    return Build(p.Value, p.Name, p.Name);
+                }
+            return null;
+        }
+
+        Object LoadResource(string path)
+        {
+            string basePath = Path.Combine(resourcesRoot, path);
+            if (File.Exists(basePath + ".json"))
+            {
+                using var doc = JsonDocument.Parse(File.ReadAllText(basePath + ".json"), Options);
+                return Build(doc.RootElement.Clone(), Path.GetFileName(path), path);
+            }
+            if (File.Exists(basePath + ".png"))
+            {
+                byte[] b = File.ReadAllBytes(basePath + ".png");
+                int w = b.Length >= 24 ? (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19] : 1;
+                int h = b.Length >= 24 ? (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23] : 1;
+                var tex = new Texture2D(Math.Max(1, w), Math.Max(1, h)) { name = Path.GetFileName(path) };
+                built[path] = tex;
+                return tex;
+            }
+            return null;
+        }
+
+        internal void DestroyAll()
+        {
+            foreach (Object o in built.Values) if (o is GameObject go) go.isDestroyed = true; else o.OnDestroyedByEngine();
+            built.Clear();
+        }
+
+        internal static void Reset()
+        {
+            resources = null;
+            foreach (AssetBundle b in AssetBundle.loaded.ToArray()) b.isDestroyed = true;
+            AssetBundle.loaded.Clear();
+        }
+
+        // ---- building ----
+
+        Object Build(JsonElement e, string name, string key)
+        {
+            string typeName = e.TryGetProperty("type", out var t) ? t.GetString() : null;
+            Type type = AssetData.FindType(typeName);
+            if (type == null || !typeof(Object).IsAssignableFrom(type))
+            {
+                Debug.LogError("Asset '" + name + "': unknown type '" + typeName + "'");
+                return null;
+            }
+            Object o;
+            if (type == typeof(GameObject)) o = BuildPrefab(e, name);
+            else if (type == typeof(AssetBundleManifest)) o = BuildManifest(e);
+            else if (type == typeof(Texture2D) || type == typeof(Sprite)) o = BuildImage(e, type);
+            else if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                var so = ScriptableObject.Construct(type);
+                so.name = name;
+                if (key != null) built[key] = so;
+                if (e.TryGetProperty("fields", out var f)) Fill(so, f);
+                so.Start();
+                return so;
+            }
+            else
+            {
+                o = (Object)SavedFields.New(type);
+                if (e.TryGetProperty("fields", out var f)) Fill(o, f);
+            }
+            o.name = name;
+            if (key != null) built[key] = o;
+            return o;
+        }
+
+        static Object BuildImage(JsonElement e, Type type)
+        {
+            int w = e.TryGetProperty("width", out var x) ? x.GetInt32() : 4, h = e.TryGetProperty("height", out var y) ? y.GetInt32() : 4;
+            var tex = new Texture2D(w, h);
+            return type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0f, 0f, w, h), new Vector2(0.5f, 0.5f)) : tex;
+        }
+
+        static AssetBundleManifest BuildManifest(JsonElement e)
+        {
+            var m = new AssetBundleManifest();
+            JsonElement map = e.TryGetProperty("bundles", out var b) ? b : e.TryGetProperty("fields", out var f) && f.TryGetProperty("bundles", out var fb) ? fb : default;
+            if (map.ValueKind == JsonValueKind.Object)
+                foreach (JsonProperty p in map.EnumerateObject())
+                {
+                    var deps = new List<string>();
+                    if (p.Value.ValueKind == JsonValueKind.Array) foreach (JsonElement d in p.Value.EnumerateArray()) deps.Add(d.GetString());
+                    m.direct[p.Name] = deps.ToArray();
+                }
+            return m;
+        }
+
+        GameObject BuildPrefab(JsonElement e, string name)
+        {
+            var go = new GameObject(e.TryGetProperty("name", out var n) ? n.GetString() : name, true);
+            if (e.TryGetProperty("active", out var a)) go.selfActive = a.GetBoolean();
+            if (e.TryGetProperty("layer", out var l)) go.layer = l.GetInt32();
+            if (e.TryGetProperty("tag", out var tg)) go.tag = tg.GetString();
+            if (e.TryGetProperty("components", out var comps))
+                foreach (JsonElement c in comps.EnumerateArray())
+                {
+                    Type ct = AssetData.FindType(c.GetProperty("type").GetString());
+                    if (ct == null || !typeof(Component).IsAssignableFrom(ct)) { Debug.LogError("Prefab '" + name + "': unknown component type " + c.GetProperty("type")); continue; }
+                    Component comp = go.AddComponent(ct);
+                    if (comp == null) continue;
+                    if (comp is Behaviour bh && c.TryGetProperty("enabled", out var en)) bh.enabledValue = en.GetBoolean();
+                    if (c.TryGetProperty("fields", out var f)) Fill(comp, f);
+                }
+            Transform tr = go.transform;
+            if (e.TryGetProperty("localPosition", out var lp)) tr.localPosition = (Vector3)Value(lp, typeof(Vector3), 0);
+            if (e.TryGetProperty("localEulerAngles", out var le)) tr.localEulerAngles = (Vector3)Value(le, typeof(Vector3), 0);
+            if (e.TryGetProperty("localScale", out var ls)) tr.localScale = (Vector3)Value(ls, typeof(Vector3), 0);
+            if (e.TryGetProperty("children", out var kids))
+                foreach (JsonElement k in kids.EnumerateArray())
+                {
+                    GameObject child = BuildPrefab(k, k.TryGetProperty("name", out var kn) ? kn.GetString() : "GameObject");
+                    child.transform.parentTransform = tr;
+                    tr.children.Add(child.transform);
+                }
+            return go;
+        }
+
+        void Fill(object target, JsonElement fields)
+        {
+            if (fields.ValueKind != JsonValueKind.Object) return;
+            List<FieldInfo> known = SavedFields.Fields(target.GetType());
+            foreach (JsonProperty p in fields.EnumerateObject())
+            {
+                FieldInfo f = known.Find(x => x.Name == p.Name) ?? known.Find(x => x.Name == "<" + p.Name + ">k__BackingField");
+                if (f == null) { Debug.LogWarning("Asset data: " + target.GetType().Name + " has no saved field '" + p.Name + "'"); continue; }
+                f.SetValue(target, Value(p.Value, f.FieldType, 0));
+            }
+        }
+
+        object Value(JsonElement v, Type type, int depth)
+        {
+            if (v.ValueKind == JsonValueKind.Null || v.ValueKind == JsonValueKind.Undefined)
+                return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (type == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+            if (type.IsEnum)
+                return v.ValueKind == JsonValueKind.String ? Enum.Parse(type, v.GetString().Replace('|', ','), true) : Enum.ToObject(type, v.GetInt64());
+            if (type == typeof(bool)) return v.ValueKind == JsonValueKind.True || (v.ValueKind == JsonValueKind.Number && v.GetDouble() != 0);
+            if (type == typeof(float)) return v.GetSingle();
+            if (type == typeof(double)) return v.GetDouble();
+            if (type == typeof(char)) return v.ValueKind == JsonValueKind.String ? v.GetString()[0] : (char)v.GetInt32();
+            if (type.IsPrimitive) return Convert.ChangeType(v.GetInt64(), type, System.Globalization.CultureInfo.InvariantCulture);
+            if (type.IsArray)
+            {
+                Type et = type.GetElementType();
+                var items = v.ValueKind == JsonValueKind.Array ? new List<JsonElement>(v.EnumerateArray()) : new List<JsonElement>();
+                var arr = Array.CreateInstance(et, items.Count);
+                for (int i = 0; i < items.Count; i++) arr.SetValue(Value(items[i], et, depth + 1), i);
+                return arr;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                Type et = type.GetGenericArguments()[0];
+                var list = (IList)Activator.CreateInstance(type);
+                if (v.ValueKind == JsonValueKind.Array) foreach (JsonElement x in v.EnumerateArray()) list.Add(Value(x, et, depth + 1));
+                return list;
+            }
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                if (v.ValueKind != JsonValueKind.Object) return null;
+                Object o;
+                if (v.TryGetProperty("ref", out var r)) o = Resolve(r.GetString(), v.TryGetProperty("bundle", out var b) ? b.GetString() : null);
+                else if (v.TryGetProperty("type", out _)) o = Build(v, v.TryGetProperty("name", out var n) ? n.GetString() : "", null);
+                else o = null;
+                if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+                return o != null && type.IsInstanceOfType(o) ? o : null;
+            }
+            if (v.ValueKind != JsonValueKind.Object || depth > 10) return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (type == typeof(Vector2)) return new Vector2(F(v, "x"), F(v, "y"));
+            if (type == typeof(Vector3)) return new Vector3(F(v, "x"), F(v, "y"), F(v, "z"));
+            if (type == typeof(Vector4)) return new Vector4(F(v, "x"), F(v, "y"), F(v, "z"), F(v, "w"));
+            if (type == typeof(Quaternion)) return new Quaternion(F(v, "x"), F(v, "y"), F(v, "z"), v.TryGetProperty("w", out _) ? F(v, "w") : 1f);
+            if (type == typeof(Color)) return new Color(F(v, "r"), F(v, "g"), F(v, "b"), v.TryGetProperty("a", out _) ? F(v, "a") : 1f);
+            if (type == typeof(Color32)) return new Color32((byte)F(v, "r"), (byte)F(v, "g"), (byte)F(v, "b"), v.TryGetProperty("a", out _) ? (byte)F(v, "a") : (byte)255);
+            if (type == typeof(Rect)) return new Rect(F(v, "x"), F(v, "y"), F(v, "width"), F(v, "height"));
+            object inst = SavedFields.New(type);
+            List<FieldInfo> known = SavedFields.Fields(type);
+            foreach (JsonProperty p in v.EnumerateObject())
+            {
+                FieldInfo f = known.Find(x => x.Name == p.Name) ?? known.Find(x => x.Name == "<" + p.Name + ">k__BackingField");
+                if (f == null) { Debug.LogWarning("Asset data: " + type.Name + " has no saved field '" + p.Name + "'"); continue; }
+                f.SetValue(inst, Value(p.Value, f.FieldType, depth + 1));
+            }
+            return inst;
+        }
+
+        static float F(JsonElement v, string key) => v.TryGetProperty(key, out var x) && x.ValueKind == JsonValueKind.Number ? x.GetSingle() : 0f;
+
+        Object Resolve(string name, string bundleFile)
+        {
+            if (bundleFile == null) return Get(name);
+            foreach (AssetBundle b in AssetBundle.loaded)
+                if (Path.GetFileName(b.source.file) == bundleFile) return b.source.Get(name);
+            string path = Path.Combine(Path.GetDirectoryName(file ?? resourcesRoot), bundleFile);
+            if (!File.Exists(path)) { Debug.LogError("Asset data: no bundle file '" + bundleFile + "' for reference '" + name + "'"); return null; }
+            if (!others.TryGetValue(path, out AssetSource src)) others[path] = src = OpenBundle(path);
+            return src.Get(name);
+        }
+        readonly Dictionary<string, AssetSource> others = new Dictionary<string, AssetSource>();
+    }
+
+    internal static class AssetData
+    {
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+        // A type by its name (full or short) across the loaded assemblies, the global namespace included.
+        internal static Type FindType(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            lock (types)
+            {
+                if (types.TryGetValue(name, out Type t)) return t;
+                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    t = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false);
+                    if (t != null) break;
+                }
+                if (t == null)
+                    foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                    {
+                        Type[] all;
+                        try { all = a.GetTypes(); } catch (ReflectionTypeLoadException e) { all = Array.FindAll(e.Types, x => x != null); }
+                        t = Array.Find(all, x => x.Name == name && typeof(Object).IsAssignableFrom(x));
+                        if (t != null) break;
+                    }
+                if (t != null) types[name] = t;
+                return t;
+            }
+        }
+
+        internal static void Reset() => AssetSource.Reset();
+    }
+}

@@ -1,0 +1,183 @@
+// Stand-in for Unity's player loop (engine host, not rebuilt): hosts and tests step frames here; keeps the live objects and pending destroys.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class EngineLoop
+    {
+        static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly HashSet<GameObject> objectSet = new HashSet<GameObject>(ReferenceEqualityComparer.Instance);
+        static readonly List<MonoBehaviour> invokers = new List<MonoBehaviour>();
+        static readonly List<(Object obj, float due)> pendingDestroys = new List<(Object, float)>();
+        static float fixedAccumulator;
+
+        /// <summary>Set by Application.Quit; the host stops stepping when it is true.</summary>
+        public static bool QuitRequested { get; internal set; }
+
+        /// <summary>Exceptions thrown by scripts during callbacks (logged as Unity does, and kept here for tests).</summary>
+        public static readonly List<Exception> Exceptions = new List<Exception>();
+
+        /// <summary>Runs one frame: Start, FixedUpdate (per fixed step due), Update, coroutines, Invoke timers, LateUpdate, end of frame, destroys.</summary>
+        public static void Step(float deltaTime = 1f / 60f)
+        {
+            Time.BeginFrame(deltaTime);
+            Input.BeginFrame();
+
+            RunStarts();
+
+            fixedAccumulator += Time.frameDelta;
+            int maxSteps = 1 + (int)(Time.maximumDeltaTime / Math.Max(Time.fixedDeltaTime, 1e-4f));
+            while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f && maxSteps-- > 0)
+            {
+                fixedAccumulator -= Time.fixedDeltaTime;
+                Time.fixedStepTime += Time.fixedDeltaTime;
+                Time.inFixedStep = true;
+                try
+                {
+                    CallAll("FixedUpdate");
+                    Coroutines.Resume(Coroutine.Wait.Fixed);
+                }
+                finally { Time.inFixedStep = false; }
+            }
+
+            CallAll("Update");
+            Coroutines.Resume(Coroutine.Wait.Frame);
+            foreach (MonoBehaviour mb in invokers.ToArray())
+            {
+                if (mb.isDestroyed || mb.invokes.Count == 0) { invokers.Remove(mb); continue; }
+                mb.RunInvokes();
+            }
+            SceneManagement.SceneManager.Tick();
+            CallAll("LateUpdate");
+            Coroutines.Resume(Coroutine.Wait.EndOfFrame);
+            ProcessDestroys();
+        }
+
+        /// <summary>Steps frames of the given length until at least the given (unscaled) seconds have passed.</summary>
+        public static void RunFor(float seconds, float deltaTime = 1f / 60f)
+        {
+            float end = Time.unscaledTime + seconds - deltaTime * 0.001f;
+            while (Time.unscaledTime < end && !QuitRequested) Step(deltaTime);
+        }
+
+        /// <summary>Destroys every object (OnDisable/OnDestroy run) and resets time, input, prefs cache, scenes, assets and quit flag.</summary>
+        public static void Reset()
+        {
+            foreach (GameObject go in objects.ToArray())
+                if (!go.isDestroyed && ReferenceEquals(go.transform.parent, null)) Lifecycle.DestroyGameObject(go);
+            objects.Clear();
+            objectSet.Clear();
+            invokers.Clear();
+            pendingDestroys.Clear();
+            Coroutines.Reset();
+            fixedAccumulator = 0f;
+            Time.Reset();
+            Input.Reset();
+            PlayerPrefs.Reset();
+            SceneManagement.SceneManager.Reset();
+            AssetData.Reset();
+            Application.Reset();
+            Screen.Reset();
+            QuitRequested = false;
+            Exceptions.Clear();
+        }
+
+        /// <summary>Sends OnApplicationFocus(focus) to every active behaviour, as the player does when the app gains or loses focus.</summary>
+        public static void ApplicationFocus(bool focus) => SendToAll("OnApplicationFocus", focus);
+        /// <summary>Sends OnApplicationPause(paused) to every active behaviour.</summary>
+        public static void ApplicationPause(bool paused) => SendToAll("OnApplicationPause", paused);
+        /// <summary>Sends OnApplicationQuit to every active behaviour (the host calls it when the run ends).</summary>
+        public static void ApplicationQuit() => SendToAll("OnApplicationQuit", null);
+
+        static void SendToAll(string message, object arg)
+        {
+            foreach (MonoBehaviour mb in Behaviours())
+                if (!mb.isDestroyed && mb.isActiveAndEnabled && Messages.Find(mb.GetType(), message, arg == null ? 0 : 1) != null)
+                {
+                    if (arg == null) Messages.Call(mb, message); else Messages.Call(mb, message, arg);
+                }
+        }
+
+        static void RunStarts()
+        {
+            foreach (MonoBehaviour mb in Behaviours())
+            {
+                if (mb.started || !mb.awoken || mb.isDestroyed || !mb.enabled || !mb.gameObject.activeInHierarchy) continue;
+                mb.started = true;
+                Messages.Call(mb, "Start");
+            }
+        }
+
+        static void CallAll(string message)
+        {
+            foreach (MonoBehaviour mb in Behaviours())
+                if (mb.started && !mb.isDestroyed && mb.enabled && mb.gameObject.activeInHierarchy && Messages.Has(mb, message))
+                    Messages.Call(mb, message);
+        }
+
+        static List<MonoBehaviour> Behaviours()
+        {
+            var list = new List<MonoBehaviour>();
+            foreach (GameObject go in objects)
+                foreach (Component c in go.components)
+                    if (c is MonoBehaviour mb) list.Add(mb);
+            return list;
+        }
+
+        static void ProcessDestroys()
+        {
+            for (int guard = 0; guard < 100; guard++)
+            {
+                var due = pendingDestroys.FindAll(p => p.due <= Time.time);
+                if (due.Count == 0) return;
+                pendingDestroys.RemoveAll(p => p.due <= Time.time);
+                foreach (var p in due) DestroyNow(p.obj);
+            }
+        }
+
+        internal static void ScheduleDestroy(Object obj, float delay)
+        {
+            float due = Time.time + Math.Max(0f, delay);
+            foreach (var p in pendingDestroys) if (ReferenceEquals(p.obj, obj) && p.due <= due) return;
+            pendingDestroys.Add((obj, due));
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (ReferenceEquals(obj, null) || obj.isDestroyed) return;
+            switch (obj)
+            {
+                case GameObject go:
+                    Lifecycle.DestroyGameObject(go);
+                    break;
+                case Transform t:
+                    Debug.LogError("Destroying the transform component is not allowed. Destroy the GameObject instead.");
+                    break;
+                case Component c:
+                    Lifecycle.DestroyComponent(c);
+                    c.gameObject?.components.Remove(c);
+                    break;
+                default:
+                    obj.OnDestroyedByEngine();
+                    break;
+            }
+        }
+
+        internal static void Register(GameObject go) { if (objectSet.Add(go)) objects.Add(go); }
+        internal static void Unregister(GameObject go) { if (objectSet.Remove(go)) objects.Remove(go); }
+        internal static void Track(MonoBehaviour mb) { if (!invokers.Contains(mb)) invokers.Add(mb); }
+        internal static List<GameObject> LiveGameObjects() => new List<GameObject>(objects);
+
+        internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
+        {
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (go.isDestroyed || (!includeInactive && !go.activeInHierarchy)) continue;
+                if (type.IsInstanceOfType(go)) { yield return go; continue; }
+                foreach (Component c in go.components.ToArray())
+                    if (!c.isDestroyed && type.IsInstanceOfType(c)) yield return c;
+            }
+        }
+    }
+}

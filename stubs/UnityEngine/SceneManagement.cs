@@ -1,0 +1,146 @@
+// Stand-in for Unity's UnityEngine.SceneManagement and AsyncOperation (engine host, not rebuilt): scenes are empty and named; loading one destroys the old scene's objects.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        internal Action activate;       // scene loads: what activation does
+        bool activationAllowed = true;
+
+        public float progress { get; internal set; }
+        public bool isDone { get; internal set; }
+        public int priority { get; set; }
+        public bool allowSceneActivation { get => activationAllowed; set => activationAllowed = value; }
+        public event Action<AsyncOperation> completed;
+
+        internal static AsyncOperation Finished() => new AsyncOperation { progress = 1f, isDone = true };
+
+        internal void Complete()
+        {
+            progress = 1f;
+            isDone = true;
+            completed?.Invoke(this);
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene : IEquatable<Scene>
+    {
+        internal int handle;
+        internal string sceneName;
+        internal int index;
+
+        public string name => sceneName;
+        public int buildIndex => index;
+        public string path => sceneName == null ? "" : "Assets/Scenes/" + sceneName + ".unity";
+        public bool isLoaded => handle != 0 && (handle == SceneManager.DontDestroyScene.handle || handle == SceneManager.activeHandle);
+        public bool IsValid() => handle != 0;
+        public int rootCount => GetRootGameObjects().Length;
+
+        public GameObject[] GetRootGameObjects()
+        {
+            var l = new List<GameObject>();
+            foreach (GameObject go in EngineLoop.LiveGameObjects())
+                if (go.transform.parent == null && go.scene.handle == handle) l.Add(go);
+            return l.ToArray();
+        }
+
+        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
+        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
+        public bool Equals(Scene o) => handle == o.handle;
+        public override bool Equals(object o) => o is Scene s && s.handle == handle;
+        public override int GetHashCode() => handle;
+    }
+
+    public static class SceneManager
+    {
+        const string DefaultScene = "Untitled";
+        static int nextHandle = 1;
+        static readonly List<string> buildOrder = new List<string>();
+        static Scene active = Make(DefaultScene);
+        static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
+        internal static readonly Scene DontDestroyScene = new Scene { handle = -1, sceneName = "DontDestroyOnLoad", index = -1 };
+        internal static int activeHandle => active.handle;
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+        public static event Action<Scene, Scene> activeSceneChanged;
+
+        public static int sceneCount => 1;
+
+        static Scene Make(string name)
+        {
+            int i = buildOrder.IndexOf(name);
+            if (i < 0) { buildOrder.Add(name); i = buildOrder.Count - 1; }
+            return new Scene { handle = ++nextHandle, sceneName = name, index = i };
+        }
+
+        public static Scene GetActiveScene() => active;
+
+        /// <summary>Host/test entry: names the scene the player starts in (no events, no objects destroyed).</summary>
+        public static void SetInitialScene(string name) => active = Make(name);
+
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            // As in Unity the load completes in the next frame.
+            var op = LoadSceneAsync(sceneName, mode);
+            op.progress = 0.9f;
+        }
+        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex));
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            var op = new AsyncOperation();
+            op.activate = () => Activate(sceneName, mode);
+            loads.Add(op);
+            return op;
+        }
+
+        static string NameOf(int index) => index >= 0 && index < buildOrder.Count ? buildOrder[index] : "Scene" + index;
+
+        // Called once a frame: loads advance to 0.9, then activate when allowed (one at a time, in order).
+        internal static void Tick()
+        {
+            if (loads.Count == 0) return;
+            AsyncOperation op = loads[0];
+            if (op.progress < 0.9f) { op.progress = Math.Min(0.9f, op.progress + 0.45f); return; }
+            if (!op.allowSceneActivation) return;
+            loads.RemoveAt(0);
+            op.activate();
+            op.Complete();
+        }
+
+        static void Activate(string sceneName, LoadSceneMode mode)
+        {
+            Scene old = active;
+            Scene next = Make(sceneName);
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (GameObject go in EngineLoop.LiveGameObjects())
+                    if (!go.isDestroyed && go.transform.parent == null && !go.dontDestroyOnLoad) EngineLoop.DestroyNow(go);
+                active = next;
+                sceneUnloaded?.Invoke(old);
+                activeSceneChanged?.Invoke(old, next);
+            }
+            sceneLoaded?.Invoke(next, mode);
+        }
+
+        internal static void Reset()
+        {
+            loads.Clear();
+            active = Make(DefaultScene);
+            sceneLoaded = null;
+            sceneUnloaded = null;
+            activeSceneChanged = null;
+        }
+    }
+}
