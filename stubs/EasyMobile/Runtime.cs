@@ -1,6 +1,6 @@
 // Stand-in for the EasyMobile plugin (runtime manager): initialises the modules and delivers the plugin's callbacks on a later frame.
 // Test-facing: RuntimeManager.ResetForTest() clears every static of the EasyMobile stand-in (sign-in, open dialogs and
-// alerts, test settings, pending callbacks); saved-game files, PlayerPrefs and scores written to disk are left alone.
+// alerts, test settings, achievements and scores, pending callbacks); saved-game files and PlayerPrefs are left alone.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

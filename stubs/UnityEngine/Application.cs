@@ -9,8 +9,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
 
         /// <summary>The folder named by PERSISTENT_DATA_PATH (read each time), else a folder under the temp dir; created if missing.</summary>
         public static string persistentDataPath
@@ -24,13 +22,10 @@ namespace UnityEngine
             }
         }
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string identifier => "com.standin.player";
-        public static string version => "1.0";
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
 
@@ -43,7 +38,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 
-        internal static void RaiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
 
         internal static void Reset()
         {

@@ -55,27 +55,18 @@ namespace UnityEngine
 
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
-        public Object LoadAsset(string name, Type type)
+        Object LoadAsset(string name, Type type)
         {
             Object o = source.Get(name);
             return o != null && type.IsInstanceOfType(o) ? o : null;
         }
-        public Object[] LoadAllAssets() => LoadAllAssets<Object>();
-        public T[] LoadAllAssets<T>() where T : Object
-        {
-            var l = new List<T>();
-            foreach (string n in source.Names()) if (source.Get(n) is T t) l.Add(t);
-            return l.ToArray();
-        }
-        public string[] GetAllAssetNames() => new List<string>(source.Names()).ToArray();
 
-        public void Unload(bool unloadAllLoadedObjects)
+        void Unload(bool unloadAllLoadedObjects)
         {
             loaded.Remove(this);
             if (unloadAllLoadedObjects) source.DestroyAll();
             isDestroyed = true;
         }
-
         public static void UnloadAllAssetBundles(bool unloadAllObjects)
         {
             foreach (AssetBundle b in loaded.ToArray()) b.Unload(unloadAllObjects);
@@ -86,8 +77,7 @@ namespace UnityEngine
     {
         internal readonly Dictionary<string, string[]> direct = new Dictionary<string, string[]>();
 
-        public string[] GetAllAssetBundles() => new List<string>(direct.Keys).ToArray();
-        public string[] GetDirectDependencies(string assetBundleName) => direct.TryGetValue(assetBundleName, out var d) ? (string[])d.Clone() : new string[0];
+        string[] GetDirectDependencies(string assetBundleName) => direct.TryGetValue(assetBundleName, out var d) ? (string[])d.Clone() : new string[0];
 
         // Every bundle the given one needs, directly or through others.
         public string[] GetAllDependencies(string assetBundleName)
@@ -109,9 +99,8 @@ namespace UnityEngine
     {
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path, Type systemTypeInstance)
+        static Object Load(string path, Type systemTypeInstance)
         {
             Object o = AssetSource.Resources.Get(path);
             return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
@@ -123,8 +112,7 @@ namespace UnityEngine
             foreach (Object o in LoadAll(path, typeof(T))) l.Add((T)o);
             return l.ToArray();
         }
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             var l = new List<Object>();
             string dir = Path.Combine(Root, path);
@@ -144,7 +132,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() => AsyncOperation.Finished();
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     // One source of assets: a bundle file (named assets) or the Resources folder (paths).
@@ -294,7 +281,7 @@ namespace UnityEngine
                 }
             Transform tr = go.transform;
             if (e.TryGetProperty("localPosition", out var lp)) tr.localPosition = (Vector3)Value(lp, typeof(Vector3), 0);
-            if (e.TryGetProperty("localEulerAngles", out var le)) tr.localEulerAngles = (Vector3)Value(le, typeof(Vector3), 0);
+            if (e.TryGetProperty("localEulerAngles", out var le)) tr.localRotation = Quaternion.Euler((Vector3)Value(le, typeof(Vector3), 0));
             if (e.TryGetProperty("localScale", out var ls)) tr.localScale = (Vector3)Value(ls, typeof(Vector3), 0);
             if (e.TryGetProperty("children", out var kids))
                 foreach (JsonElement k in kids.EnumerateArray())

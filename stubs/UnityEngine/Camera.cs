@@ -6,17 +6,10 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         [SerializeField] float m_FieldOfView = 60f;
-        [SerializeField] bool m_Orthographic;
-        [SerializeField] float m_OrthographicSize = 5f;
-        [SerializeField] float m_NearClipPlane = 0.3f;
+        const float NearClipPlane = 0.3f;
 
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
-        public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-        public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
+        float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
 
         // The first enabled camera tagged "MainCamera", as in Unity.
         public static Camera main
@@ -29,8 +22,8 @@ namespace UnityEngine
             }
         }
 
-        // Half extents of the view at distance 1 (perspective) or in world units (orthographic).
-        float HalfHeight(float depth) => m_Orthographic ? m_OrthographicSize : Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad) * depth;
+        // Perspective projection from the camera's transform; the screen is Screen.width x Screen.height pixels.
+        float HalfHeight(float depth) => Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad) * depth;
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
@@ -40,34 +33,24 @@ namespace UnityEngine
             return new Vector3(0.5f + local.x / (hh * aspect) * 0.5f, 0.5f + local.y / hh * 0.5f, local.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            float hh = HalfHeight(position.z);
-            var local = new Vector3((position.x - 0.5f) * 2f * hh * aspect, (position.y - 0.5f) * 2f * hh, position.z);
-            return transform.position + transform.rotation * local;
-        }
-
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewport(position));
-
-        Vector3 ScreenToViewport(Vector3 p) =>
-            new Vector3(pixelWidth > 0 ? p.x / pixelWidth : 0f, pixelHeight > 0 ? p.y / pixelHeight : 0f, p.z);
-
-        // A ray from the near plane through the screen point.
+        // A ray from the camera through the screen point, starting on the near plane.
         public Ray ScreenPointToRay(Vector3 position)
         {
-            Vector3 v = ScreenToViewport(position);
-            Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, m_NearClipPlane));
-            if (m_Orthographic) return new Ray(near, transform.forward);
+            float vx = Screen.width > 0 ? position.x / Screen.width : 0.5f, vy = Screen.height > 0 ? position.y / Screen.height : 0.5f;
+            float hh = HalfHeight(NearClipPlane);
+            var local = new Vector3((vx - 0.5f) * 2f * hh * aspect, (vy - 0.5f) * 2f * hh, NearClipPlane);
+            Vector3 near = transform.position + transform.rotation * local;
             return new Ray(near, near - transform.position);
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
         [SerializeField] RenderMode m_RenderMode;

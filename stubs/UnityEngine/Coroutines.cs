@@ -7,9 +7,6 @@ namespace UnityEngine
 {
     public class YieldInstruction { }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
@@ -49,19 +46,11 @@ namespace UnityEngine
         public override bool keepWaiting => !predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { Frame, Seconds, EndOfFrame, Fixed, Other, Async }
+        internal enum Wait { Frame, Seconds, Other, Async }
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal Wait wait;
         internal float until;
@@ -77,7 +66,7 @@ namespace UnityEngine
     {
         internal static readonly List<Coroutine> all = new List<Coroutine>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) { Debug.LogError("Coroutine couldn't be started because the routine is null"); return null; }
             if (owner == null || !owner.gameObject.activeInHierarchy)
@@ -85,7 +74,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + (ReferenceEquals(owner, null) || owner.gameObject == null ? "null" : owner.gameObject.name) + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var c = new Coroutine { owner = owner, root = routine };
             c.stack.Push(routine);
             all.Add(c);
             Advance(c);
@@ -155,12 +144,6 @@ namespace UnityEngine
                         c.wait = Coroutine.Wait.Seconds;
                         c.until = Time.time + ws.seconds;
                         return;
-                    case WaitForEndOfFrame _:
-                        c.wait = Coroutine.Wait.EndOfFrame;
-                        return;
-                    case WaitForFixedUpdate _:
-                        c.wait = Coroutine.Wait.Fixed;
-                        return;
                     default:
                         c.wait = Coroutine.Wait.Frame;
                         return;
@@ -168,8 +151,8 @@ namespace UnityEngine
             }
         }
 
-        // Resumes the coroutines whose wait of the given phase is over.
-        internal static void Resume(Coroutine.Wait phase)
+        // Resumes the coroutines whose wait is over (after Update, as Unity does).
+        internal static void Resume()
         {
             foreach (Coroutine c in all.ToArray())
             {
@@ -177,11 +160,9 @@ namespace UnityEngine
                 bool go;
                 switch (c.wait)
                 {
-                    case Coroutine.Wait.Frame: go = phase == Coroutine.Wait.Frame && c.yieldFrame < Time.frameCount; break;
-                    case Coroutine.Wait.Seconds: go = phase == Coroutine.Wait.Frame && c.yieldFrame < Time.frameCount && Time.time >= c.until; break;
-                    case Coroutine.Wait.Async: go = phase == Coroutine.Wait.Frame && c.waitingOp.isDone; break;
-                    case Coroutine.Wait.EndOfFrame: go = phase == Coroutine.Wait.EndOfFrame; break;
-                    case Coroutine.Wait.Fixed: go = phase == Coroutine.Wait.Fixed; break;
+                    case Coroutine.Wait.Frame: go = c.yieldFrame < Time.frameCount; break;
+                    case Coroutine.Wait.Seconds: go = c.yieldFrame < Time.frameCount && Time.time >= c.until; break;
+                    case Coroutine.Wait.Async: go = c.waitingOp.isDone; break;
                     default: go = false; break;
                 }
                 if (!go) continue;

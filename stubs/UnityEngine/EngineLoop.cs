@@ -18,7 +18,7 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts during callbacks (logged as Unity does, and kept here for tests).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        /// <summary>Runs one frame: Start, FixedUpdate (per fixed step due), Update, coroutines, Invoke timers, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: Start, FixedUpdate (per fixed step due), Update, coroutines, Invoke timers, scene loads, LateUpdate, destroys.</summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.BeginFrame(deltaTime);
@@ -33,16 +33,12 @@ namespace UnityEngine
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.fixedStepTime += Time.fixedDeltaTime;
                 Time.inFixedStep = true;
-                try
-                {
-                    CallAll("FixedUpdate");
-                    Coroutines.Resume(Coroutine.Wait.Fixed);
-                }
+                try { CallAll("FixedUpdate"); }
                 finally { Time.inFixedStep = false; }
             }
 
             CallAll("Update");
-            Coroutines.Resume(Coroutine.Wait.Frame);
+            Coroutines.Resume();
             foreach (MonoBehaviour mb in invokers.ToArray())
             {
                 if (mb.isDestroyed || mb.invokes.Count == 0) { invokers.Remove(mb); continue; }
@@ -50,7 +46,6 @@ namespace UnityEngine
             }
             SceneManagement.SceneManager.Tick();
             CallAll("LateUpdate");
-            Coroutines.Resume(Coroutine.Wait.EndOfFrame);
             ProcessDestroys();
         }
 
@@ -103,7 +98,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in Behaviours())
             {
-                if (mb.started || !mb.awoken || mb.isDestroyed || !mb.enabled || !mb.gameObject.activeInHierarchy) continue;
+                if (mb.started || !mb.awoken || mb.isDestroyed || !mb.enabled || !mb.gameObject.activeInHierarchy || DestroyPending(mb)) continue;
                 mb.started = true;
                 Messages.Call(mb, "Start");
             }
@@ -134,6 +129,15 @@ namespace UnityEngine
                 pendingDestroys.RemoveAll(p => p.due <= Time.time);
                 foreach (var p in due) DestroyNow(p.obj);
             }
+        }
+
+        // Marked by Destroy for this frame's end: Start no longer runs (as in Unity, e.g. Destroy(this) in Awake).
+        static bool DestroyPending(Component c)
+        {
+            foreach (var p in pendingDestroys)
+                if (p.due <= Time.time && (ReferenceEquals(p.obj, c) || (p.obj is GameObject g && c.transform.IsChildOf(g.transform))))
+                    return true;
+            return false;
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)

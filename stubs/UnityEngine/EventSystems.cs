@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems (engine host, not rebuilt): handler interfaces as types, event data holders, an EventSystem that routes no input (tests call the handlers).
+// Stand-in for Unity's UnityEngine.EventSystems (engine host, not rebuilt): handler interfaces as types and event data holders; no input is routed (tests call the handlers).
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
@@ -10,18 +10,15 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-        public EventSystem eventSystem { get; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
         public Camera pressEventCamera { get; set; }
     }
 
-    // Base of the UI components; Unity's message methods are found by name by the engine loop.
     public abstract class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() => isActiveAndEnabled;

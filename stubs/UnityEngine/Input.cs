@@ -24,8 +24,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static int touchCount => current.Length;
         public static Touch[] touches => (Touch[])current.Clone();
-        public static Touch GetTouch(int index) => current[index];
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 

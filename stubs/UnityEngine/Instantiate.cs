@@ -144,7 +144,7 @@ namespace UnityEngine
         // Builds the GameObjects and empty components of the copy (no lifecycle yet), filling map original -> copy.
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name, false) { layer = src.layer, isStatic = src.isStatic, tag = src.tag, hideFlags = src.hideFlags };
+            var go = new GameObject(src.name, false) { layer = src.layer, isStatic = src.isStatic, tag = src.tag };
             go.selfActive = src.selfActive;
             map[src] = go;
             if (src.transform is RectTransform) Transform.ReplaceWithRect(go);

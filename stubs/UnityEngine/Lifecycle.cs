@@ -138,18 +138,6 @@ namespace UnityEngine
             return Invoke(target, m, m != null && m.GetParameters().Length == 1 ? new[] { arg } : null);
         }
 
-        // SendMessage: true if a receiver exists.
-        internal static bool Send(Object target, string name, object arg)
-        {
-            MethodInfo m = Find(target.GetType(), name, arg == null ? -1 : 1);
-            if (m == null) return false;
-            object[] args = null;
-            var ps = m.GetParameters();
-            if (ps.Length == 1) args = new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
-            Invoke(target, m, args);
-            return true;
-        }
-
         internal static object Invoke(Object target, MethodInfo m, object[] args)
         {
             if (m == null) return null;

@@ -10,26 +10,11 @@ namespace UnityEngine
         internal sealed class InvokeTimer { public string method; public float due; public float repeat; }
         internal readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message) => Debug.Log(message);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Messages.Find(GetType(), methodName, value == null ? -1 : 1);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            return Coroutines.Start(this, e, methodName);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.root == routine);
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
-        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
         public void StopAllCoroutines() => Coroutines.StopAll(this);
 
         public void Invoke(string methodName, float time)
@@ -45,8 +30,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking() => invokes.Count > 0;
-        public bool IsInvoking(string methodName) => invokes.Exists(i => i.method == methodName);
 
         // Runs due Invoke timers (called by the frame loop).
         internal void RunInvokes()

@@ -73,10 +73,10 @@ namespace UnityEngine
         public bool isPlaying { get { Advance(); return playing; } }
         public int particleCount { get { Advance(); return particles?.Count ?? 0; } }
 
-        // Playback time since Play (wraps with loop); setting it moves the playback point.
+        // Playback time since Play; setting it moves the playback point.
         public float time
         {
-            get { Advance(); return m_Loop && m_Duration > 0f ? playTime % m_Duration : Mathf.Min(playTime, m_Duration); }
+            get { Advance(); return playTime; }
             set { Advance(); playTime = value; }
         }
 
@@ -93,7 +93,7 @@ namespace UnityEngine
         public void Emit(int count)
         {
             Advance();
-            for (int i = 0; i < count; i++) Spawn();
+            for (int i = 0; i < count; i++) Spawn(0f);
         }
 
         public int GetParticles(Particle[] buffer)
@@ -113,11 +113,13 @@ namespace UnityEngine
                 if (buffer[i].remainingLifetime > 0f) particles.Add(buffer[i]);
         }
 
-        void Spawn()
+        // A particle emitted `age` seconds ago (it may already be dead).
+        void Spawn(float age)
         {
+            if (age >= m_StartLifetime) return;
             if (particles == null) particles = new List<Particle>();
             Vector3 at = m_SimulationSpace == ParticleSystemSimulationSpace.World ? transform.position : Vector3.zero;
-            particles.Add(new Particle { position = at, remainingLifetime = m_StartLifetime, startLifetime = m_StartLifetime });
+            particles.Add(new Particle { position = at, remainingLifetime = m_StartLifetime - age, startLifetime = m_StartLifetime });
         }
 
         // Brings the system up to the current time: particles age and move, emission runs while
@@ -138,10 +140,16 @@ namespace UnityEngine
                 }
             }
             if (!playing) return;
-            float emitting = m_Loop ? dt : Mathf.Max(0f, Mathf.Min(dt, m_Duration - playTime));
+            // Emission at rateOverTime while within the duration (always when looping); each
+            // particle is aged by the time since it was emitted inside this step.
+            float window = m_Loop ? dt : Mathf.Clamp(m_Duration - playTime, 0f, dt);
+            if (m_RateOverTime > 0f)
+            {
+                int k = 1;
+                for (float tk; (tk = (k - toEmit) / m_RateOverTime) <= window; k++) Spawn(dt - tk);
+                toEmit += window * m_RateOverTime - (k - 1);
+            }
             playTime += dt;
-            toEmit += emitting * m_RateOverTime;
-            for (; toEmit >= 1f; toEmit -= 1f) Spawn();
             if (!m_Loop && playTime >= m_Duration && (particles == null || particles.Count == 0)) playing = false;
         }
     }

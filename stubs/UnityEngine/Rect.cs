@@ -16,16 +16,12 @@ namespace UnityEngine
         public float height { get => mh; set => mh = value; }
         public Vector2 position { get => new Vector2(mx, my); set { mx = value.x; my = value.y; } }
         public Vector2 size { get => new Vector2(mw, mh); set { mw = value.x; mh = value.y; } }
-        public Vector2 center => new Vector2(mx + mw / 2f, my + mh / 2f);
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
         public float xMin { get => Math.Min(mx, mx + mw); set { float old = xMax; mx = value; mw = old - mx; } }
         public float yMin { get => Math.Min(my, my + mh); set { float old = yMax; my = value; mh = old - my; } }
         public float xMax { get => Math.Max(mx, mx + mw); set => mw = value - mx; }
         public float yMax { get => Math.Max(my, my + mh); set => mh = value - my; }
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
         public bool Contains(Vector3 p) => Contains((Vector2)p);
-        public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
         public override string ToString() => $"(x:{mx:F2}, y:{my:F2}, width:{mw:F2}, height:{mh:F2})";
     }
 }

@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
 
         public static Shader Find(string name) => new Shader { name = name };
+        internal static void ResetGlobals() => globals.Clear();
         public static void SetGlobalFloat(string name, float value) => globals[name] = value;
         public static void SetGlobalVector(string name, Vector4 value) => globals[name] = value;
     }
@@ -25,6 +26,7 @@ namespace UnityEngine
         // (or on the material it was copied from).
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
+        Material() { }   // for the asset loader
         public Material(Shader shader) { name = shader != null ? shader.name : ""; }
         public Material(Material source)
         {
@@ -99,41 +101,32 @@ namespace UnityEngine
     public class Mesh : Object
     {
         Vector3[] m_Vertices = new Vector3[0];
-        int[] m_Triangles = new int[0];
 
         public Mesh() { }
         internal Mesh(Mesh source)
         {
             name = source.name;
             m_Vertices = (Vector3[])source.m_Vertices.Clone();
-            m_Triangles = (int[])source.m_Triangles.Clone();
         }
 
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set => m_Vertices = (Vector3[])value.Clone(); }
-        public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])value.Clone(); }
         public int vertexCount => m_Vertices.Length;
 
-        // Appends every mesh's vertices (moved by its matrix when useMatrices) and triangles into one submesh.
+        // Appends every mesh's vertices into this one, moved by each matrix when useMatrices.
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
             var verts = new List<Vector3>();
-            var tris = new List<int>();
             foreach (CombineInstance ci in combine)
-            {
-                if (ci.mesh == null) continue;
-                int offset = verts.Count;
-                foreach (Vector3 v in ci.mesh.m_Vertices) verts.Add(useMatrices ? ci.transform.MultiplyPoint3x4(v) : v);
-                foreach (int t in ci.mesh.m_Triangles) tris.Add(t + offset);
-            }
+                if (ci.mesh != null)
+                    foreach (Vector3 v in ci.mesh.m_Vertices) verts.Add(useMatrices ? ci.transform.MultiplyPoint3x4(v) : v);
             m_Vertices = verts.ToArray();
-            m_Triangles = tris.ToArray();
         }
     }
 
     public class MeshFilter : Component
     {
         [SerializeField] Mesh m_Mesh;
-        bool ownsMesh;
+        [System.NonSerialized] bool ownsMesh;
 
         public Mesh sharedMesh { get => m_Mesh; set { m_Mesh = value; ownsMesh = false; } }
 
@@ -153,11 +146,23 @@ namespace UnityEngine
 
     public static class RenderSettings
     {
-        public static Material skybox { get; set; }
+        // A new Unity scene starts with the default skybox material.
+        public static Material skybox { get; set; } = DefaultSkybox();
+        static Material DefaultSkybox() => new Material(Shader.Find("Skybox/Procedural")) { name = "Default-Skybox" };
         public static Color ambientGroundColor { get; set; }
         public static Color ambientEquatorColor { get; set; }
         public static Color ambientSkyColor { get; set; }
         public static Color fogColor { get; set; }
+
+        // Called by EngineLoop.Reset: clears the render settings, the global shader values and the gizmo state.
+        internal static void Reset()
+        {
+            skybox = DefaultSkybox();
+            ambientGroundColor = ambientEquatorColor = ambientSkyColor = fogColor = default;
+            Shader.ResetGlobals();
+            Gizmos.color = Color.white;
+            Gizmos.matrix = Matrix4x4.identity;
+        }
     }
 
     // Editor drawing helpers: they draw nothing.

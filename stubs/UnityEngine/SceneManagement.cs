@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get => activationAllowed; set => activationAllowed = value; }
         public event Action<AsyncOperation> completed;
 
@@ -34,23 +33,8 @@ namespace UnityEngine.SceneManagement
     {
         internal int handle;
         internal string sceneName;
-        internal int index;
 
         public string name => sceneName;
-        public int buildIndex => index;
-        public string path => sceneName == null ? "" : "Assets/Scenes/" + sceneName + ".unity";
-        public bool isLoaded => handle != 0 && (handle == SceneManager.DontDestroyScene.handle || handle == SceneManager.activeHandle);
-        public bool IsValid() => handle != 0;
-        public int rootCount => GetRootGameObjects().Length;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var l = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.LiveGameObjects())
-                if (go.transform.parent == null && go.scene.handle == handle) l.Add(go);
-            return l.ToArray();
-        }
-
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public bool Equals(Scene o) => handle == o.handle;
@@ -62,41 +46,22 @@ namespace UnityEngine.SceneManagement
     {
         const string DefaultScene = "Untitled";
         static int nextHandle = 1;
-        static readonly List<string> buildOrder = new List<string>();
         static Scene active = Make(DefaultScene);
         static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
-        internal static readonly Scene DontDestroyScene = new Scene { handle = -1, sceneName = "DontDestroyOnLoad", index = -1 };
-        internal static int activeHandle => active.handle;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount => 1;
-
-        static Scene Make(string name)
-        {
-            int i = buildOrder.IndexOf(name);
-            if (i < 0) { buildOrder.Add(name); i = buildOrder.Count - 1; }
-            return new Scene { handle = ++nextHandle, sceneName = name, index = i };
-        }
+        static Scene Make(string name) => new Scene { handle = ++nextHandle, sceneName = name };
 
         public static Scene GetActiveScene() => active;
 
         /// <summary>Host/test entry: names the scene the player starts in (no events, no objects destroyed).</summary>
         public static void SetInitialScene(string name) => active = Make(name);
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            // As in Unity the load completes in the next frame.
-            var op = LoadSceneAsync(sceneName, mode);
-            op.progress = 0.9f;
-        }
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex));
+        /// <summary>Loads at once (Unity finishes it at the next frame; only hosts and tests call this, before stepping).</summary>
+        public static void LoadScene(string sceneName) => Activate(sceneName, LoadSceneMode.Single);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
@@ -104,8 +69,6 @@ namespace UnityEngine.SceneManagement
             loads.Add(op);
             return op;
         }
-
-        static string NameOf(int index) => index >= 0 && index < buildOrder.Count ? buildOrder[index] : "Scene" + index;
 
         // Called once a frame: loads advance to 0.9, then activate when allowed (one at a time, in order).
         internal static void Tick()
@@ -131,14 +94,12 @@ namespace UnityEngine.SceneManagement
                 sceneUnloaded?.Invoke(old);
                 activeSceneChanged?.Invoke(old, next);
             }
-            sceneLoaded?.Invoke(next, mode);
         }
 
         internal static void Reset()
         {
             loads.Clear();
             active = Make(DefaultScene);
-            sceneLoaded = null;
             sceneUnloaded = null;
             activeSceneChanged = null;
         }

@@ -15,15 +15,14 @@ namespace UnityEngine
         public static int height { get; set; } = 1920;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
-        internal static void Reset() { width = 1080; height = 1920; sleepTimeout = SleepTimeout.SystemSetting; }
+        internal static void Reset() { width = 1080; height = 1920; sleepTimeout = SleepTimeout.SystemSetting; QualitySettings.level = 1; }
     }
 
     public static class QualitySettings
     {
-        static int level = 1;
-        public static string[] names => new[] { "Low", "High" };
+        internal static int level = 1;
         public static int GetQualityLevel() => level;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => level = Mathf.Clamp(index, 0, names.Length - 1);
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
     }
 
     // The stand-in's layer table: Unity's built-in layers and the project's named layers (its settings file is not shipped).
@@ -39,7 +38,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
         public static int NameToLayer(string layerName) => layerName != null && layers.TryGetValue(layerName, out int l) ? l : -1;
-        public static string LayerToName(int layer) { foreach (var p in layers) if (p.Value == layer) return p.Key; return ""; }
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;

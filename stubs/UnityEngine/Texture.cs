@@ -22,11 +22,9 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
             pixels = new Color32[width * height];
         }
 
-        public TextureFormat format { get; }
 
         // Nothing is drawn, so there is no screen to read: the pixels stay as they are.
         public void ReadPixels(Rect source, int destX, int destY) { }

@@ -12,9 +12,8 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float fixedTime => fixedStepTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        internal static float maximumDeltaTime = 0.3333333f;
         public static int frameCount { get; private set; }
         public static float timeScale
         {
