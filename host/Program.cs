@@ -28,6 +28,7 @@ static class Program
         new GameObject(component[1]).AddComponent(Assembly.Load(component[0]).GetType(component[1], true));
         for (int frame = 0; frame < seconds * 60 && !EngineLoop.QuitRequested; frame++)
             EngineLoop.Step(1f / 60f);
+        EngineLoop.ApplicationQuit();
         return 0;
     }
 }

@@ -206,13 +206,15 @@ public class AdsHandler : MonoBehaviour
         // Skip passes true to its listeners; only completion reports a real reward.
         if (OnRewardedAdSkipped != null)
             OnRewardedAdSkipped(true);
+        if (OnRewardedAdCompleted != null)
+            OnRewardedAdCompleted(false);
 
         RestoreGameAudio();
 
         // Dropping every listener and re-adding the internal one keeps one-shot caller callbacks
         // from firing on later ads.
-        OnRewardedAdSkipped = null;
-        OnRewardedAdSkipped += AdsHandler_onRewardedAdSkipped;
+        OnRewardedAdCompleted = null;
+        OnRewardedAdCompleted += AdsHandler_onRewardedAdCompleted;
     }
 
     private void AdsHandler_onRewardedAdSkipped(bool success)

@@ -35,12 +35,12 @@ public class Tutorial : MonoBehaviour
 	public virtual void TutorialComplete()
 	{
 		PlayerProfileHandler.GetTutorialCompletionProfile().TutorialComplete(tutorialType);
+		PlayerProfileBackend.SavingHandler.LiftSavingRestriction();
 		PlayerProfileHandler.SavePlayerProfile();
 		AnalyticsHandler.Tutorial_Complete(tutorialType.ToString());
 		// TutorialHandler destroys this object, so anything that runs after this line cannot rely
 		// on it still existing.
 		TutorialHandler.DestroyCurrentTutorial();
-		PlayerProfileBackend.SavingHandler.LiftSavingRestriction();
 	}
 
 	/// <summary>

@@ -16,6 +16,7 @@
 //   {"x":..,"y":..,"width":..,"height":..} for Rect; an object of field values for a [Serializable] class or struct;
 //   {"ref": "<Other Asset Name>"} for a reference to another asset of the same bundle (Resources: its path),
 //   {"ref": "<name>", "bundle": "<other bundle file>"} for one in another bundle of the same folder;
+//   {"child": "<name>"} inside a prefab for the object of that name in the same prefab (or its component of the field's type);
 //   an inline <asset> (an object with "type") for an Object-typed field.
 // Fields filled are the ones Unity saves: public or [SerializeField] (base-class private ones too), not [NonSerialized].
 // Assets are built once per bundle (references are shared); ScriptableObjects get Awake/OnEnable after their fields are set.
@@ -263,7 +264,30 @@ namespace UnityEngine
             return m;
         }
 
+        // A prefab's fields are filled once its whole tree exists, so {"child": ..} can name any object in it.
+        GameObject prefabRoot;
         GameObject BuildPrefab(JsonElement e, string name)
+        {
+            var fills = new List<(Component comp, JsonElement fields)>();
+            GameObject go = BuildTree(e, name, fills), outer = prefabRoot;
+            prefabRoot = go;
+            try { foreach (var (comp, fields) in fills) Fill(comp, fields); }
+            finally { prefabRoot = outer; }
+            return go;
+        }
+
+        static GameObject FindInTree(GameObject go, string name)
+        {
+            if (go.name == name) return go;
+            foreach (Transform child in go.transform.children)
+            {
+                GameObject found = FindInTree(child.gameObject, name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        GameObject BuildTree(JsonElement e, string name, List<(Component, JsonElement)> fills)
         {
             var go = new GameObject(e.TryGetProperty("name", out var n) ? n.GetString() : name, true);
             if (e.TryGetProperty("active", out var a)) go.selfActive = a.GetBoolean();
@@ -277,7 +301,7 @@ namespace UnityEngine
                     Component comp = go.AddComponent(ct);
                     if (comp == null) continue;
                     if (comp is Behaviour bh && c.TryGetProperty("enabled", out var en)) bh.enabledValue = en.GetBoolean();
-                    if (c.TryGetProperty("fields", out var f)) Fill(comp, f);
+                    if (c.TryGetProperty("fields", out var f)) fills.Add((comp, f));
                 }
             Transform tr = go.transform;
             if (e.TryGetProperty("localPosition", out var lp)) tr.localPosition = (Vector3)Value(lp, typeof(Vector3), 0);
@@ -286,7 +310,7 @@ namespace UnityEngine
             if (e.TryGetProperty("children", out var kids))
                 foreach (JsonElement k in kids.EnumerateArray())
                 {
-                    GameObject child = BuildPrefab(k, k.TryGetProperty("name", out var kn) ? kn.GetString() : "GameObject");
+                    GameObject child = BuildTree(k, k.TryGetProperty("name", out var kn) ? kn.GetString() : "GameObject", fills);
                     child.transform.parentTransform = tr;
                     tr.children.Add(child.transform);
                 }
@@ -337,6 +361,7 @@ namespace UnityEngine
                 if (v.ValueKind != JsonValueKind.Object) return null;
                 Object o;
                 if (v.TryGetProperty("ref", out var r)) o = Resolve(r.GetString(), v.TryGetProperty("bundle", out var b) ? b.GetString() : null);
+                else if (v.TryGetProperty("child", out var ch)) o = prefabRoot != null ? FindInTree(prefabRoot, ch.GetString()) : null;
                 else if (v.TryGetProperty("type", out _)) o = Build(v, v.TryGetProperty("name", out var n) ? n.GetString() : "", null);
                 else o = null;
                 if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);

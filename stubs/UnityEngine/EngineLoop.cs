@@ -18,7 +18,7 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts during callbacks (logged as Unity does, and kept here for tests).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        /// <summary>Runs one frame: Start, FixedUpdate (per fixed step due), Update, coroutines, Invoke timers, scene loads, LateUpdate, destroys.</summary>
+        /// <summary>Runs one frame: Start, FixedUpdate (per fixed step due), Update, coroutines, Invoke timers, scene loads, LateUpdate, OnPostRender of cameras' scripts, destroys.</summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.BeginFrame(deltaTime);
@@ -46,6 +46,7 @@ namespace UnityEngine
             }
             SceneManagement.SceneManager.Tick();
             CallAll("LateUpdate");
+            Render();
             ProcessDestroys();
         }
 
@@ -74,6 +75,8 @@ namespace UnityEngine
             AssetData.Reset();
             Application.Reset();
             Screen.Reset();
+            Physics.Reset();
+            RenderSettings.Reset();
             QuitRequested = false;
             Exceptions.Clear();
         }
@@ -109,6 +112,17 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Behaviours())
                 if (mb.started && !mb.isDestroyed && mb.enabled && mb.gameObject.activeInHierarchy && Messages.Has(mb, message))
                     Messages.Call(mb, message);
+        }
+
+        // Nothing is drawn; after each enabled camera "renders", the scripts on its object get OnPostRender, as in Unity.
+        static void Render()
+        {
+            foreach (MonoBehaviour mb in Behaviours())
+                if (!mb.isDestroyed && mb.isActiveAndEnabled && Messages.Has(mb, "OnPostRender"))
+                {
+                    Camera camera = mb.GetComponent<Camera>();
+                    if (camera != null && camera.isActiveAndEnabled) Messages.Call(mb, "OnPostRender");
+                }
         }
 
         static List<MonoBehaviour> Behaviours()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics types (engine host, not rebuilt): physics is not simulated; bodies and colliders keep what is set, raycasts hit nothing; tests build Collision/RaycastHit values themselves.
+// Stand-in for Unity's physics types (engine host, not rebuilt): physics is not simulated; bodies and colliders keep what is set, raycasts hit only the spheres of SphereColliders; tests build Collision values themselves.
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
@@ -115,19 +115,33 @@ namespace UnityEngine
         // Called by EngineLoop.Reset.
         internal static void Reset() => gravity = new Vector3(0f, -9.81f, 0f);
 
-        // Nothing is simulated, so a ray never hits anything.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5)
-        {
-            hitInfo = default;
-            return false;
-        }
+            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
 
+        // Only the spheres of active SphereColliders on the mask's layers are hit (the nearest one); a ray that
+        // starts inside a sphere does not hit it, as in Unity.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5)
         {
             hitInfo = default;
-            return false;
+            bool found = false;
+            Vector3 d = direction.normalized;
+            foreach (Object o in EngineLoop.FindObjects(typeof(SphereCollider), false))
+            {
+                var sphere = (SphereCollider)o;
+                if ((layerMask & (1 << sphere.gameObject.layer)) == 0) continue;
+                Vector3 centre = sphere.transform.position, oc = origin - centre;
+                float r = sphere.bounds.extents.x, b = Vector3.Dot(oc, d), c = oc.sqrMagnitude - r * r, disc = b * b - c;
+                if (c <= 0f || disc < 0f) continue;
+                float t = -b - (float)System.Math.Sqrt(disc);
+                if (t < 0f || t > maxDistance) continue;
+                maxDistance = t;
+                found = true;
+                Vector3 point = origin + d * t;
+                hitInfo = new RaycastHit { point = point, normal = (point - centre).normalized, collider = sphere };
+            }
+            return found;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = -5) => false;
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = -5) => Raycast(origin, direction, out _, maxDistance, layerMask);
     }
 }

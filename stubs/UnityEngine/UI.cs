@@ -65,7 +65,7 @@ namespace UnityEngine.UI
     // interactable button invokes onClick.
     public class Button : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public class ButtonClickedEvent : UnityEvent { }
+        [System.Serializable] public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
@@ -81,7 +81,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public class ToggleEvent : UnityEvent<bool> { }
+        [System.Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
@@ -146,7 +146,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
+        [System.Serializable] public class SliderEvent : UnityEvent<float> { }
 
         [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;

@@ -108,9 +108,9 @@ namespace PlayerProfileBackend
 
             if (DateTime.TryParse(baseProfile.GetLastSaveDate(), out baseTime) && DateTime.TryParse(remoteProfile.GetLastSaveDate(), out remoteTime))
             {
-                // Compare > 0 means the base is newer, yet that branch keeps the remote; equal
+                // Compare < 0 means the remote is newer, so that branch keeps the remote; equal
                 // dates keep the base.
-                if (DateTime.Compare(baseTime, remoteTime) > 0)
+                if (DateTime.Compare(baseTime, remoteTime) < 0)
                 {
                     Debug.Log("Save Conflict Resolved using Remote saved at " + remoteProfile.GetLastSaveDate() + " over the base saved at " + baseProfile.GetLastSaveDate());
                     return SavedGameConflictResolutionStrategy.UseRemote;

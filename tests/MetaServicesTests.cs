@@ -1,0 +1,299 @@
+using System;
+using System.Collections.Generic;
+using EasyMobile;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Store, ads, achievements, leaderboards and analytics (J36-J40); the base and builders are in MetaGameTests.cs.
+/// </summary>
+public class MetaServicesTests : MetaTest
+{
+    [Fact]
+    public void J36_PremiumStorePurchases()
+    {
+        new GameObject("IAP").AddComponent<IAPHandler>();
+        PremiumStoreMenu store = Make<PremiumStoreMenu>("Premium Store");
+        MenuStage stage = New<MenuStage>("Store Stage", store);
+        stage.gameObject.SetActive(false);
+        Set(store, "firstStage", stage);
+        GameObject storeRoot = new GameObject("Store"), offline = new GameObject("Offline");
+        Set(store, "storeRoot", storeRoot);
+        Set(store, "cannontConnectRoot", offline);
+        PremiumStoreButton gold = MakeStoreButton(IAPProductTypes.CurrencyTeir2, stage);
+        PremiumStoreButton starter = MakeStoreButton(IAPProductTypes.StarterPack, stage);
+        Set(store, "storeButtons", new[] { gold, starter });
+        store.gameObject.SetActive(true);
+
+        UIHandler.OpenMenu_PremiumStoreMenu();
+        Assert.True(storeRoot.activeSelf && !offline.activeSelf);
+        Assert.Equal("$4.99", ((TextMeshProUGUI)Get(gold, "priceDisplay")).text);
+        Assert.Equal("+ " + StringUtilities.FormatPremiumOutput(160), ((TextMeshProUGUI)Get(gold, "payoutDisplay")).text);
+        Assert.Equal("Store/CurrencyTeir2", ((I2.Loc.Localize)Get(gold, "nameDisplay")).Term);
+        Assert.Equal(1, PlayerPrefs.GetInt("IAPStoreVisits"));
+
+        // The billing stand-in answers unpaid: the failure shows and nothing is granted.
+        string log = Output(() => { gold.GetComponent<Button>().onClick.Invoke(); Steps(2); });
+        Assert.Contains("purchase of Gold Pile failed", log);
+        Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
+
+        // Completed by the test's own call.
+        gold.GetComponent<Button>().onClick.Invoke();
+        InAppPurchasing.CompletePurchaseForTest("Gold Pile");
+        Steps(2);
+        Assert.Equal(210, Saved().GetPremium());
+
+        starter.GetComponent<Button>().onClick.Invoke();
+        InAppPurchasing.CompletePurchaseForTest("Starter Pack");
+        Steps(2);
+        Assert.Equal(370, PlayerProfileHandler.GetPlayerProfile_Premium());
+        Assert.Equal(400, Saved().GetScrap());
+        Assert.True(Saved().GetDogBonusProfile().IsDogBonusActive());
+        Assert.True(PlayerProfileHandler.GetLimitedTimeOfferProfile().OfferClaimed(IAPProductTypes.StarterPack));
+
+        // Restoring finds nothing more to grant.
+        log = Output(() => { Make<RestorePurchasesButton>().RestorePurchases(); Steps(2); });
+        Assert.Contains("nothing to restore", log);
+        Assert.Equal(370, PlayerProfileHandler.GetPlayerProfile_Premium());
+
+        store.CloseMenu();
+        Steps(1);
+        Assert.True(store == null);
+    }
+
+    [Fact]
+    public void PurchaseFailureGrantsNothingAndOfferPaysOnce()
+    {
+        // A purchase completed before the store handler exists waits for it.
+        IAPHandler.ListenForPreInitPurchases();
+        InAppPurchasing.CompletePurchaseForTest("Some Chunks");
+        Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
+        new GameObject("IAP").AddComponent<IAPHandler>();
+        Assert.Equal(75, PlayerProfileHandler.GetPlayerProfile_Premium());
+
+        List<bool> results = new List<bool>();
+        IAPHandler.PurchaseProduct(IAPProductTypes.CurrencyTeir6, (success, product) => results.Add(success));
+        Steps(2);
+        Assert.Equal(new[] { false }, results);
+        Assert.Equal(75, PlayerProfileHandler.GetPlayerProfile_Premium());
+
+        // The starter pack is a limited-time offer: once claimed, a second one grants nothing.
+        InAppPurchasing.CompletePurchaseForTest("Starter Pack");
+        InAppPurchasing.CompletePurchaseForTest("Starter Pack");
+        Assert.Equal(235, PlayerProfileHandler.GetPlayerProfile_Premium());
+        Assert.Equal(400, PlayerProfileHandler.GetPlayerProfile_Scrap());
+    }
+
+    [Fact]
+    public void J37_RewardedAds()
+    {
+        AudioManager.InstanceCheck();
+        GameSettings.SetMusicStatus(true);
+        GameSettings.SetSFXStatus(true);
+        new GameObject("Ads").AddComponent<AdsHandler>();
+        Assert.True(AdsHandler.CanShowRewardedAd());
+
+        // The idle earnings doubled: audio is off while the ad shows, the callback pays and audio returns.
+        Set(PlayerProfileHandler.GetPlayerProfile(), "m_DateTimeOfAppLeave", DateTime.UtcNow.AddSeconds(-10060).ToString());
+        OutOfGameRewarder idle = MakeOutOfGameRewarder();
+        Steps(30);
+        Assert.True(((Button)Get(idle, "adBoostButton")).interactable);
+        idle.AdBoostPressed();
+        Assert.Equal(0f, Volume("vca:/Music"));
+        Assert.Equal(0f, Volume("vca:/Sound Effects"));
+        Assert.False(AdsHandler.CanShowRewardedAd());
+        Steps(3);
+        Assert.Equal(1f, Volume("vca:/Music"));
+        Assert.Equal(1f, Volume("vca:/Sound Effects"));
+        Assert.InRange(Saved().GetMoney(), 249.9, 250.1);
+        Assert.False(((RectTransform)Get(idle, "uiRoot")).gameObject.activeSelf);
+
+        // The dog-house reward (scrap) doubled.
+        MakeMainMenu();
+        MenuStageDogHouseReward dogHouse = MakeDogHouse();
+        MakeInGameRewarder(610);
+        UnityEngine.Random.InitState(1);
+        Steps(1);
+        UIHandler.OpenMenu_DogHouseMenu();
+        Steps(1);
+        Assert.Equal(InGameRewarder.RewardType.Scrap, InGameRewarder.GetRewardType());
+        Assert.True(((Button)Get(dogHouse, "doubleButton")).interactable);
+        dogHouse.DoublePressed();
+        Assert.False(((Button)Get(dogHouse, "doubleButton")).interactable);
+        Steps(3);
+        Assert.Equal(100, Saved().GetScrap());
+        Assert.False(dogHouse.IsOpen());
+        Assert.Equal(1f, Volume("vca:/Music"));
+    }
+
+    [Fact]
+    public void SkippedAdPaysNothingAndAudioFollowsSettings()
+    {
+        AudioManager.InstanceCheck();
+        GameSettings.SetMusicStatus(true);
+        GameSettings.SetSFXStatus(false);
+        new GameObject("Ads").AddComponent<AdsHandler>();
+        List<bool> results = new List<bool>();
+
+        Advertising.SkipNextRewardedAdForTest = true;
+        AdsHandler.ShowRewardedAd(results.Add);
+        Steps(3);
+        Assert.Equal(new List<bool> { false }, results);
+        Assert.True(AdsHandler.CanShowRewardedAd());
+
+        // The skipped ad's caller is not paid by the next ad.
+        List<bool> next = new List<bool>();
+        AdsHandler.ShowRewardedAd(next.Add);
+        Steps(3);
+        Assert.Equal(new List<bool> { false }, results);
+        Assert.Equal(new List<bool> { true }, next);
+        Assert.Equal(1f, Volume("vca:/Music"));
+        Assert.Equal(0f, Volume("vca:/Sound Effects"));
+
+        // No connection: no ad is offered.
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Assert.False(AdsHandler.CanShowRewardedAd());
+    }
+
+    private static float Volume(string vca)
+    {
+        FMODUnity.RuntimeManager.GetVCA(vca).getVolume(out float volume);
+        return volume;
+    }
+
+    [Fact]
+    public void J38_Achievements()
+    {
+        new GameObject("Achievements").AddComponent<AchievementHandler>();
+        Steps(1);
+        AchievementProfile achievements = PlayerProfileHandler.GetAchievementProfile();
+
+        // Signed out: nothing is recorded.
+        AchievementHandler.UnlockAchievement(AchievementTypes.BuildTractor);
+        Assert.False(achievements.CheckAchievementStatus(AchievementTypes.BuildTractor));
+
+        SignIn();
+        AchievementHandler.UnlockAchievement(AchievementTypes.BuildTractor);
+        Assert.True(achievements.CheckAchievementStatus(AchievementTypes.BuildTractor));
+        Assert.Equal(100.0, GameServices.GetAchievementProgressForTest("BuildTractor"));
+        AchievementHandler.UpdateAchievementProgress(AchievementTypes.FiftyFruit, 40f);
+        Assert.Equal(40.0, GameServices.GetAchievementProgressForTest("FiftyFruit"));
+
+        // A delayed unlock is marked in the profile after its real-time wait; a repeat request is dropped.
+        AchievementHandler.DelayAchievementUnlock(AchievementTypes.RollCow, 2f);
+        AchievementHandler.DelayAchievementUnlock(AchievementTypes.RollCow, 0f);
+        Steps(60);
+        Assert.False(achievements.CheckAchievementStatus(AchievementTypes.RollCow));
+        Steps(70);
+        Assert.True(achievements.CheckAchievementStatus(AchievementTypes.RollCow));
+        Assert.False(achievements.CheckAchievementStatus(AchievementTypes.FiftyFruit));
+
+        // The bits go with the profile's next save.
+        PlayerProfileHandler.ChangePlayerProfile_Money(1);
+        AchievementProfile saved = Saved().GetAchievementProfile();
+        Assert.True(saved.CheckAchievementStatus(AchievementTypes.BuildTractor | AchievementTypes.RollCow));
+        Assert.False(saved.CheckAchievementStatus(AchievementTypes.UpgradeCannon));
+    }
+
+    [Fact]
+    public void J39_Leaderboards()
+    {
+        ClearStatics(typeof(LeaderboardHandler), "playerScore", "rivalScores", "top20Scores", "previousPlayerScore",
+            "debug_PlayerScore", "debug_PreviousPlayerScore", "debug_LeaderboardEntries", "newHighScore", "haveOldLeaderboardData");
+        LeaderboardHandler handler = new GameObject("Leaderboards").AddComponent<LeaderboardHandler>();
+        Steps(1);
+        SignIn();
+
+        handler.ReportScore(1234, "Distance");
+        Assert.True(LeaderboardHandler.CheckIfScoreWasUpdated());
+        Assert.False(LeaderboardHandler.CheckIfScoreWasUpdated());
+        handler.LoadPlayerScore("Distance");
+        handler.LoadRivalsLeaderboard("Distance", 20, TimeScope.AllTime, UserScope.Global);
+        handler.LoadTop20Loeaderboard("Distance", 1, 20, TimeScope.AllTime, UserScope.Global);
+        Assert.False(LeaderboardHandler.HasAllLeaderboardData());
+        Steps(2);
+        Assert.True(LeaderboardHandler.HasAllLeaderboardData());
+        Assert.Equal(1234f, LeaderboardHandler.GetPlayerLeaderboardEntry().value);
+        LeaderboardEntryData rival = Assert.Single(LeaderboardHandler.GetRivalLeaderboardEntries());
+        Assert.Equal((1, GameServices.LocalUserId, 1234f), (rival.rank, rival.userID, rival.value));
+        Assert.Single(LeaderboardHandler.GetTop20LeaderboardEntries());
+
+        LeaderboardEntry entry = New<LeaderboardEntry>();
+        entry.playerNameTextMesh = New<TextMeshProUGUI>("Name", entry);
+        entry.playerRankTextMesh = New<TextMeshProUGUI>("Rank", entry);
+        entry.distanceTextMesh = New<TextMeshProUGUI>("Distance", entry);
+        entry.SetLeaderboardData(4, rival.userID, rival.value);
+        Assert.Equal("5. " + GameServices.LocalUserId, entry.playerNameTextMesh.text);
+        Assert.Equal(StringUtilities.FormatDistanceOutput(1234f), entry.distanceTextMesh.text);
+        entry.SetLeaderboardData(0, rival.userID, rival.value);
+        Assert.Equal(GameServices.LocalUserId, entry.playerNameTextMesh.text);
+        Assert.Equal(StringUtilities.FormatRankIconOutput(0), entry.playerRankTextMesh.text);
+
+        // The rank-up counts to the (generated) rank, then hides.
+        LeaderboardRankUp rankUp = Make<LeaderboardRankUp>();
+        GameObject root = New<Animator>("Root", rankUp).gameObject;
+        TextMeshProUGUI rankText = New<TextMeshProUGUI>("Rank", rankUp);
+        Set(rankUp, "root", root);
+        Set(rankUp, "rankText", rankText);
+        Set(rankUp, "rankMessageText", New<TextMeshProUGUI>("Message", rankUp));
+        Set(rankUp, "rankBG_Image", New<Image>("Background", rankUp));
+        rankUp.gameObject.SetActive(true);
+        Steps(1);
+        UnityEngine.Random.InitState(5);
+        LeaderboardHandler.Debug_GetLeaderboards();
+        int rank = LeaderboardHandler.Debug_GetPlayerLeaderboardEntry().rank;
+        Assert.Equal(20, LeaderboardHandler.Debug_GetRangeOfLeaderboardEntries(rank, 20).Length);
+        rankUp.Show();
+        Steps(1);
+        Assert.True(root.activeSelf);
+        Steps(150);
+        Assert.True(rankUp.HasLoopedToRank());
+        Assert.Equal(StringUtilities.FormatRankOutput(rank + 1), rankText.text);
+        rankUp.Hide();
+        Steps(240);
+        Assert.False(root.activeSelf);
+
+        // The leaderboard stage sends the player back to the main menu scene.
+        SceneManager.SetInitialScene("Leaderboard");
+        New<MenuStageLeaderboard>().OpenMenuStage();
+        Steps(90);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void J40_AnalyticsAndSessions()
+    {
+        AppSessionHandler session = null;
+        string log = Output(() => { session = new GameObject("Session").AddComponent<AppSessionHandler>(); Steps(1); });
+        Assert.Contains("Analytics event: app_sessionOpen_localTime dayOfWeek=" + DateTime.Now.DayOfWeek, log);
+
+        // A short trip away keeps the session.
+        log = Output(() => { EngineLoop.ApplicationFocus(false); EngineLoop.ApplicationFocus(true); });
+        Assert.DoesNotContain("app_session", log);
+
+        // Over a minute away closes it (with its compost count) and opens a new one.
+        AppSessionHandler.IncreaseCompostCount();
+        AppSessionHandler.IncreaseCompostCount();
+        EngineLoop.ApplicationPause(true);
+        Set(session, "timeOnLossOfFocusOrPause", (DateTime?)DateTime.UtcNow.AddMinutes(-2));
+        log = Output(() => EngineLoop.ApplicationPause(false));
+        Assert.Contains("Analytics event: app_sessionClose length=<1 minute compostCount=2", log);
+        Assert.Contains("app_sessionOpen_localTime", log);
+        log = Output(EngineLoop.ApplicationQuit);
+        Assert.Contains("app_sessionClose length=<1 minute compostCount=0", log);
+
+        // Values go out in buckets; the distance leaves out the cannon's start (100 at level 2).
+        PlayerProfileHandler.GetPersistantDistanceProfile().LevelUpCannon();
+        log = Output(() =>
+        {
+            AnalyticsHandler.GameOver(25f, 4f, 3800f, 2, 25);
+            AnalyticsHandler.GameOver(41f, 20f, 3500f, 2, 4);
+        });
+        Assert.Contains("gp_gameOver airTimeInSeconds=20-40s wallRideDistance=<5m distanceTravelled=4000 cannonLevel=2 scrapCollected=20", log);
+        Assert.Contains("gp_gameOver airTimeInSeconds=>40s wallRideDistance=10-20m distanceTravelled=3500 cannonLevel=2 scrapCollected=10", log);
+    }
+}

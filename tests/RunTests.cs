@@ -1,0 +1,562 @@
+using PlayerProfileBackend;
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using TMPro;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Base of the run tests (J19-J24): a fresh profile; the ball prefab, player start and level geometry built as the
+/// run scene holds them. Physics is not simulated: a test moves the ball and calls the trigger/collision messages.
+/// </summary>
+public abstract class RunTest : EngineTest
+{
+    protected RunTest()
+    {
+        SavingHandler.LiftSavingRestriction();
+        PlayerProfileHandler.DeletePlayerProfile();
+        typeof(LoadingScreen).GetField("loadingScreenShowing", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        PlayerCharacter.EquipNewFruit(null);
+    }
+
+    // A fruit of the shipped data, in the player's stash; its character spawns the ball prefab built here.
+    protected static Fruit OwnedFruit(string name = "Red Apple")
+    {
+        FruitDefinition definition = AssetLoader.GetFruitDefinition(name);
+        Set(definition.GetCharacterDefinition(), "rollingCharacterPrefab", BallPrefab());
+        Fruit fruit = new Fruit(definition, DateTime.Now.ToString());
+        fruit.SetValue(50);
+        PlayerProfileHandler.GivePlayerProfile_Fruit(fruit);
+        return fruit;
+    }
+
+    protected static RollingMovement BallPrefab()
+    {
+        RollingMovement ball = Prefab<RollingMovement>("Fruit Ball");
+        ball.gameObject.layer = LayerMask.NameToLayer("Player");
+        ball.gameObject.AddComponent<Rigidbody>();
+        ball.gameObject.AddComponent<SphereCollider>();
+        ball.gameObject.AddComponent<CharacterHealth>();
+        return ball;
+    }
+
+    // The run scene's player start at the origin; its Start spawns the equipped fruit's character.
+    protected static PlayerCharacter StartPlayer(Vector3 startingForce = default)
+    {
+        PlayerCharacter player = Make<PlayerCharacter>();
+        Set(player, "startingForce", startingForce);
+        Set(player, "fallbackFruitDefinition", AssetLoader.GetFruitDefinition("Red Apple"));
+        player.gameObject.SetActive(true);
+        Steps(1);
+        return player;
+    }
+
+    protected static RollingMovement Ball() => Object.FindObjectOfType<RollingMovement>();
+
+    // Level geometry on a layer; the stand-in raycasts spheres only, so a huge sphere stands for flat ground or a wall.
+    protected static SphereCollider Solid(string layer, Vector3 centre, float radius)
+    {
+        GameObject solid = new GameObject(layer);
+        solid.layer = LayerMask.NameToLayer(layer);
+        solid.transform.position = centre;
+        SphereCollider collider = solid.AddComponent<SphereCollider>();
+        collider.radius = radius;
+        return collider;
+    }
+
+    protected static SphereCollider Ground() => Solid("Ground", new Vector3(0f, -10000.5f, 0f), 10000f);
+
+    // One finger on the screen from the next frame on.
+    protected static void Touch(TouchPhase phase, float deltaX = 0f) =>
+        Input.SetTouches(new Touch { fingerId = 1, phase = phase, position = new Vector2(500f, 500f), deltaPosition = new Vector2(deltaX, 0f) });
+
+    protected static void Release() => Input.SetTouches();
+
+    protected static T New<T>(string name = null, Component parent = null) where T : Component
+    {
+        GameObject gameObject = new GameObject(name ?? typeof(T).Name);
+        if (parent != null)
+            gameObject.transform.SetParent(parent.transform);
+        return gameObject.AddComponent<T>();
+    }
+
+    // A prefab template: under an inactive holder, so only its copies wake.
+    protected static T Prefab<T>(string name) where T : Component
+    {
+        GameObject holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        return New<T>(name, holder.transform);
+    }
+
+    protected static float Health() => PlayerCharacter.GetCharacterHealthInfo().currentHealth;
+
+    // What the physics engine would send: a message to the scripts of one object.
+    protected static void Message(Component target, string message, object argument) =>
+        target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, new[] { argument });
+
+    protected static void Trigger(Component target, Component other) => Message(target, "OnTriggerEnter", other.GetComponent<Collider>());
+}
+
+public class RunTests : RunTest
+{
+    [Fact]
+    public void J19_LaunchARun()
+    {
+        SceneManager.SetInitialScene("MainMenu");
+        Fruit fruit = OwnedFruit();
+
+        GameObject cannonArt = new GameObject("Launch Effects");
+        cannonArt.SetActive(false);
+        RollStarter starter = Make<RollStarter>();
+        Set(starter, "objectsToActivate", new[] { cannonArt });
+        starter.gameObject.SetActive(true);
+
+        CannonVisuals cannon = Make<CannonVisuals>();
+        New<Animator>("Menu Animator", cannon);
+        Set(cannon, "cannonSpawnLocation", New<Transform>("Spawn", cannon));
+        Set(cannon, "cannonLevelPrefabs", new[] { Prefab<Animator>("Cannon Level 1").gameObject });
+        cannon.gameObject.SetActive(true);
+        Canvas menuCanvas = New<Canvas>("Menu Canvas");
+        OrchardMenu orchard = Make<OrchardMenu>();
+        New<CanvasScaler>("Scaler", orchard);
+        orchard.gameObject.SetActive(true);
+
+        FruitLayoutItem item = Make<FruitLayoutItem>();
+        Set(item, "fruitName", New<TextMeshProUGUI>("Name", item));
+        Set(item, "fruitImage", New<Image>("Image", item));
+        item.gameObject.SetActive(true);
+        item.SetFruit(fruit);
+        Steps(1);
+
+        item.RollButton();
+        Assert.Same(fruit, PlayerCharacter.GetEquippedFruit());
+        Assert.True(cannonArt.activeSelf);
+        Steps(2);
+        Assert.False(menuCanvas.gameObject.activeSelf);
+        Assert.True(cannon.GetComponentInChildren<Animator>().GetBool("Shoot"));
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+
+        EngineLoop.RunFor(5f);
+        Assert.Equal("Endless_Test_Level", SceneManager.GetActiveScene().name);
+        Assert.Same(fruit, PlayerCharacter.GetEquippedFruit());
+    }
+
+    [Fact]
+    public void J21_RollTheFruitFromInput()
+    {
+        PlayerCharacter.EquipNewFruit(OwnedFruit());
+        Ground();
+        float jumped = -1f;
+        PlayerCharacter.PlayerJumpAction onJump = p => jumped = p;
+        PlayerCharacter.OnPlayerJump += onJump;
+        try
+        {
+            StartPlayer(new Vector3(0f, 0f, 10f));
+            RollingMovement ball = Ball();
+            Assert.Equal(10f, ball.GetVelocity().z, 3);
+            Steps(1);
+            Assert.True(PlayerCharacter.GetPlayerGroundStatus().grounded);
+
+            // A swipe to the right rolls and pushes the ball right.
+            Touch(TouchPhase.Began);
+            Steps(1);
+            Assert.True(PlayerCharacter.HasPlayerGivenInputOnCurrentCharacter());
+            Touch(TouchPhase.Moved, 60f);
+            Steps(2);
+            Assert.True(ball.GetVelocity().x > 0f);
+            Assert.True(ball.GetComponent<Rigidbody>().angularVelocity.z < 0f);
+            Release();
+            Steps(1);
+
+            // Hold still to charge, release to jump: about half a charge after 0.6 s.
+            Touch(TouchPhase.Began);
+            Steps(1);
+            Touch(TouchPhase.Stationary);
+            Steps(36);
+            Assert.True(ball.IsCharging());
+            float before = ball.GetVelocity().y;
+            Touch(TouchPhase.Ended);
+            Steps(1);
+            Assert.InRange(jumped, 0.35f, 0.65f);
+            Assert.False(ball.IsCharging());
+            Assert.True(ball.GetVelocity().y > before + 5f);
+            Release();
+            Steps(1);
+
+            // In the air beside a wall, a held charge rides the wall; letting go pushes off it.
+            ball.transform.position = new Vector3(0f, 5f, 0f);
+            Solid("Wall", new Vector3(10000.6f, 5f, 0f), 10000f);
+            Touch(TouchPhase.Began);
+            Steps(1);
+            Touch(TouchPhase.Stationary);
+            Steps(12);
+            Assert.True(PlayerCharacter.GetPlayerWallStickStatus().isWallRiding);
+            Assert.Equal(-1f, PlayerCharacter.GetPlayerWallStickStatus().wallNormal.x, 3);
+            float sideways = ball.GetVelocity().x;
+            Touch(TouchPhase.Ended);
+            Steps(2);
+            Assert.False(PlayerCharacter.GetPlayerWallStickStatus().isWallRiding);
+            Assert.True(ball.GetVelocity().x < sideways - 4f);
+        }
+        finally { PlayerCharacter.OnPlayerJump -= onJump; }
+    }
+
+    [Fact]
+    public void J22_TakeDamageAndDie()
+    {
+        Fruit fruit = OwnedFruit();
+        PlayerCharacter.EquipNewFruit(fruit);
+        // Level 3 of the fruit type: +10% health and decay time (10 health over 30 s in the data).
+        PlayerProfileHandler.GetChallengeProfile().GetProgress(FruitTypes.Apple).SetCurrentLevel(3, false);
+        Ground();
+        HealthDisplay display = Make<HealthDisplay>();
+        Set(display, "fillImage", New<Image>("Fill", display));
+        Set(display, "trailingFillImage", New<Image>("Trail", display));
+        Set(display, "healthBarIcons", new GameObject[0]);
+        display.gameObject.SetActive(true);
+        HurtEffectsPlayer hurtEffects = Make<HurtEffectsPlayer>();
+        ParticleSystem burst = New<ParticleSystem>("Burst", hurtEffects);
+        Set(hurtEffects, "particlesToPlay", new[] { burst });
+        hurtEffects.gameObject.SetActive(true);
+        int gameOvers = 0;
+        GameOverTracker.GameOverAction onGameOver = () => gameOvers++;
+        GameOverTracker.OnGameOver += onGameOver;
+        try
+        {
+            StartPlayer();
+            Assert.Equal(11f, PlayerCharacter.GetCharacterHealthInfo().maxHealth, 3);
+            Steps(30);
+            Assert.Equal(11f, Health(), 3);
+
+            // After the first touch, health drains while grounded: 11 over 33 s.
+            Touch(TouchPhase.Began);
+            Steps(1);
+            Release();
+            Steps(60);
+            Assert.InRange(Health(), 11f - 0.35f, 11f - 0.3f);
+            Assert.Equal(Mathf.Pow(Health() / 11f, 1.25f), ((Image)Get(display, "fillImage")).fillAmount, 2);
+
+            // An obstacle breaks, hurts by its damage and flashes the screen.
+            RollingMovement ball = Ball();
+            Obstacle obstacle = New<Obstacle>("Tree");
+            obstacle.gameObject.layer = LayerMask.NameToLayer("Obstacle");
+            obstacle.gameObject.AddComponent<SphereCollider>();
+            float before = Health();
+            Trigger(ball.GetComponent<CharacterCollisionHandler>(), obstacle);
+            Assert.False(obstacle.gameObject.activeSelf);
+            Assert.Equal(before - 3f, Health(), 3);
+            Assert.True(burst.isPlaying);
+            Image flash = Object.FindObjectOfType<ScreenEffector>().hitFlash;
+            Assert.True(flash.color.a > 0.5f);
+            Steps(5);
+            Assert.Equal(0f, flash.color.a);
+
+            // A kill net ends the run: the fruit leaves the stash, game over starts.
+            KillCollider net = New<KillCollider>("Net");
+            Trigger(net, ball);
+            Assert.True(PlayerCharacter.IsPlayerDead());
+            Assert.Equal(1, gameOvers);
+            Assert.DoesNotContain(fruit, PlayerProfileHandler.GetPlayerProfile_Fruit());
+            Steps(1);
+            Assert.False(PlayerCharacter.IsThereAPlayer());
+        }
+        finally { GameOverTracker.OnGameOver -= onGameOver; }
+    }
+
+    [Fact]
+    public void J23_ScoreTheRun()
+    {
+        PlayerCharacter.EquipNewFruit(OwnedFruit());
+        UI_PlayerTricksDisplay tricks = Make<UI_PlayerTricksDisplay>();
+        GameObject trickRoot = new GameObject("Root");
+        trickRoot.transform.SetParent(tricks.transform);
+        TextMeshProUGUI title = New<TextMeshProUGUI>("Title", tricks);
+        title.fontSharedMaterial = new Material((Shader)null);
+        TextMeshProUGUI points = New<TextMeshProUGUI>("Points", tricks);
+        Set(tricks, "displayRoot", trickRoot);
+        Set(tricks, "titleText", title.gameObject.AddComponent<I2.Loc.Localize>());
+        Set(tricks, "titleTextDisplay", title);
+        Set(tricks, "pointsGainedText", points);
+        Set(tricks, "fadeOutCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+        tricks.gameObject.SetActive(true);
+        UI_ScrapDisplay scrap = Make<UI_ScrapDisplay>("Scrap", New<Canvas>("HUD").transform);
+        GameObject scrapRoot = new GameObject("Scrap Root");
+        Set(scrap, "displayRoot", scrapRoot);
+        Set(scrap, "scrapDisplay", New<TextMeshProUGUI>("Scrap Text", scrap));
+        scrap.gameObject.SetActive(true);
+        DistanceTravelledDisplay distance = Make<DistanceTravelledDisplay>();
+        TextMeshProUGUI distanceText = New<TextMeshProUGUI>("Distance", distance);
+        Set(distance, "displayText", distanceText);
+        distance.gameObject.SetActive(true);
+
+        StartPlayer();
+        RollingMovement ball = Ball();
+        float start = PlayerScoreTracker.GetDistanceTravelled();
+        // Rolling forward 0.2 m a frame for 2 s in the air: distance, and air time after 1.5 s.
+        for (int i = 0; i < 120; i++)
+        {
+            ball.transform.position += Vector3.forward * 0.2f;
+            Steps(1);
+        }
+        Assert.Equal(start + 23.8f, PlayerScoreTracker.GetDistanceTravelled(), 1);
+        Assert.InRange(PlayerScoreTracker.GetTotalAirTime(), 0.45f, 0.55f);
+        float airPoints = PlayerScoreTracker.GetTrickPoints();
+        Assert.InRange(airPoints, 10f, 14f);
+        Assert.True(trickRoot.activeSelf);
+        Assert.Equal("TrickTitles/AirTime", ((I2.Loc.Localize)Get(tricks, "titleText")).Term);
+        Assert.Equal("+" + StringUtilities.FormatTrickPointsOutput(airPoints), points.text);
+        Assert.Equal(StringUtilities.FormatDistanceOutput((int)PlayerScoreTracker.GetDistanceTravelled()), distanceText.text);
+
+        // Riding a wall with a held charge: wall-ride tricks continue the combo.
+        var last = (PlayerTrickTypes.AirTime, 0f, 0);
+        PlayerScoreTracker.TrickAction onTrick = (type, value, combo) => last = (type, value, combo);
+        PlayerScoreTracker.OnPlayerPerformedTrick += onTrick;
+        Solid("Wall", ball.transform.position + new Vector3(10000.6f, 0f, 0f), 10000f);
+        Touch(TouchPhase.Began);
+        Steps(1);
+        Touch(TouchPhase.Stationary);
+        for (int i = 0; i < 30; i++)
+        {
+            ball.transform.position += Vector3.forward * 0.2f;
+            Steps(1);
+        }
+        Assert.True(PlayerScoreTracker.GetDistanceWallRidden() > 1f);
+        PlayerScoreTracker.OnPlayerPerformedTrick -= onTrick;
+        Assert.Equal("TrickTitles/WallRide", ((I2.Loc.Localize)Get(tricks, "titleText")).Term);
+        // The last trick event: 0.2 m of wall ride at 10 points a metre, combo 2.
+        Assert.Equal((PlayerTrickTypes.WallRide, 4f, 2), (last.Item1, (float)Math.Round(last.Item2, 3), last.Item3));
+
+        // Scrap counts one per pickup; the HUD counter shows.
+        PlayerScoreTracker.AddCoinValue(5);
+        Assert.Equal(1, PlayerScoreTracker.GetScrapCollected());
+        Assert.True(scrapRoot.activeSelf);
+
+        // Finishing the roll adds the run to the lifetime stats.
+        float run = PlayerScoreTracker.GetDistanceTravelled();
+        PlayerCharacter.SellAndCollectCurrentFruit();
+        Assert.Equal(run, PlayerProfileHandler.GetPlayerProfile_FruitStats().GetTotalDistanceTraveled(), 3);
+        Assert.Equal(1, PlayerProfileHandler.GetPlayerProfile_FruitStats().GetStats(FruitTypes.Apple).scrapCollected);
+    }
+
+    [Fact]
+    public void J24_CollectPickups()
+    {
+        PlayerCharacter.EquipNewFruit(OwnedFruit());
+        // A coin line 10 m long at half a coin per metre.
+        Coin coinPrefab = Prefab<Coin>("Scrap Coin");
+        coinPrefab.gameObject.AddComponent<SphereCollider>();
+        Set(coinPrefab, "collectEffectPrefab", Prefab<ParticleSystem>("Sparkle"));
+        CoinSpawnConfig coinConfig = ScriptableObject.CreateInstance<CoinSpawnConfig>();
+        coinConfig.coinPrefab = coinPrefab.gameObject;
+        coinConfig.spawnDensity = 0.5f;
+        coinConfig.poolSize = 8;
+        CoinSpawner coins = Make<CoinSpawner>();
+        coins.transform.position = new Vector3(0f, 1f, 50f);
+        Set(coins, "spawnConfig", coinConfig);
+        Set(coins, "waypoints", new System.Collections.Generic.List<Waypoint> {
+            new Waypoint(new Vector3(0f, 1f, 50f), coins.transform), new Waypoint(new Vector3(0f, 1f, 60f), coins.transform) });
+        coins.gameObject.SetActive(true);
+        // A super coin placed by a pick-up spawner.
+        SuperCoin superPrefab = Prefab<SuperCoin>("Super Coin");
+        superPrefab.gameObject.AddComponent<SphereCollider>();
+        Set(superPrefab, "bigCoinVisualObject", New<Transform>("Big Coin", superPrefab).gameObject);
+        Set(superPrefab, "smallCoinPrefab", Prefab<Transform>("Small Coin").gameObject);
+        Set(superPrefab, "coinsToSpawn", 4);
+        PickUpSpawnConfig pickUpConfig = ScriptableObject.CreateInstance<PickUpSpawnConfig>();
+        Set(pickUpConfig, "pickUpPrefab", superPrefab.gameObject);
+        PickUpSpawner spawner = Make<PickUpSpawner>();
+        spawner.transform.position = new Vector3(0f, 1f, 80f);
+        Set(spawner, "pickUpConfig", pickUpConfig);
+        spawner.gameObject.SetActive(true);
+
+        StartPlayer();
+        RollingMovement ball = Ball();
+        Steps(2);
+        Coin[] spawned = Object.FindObjectsOfType<Coin>();
+        Assert.Equal(5, spawned.Length);
+        Assert.Contains(spawned, c => c.transform.position == new Vector3(0f, 1f, 58f));
+        Trigger(spawned[0], ball);
+        Assert.Equal(1, PlayerScoreTracker.GetScrapCollected());
+        Assert.False(spawned[0].gameObject.activeSelf);
+
+        SuperCoin superCoin = Object.FindObjectOfType<SuperCoin>();
+        Assert.Equal(new Vector3(0f, 1f, 80f), superCoin.transform.position);
+        Trigger(superCoin, ball);
+        EngineLoop.RunFor(2f);
+        Assert.Equal(5, PlayerScoreTracker.GetScrapCollected());
+        Assert.False(superCoin.gameObject.activeSelf);
+
+        // Pads and wind push the ball.
+        ball.HardSetVelocity(Vector3.zero);
+        Trigger(New<SpeedBoost>("Boost Pad"), ball);
+        Assert.Equal(new Vector3(0f, 0f, 20f), ball.GetVelocity());
+        ball.HardSetVelocity(new Vector3(0f, -4f, 0f));
+        Steps(10);
+        ball.HardSetVelocity(new Vector3(0f, -4f, 0f));
+        Trigger(New<LaunchPad>("Launch Pad"), ball);
+        Assert.Equal(new Vector3(0f, 20f, 5f), ball.GetVelocity());
+        WindTrigger wind = New<WindTrigger>("Wind");
+        wind.transform.position = ball.transform.position + Vector3.left;
+        Trigger(wind, ball);
+        Steps(40);
+        Assert.Equal(30f, ball.GetVelocity().x, 1);
+    }
+
+    [Fact]
+    public void J20_GenerateTheEndlessTrack()
+    {
+        PlayerCharacter.EquipNewFruit(OwnedFruit());
+        LevelGenerator generator = Make<LevelGenerator>();
+        Set(generator, "activePathLength", 5);
+        generator.gameObject.SetActive(true);
+        StartPlayer();
+        Assert.False(LevelGenerator.IsLevelLoaded());
+        Assert.True(TimescaleManager.IsPaused());
+        Steps(14);
+        Assert.True(LevelGenerator.IsLevelLoaded());
+        Assert.False(TimescaleManager.IsPaused());
+        Assert.Equal("Meadow", LevelGenerator.GetCurrentBiome().name);
+        // Start, three basic chunks, and the 4th piece is a market (the biome's market frequency), joined end to start.
+        LevelChunkBase[] track = Track(generator);
+        Assert.Equal(new[] { "Start", "Basic", "Basic", "Basic", "Market" }, Array.ConvertAll(track, c => c.name.Split(' ')[0]));
+        Assert.Equal(new[] { 0f, 20f, 60f, 100f, 140f }, Array.ConvertAll(track, c => c.GetStartPosition().z));
+
+        // Rolling on: pieces behind are dropped, and past 500 m an ending chunk closes the meadow and ice follows.
+        RollingMovement ball = Ball();
+        bool ending = false;
+        for (int i = 0; i < 70; i++)
+        {
+            ball.transform.position += Vector3.forward * 10f;
+            Steps(1);
+            Assert.Equal(5, Track(generator).Length);
+            ending |= Array.Exists(Track(generator), c => c.name.StartsWith("Ending"));
+        }
+        Assert.True(ending);
+        Assert.True(Track(generator)[0].GetStartPosition().z > 500f);
+        Assert.Equal("Ice", LevelGenerator.GetCurrentBiome().name);
+        Steps(70);
+        Assert.Equal(new Color(0.9f, 0.95f, 1f), RenderSettings.fogColor);
+
+        // Death reports the chunk the fruit died on.
+        string log = Output(() => PlayerCharacter.KillCharacter());
+        Assert.Contains("gp_onDeath chunkConfiguration=", log);
+        Assert.Contains(Array.Find(Track(generator), c => c.GetStartPosition().z <= ball.transform.position.z && c.GetEndPosition().z > ball.transform.position.z).name, log);
+    }
+
+    // The chunks of the generator's path pieces, nearest first (new ones stay hidden until populated).
+    static LevelChunkBase[] Track(LevelGenerator generator)
+    {
+        var chunks = new System.Collections.Generic.List<LevelChunkBase>();
+        foreach (PathPiece piece in (System.Collections.Generic.List<PathPiece>)Get(generator, "activePathPieces"))
+            chunks.AddRange((LevelChunkBase[])Get(piece, "chunks"));
+        return chunks.ToArray();
+    }
+
+    [Fact]
+    public void TwoInOneFruit_NextRollerTakesOverUntilTheLast()
+    {
+        FruitDefinition definition = AssetLoader.GetFruitDefinition("Banana");
+        MovementConfig movement = ((StandardRollingCharacterDefinition)definition.GetCharacterDefinition()).GetMovementConfig();
+        TwoInOneRollingCharacterDefinition twoInOne = ScriptableObject.CreateInstance<TwoInOneRollingCharacterDefinition>();
+        RollingMovement outer = BallPrefab(), inner = BallPrefab();
+        Set(twoInOne, "characters", new[] {
+            new TwoInOneRollingCharacterDefinition.CharacterSpawn { characterPrefab = outer, movementConfig = movement },
+            new TwoInOneRollingCharacterDefinition.CharacterSpawn { characterPrefab = inner, movementConfig = movement } });
+        Set(definition, "characterDefinition", twoInOne);
+        Fruit fruit = new Fruit(definition, "");
+        PlayerProfileHandler.GivePlayerProfile_Fruit(fruit);
+        PlayerCharacter.EquipNewFruit(fruit);
+        StartPlayer();
+
+        // The outer roller dies on its own: the inner one rolls on from where it was, and the run goes on.
+        RollingMovement first = Ball();
+        first.transform.position = new Vector3(1f, 2f, 30f);
+        first.GetComponent<CharacterHealth>().Kill();
+        Steps(1);
+        RollingMovement second = Ball();
+        Assert.NotSame(first, second);
+        Assert.Equal(new Vector3(1f, 2f, 30f), second.transform.position);
+        Assert.False(PlayerCharacter.IsPlayerDead());
+        Assert.Contains(fruit, PlayerProfileHandler.GetPlayerProfile_Fruit());
+
+        // The last one's death is the player's.
+        second.GetComponent<CharacterHealth>().Kill();
+        Assert.True(PlayerCharacter.IsPlayerDead());
+        Assert.DoesNotContain(fruit, PlayerProfileHandler.GetPlayerProfile_Fruit());
+
+        Steps(1);
+
+        // After a revive, a forced kill (a kill net) ends the whole chain at once.
+        PlayerCharacter.SpawnCharacterAtPosition(Vector3.zero);
+        Steps(1);
+        Assert.False(PlayerCharacter.IsPlayerDead());
+        PlayerCharacter.KillCharacter();
+        Assert.True(PlayerCharacter.IsPlayerDead());
+        Steps(1);
+        Assert.Null(Ball());
+    }
+
+    [Fact]
+    public void WallHits_HurtOnlyHeadOnAndAreCapped()
+    {
+        Fruit fruit = OwnedFruit();
+        // The ball's look: an outlined model and the effects its definition names.
+        RollingMovement prefab = (RollingMovement)Get(fruit.GetDefinition().GetCharacterDefinition(), "rollingCharacterPrefab");
+        CharacterVisuals visuals = prefab.gameObject.AddComponent<CharacterVisuals>();
+        Material outline = new Material((Shader)null);
+        outline.SetColor("_OutlineColor", Color.black);
+        outline.SetFloat("_OutlineWidth", 1f);
+        MeshRenderer model = New<MeshRenderer>("Model", prefab);
+        model.sharedMaterials = new[] { outline };
+        Set(visuals, "visualObject", model.gameObject);
+        CharacterEffectsDefinition effects = ScriptableObject.CreateInstance<CharacterEffectsDefinition>();
+        ParticleSystem effect = Prefab<ParticleSystem>("Effect");
+        foreach (string field in new[] { "trailEffectPrefab", "jumpEffectPrefab", "jumpEffectSmallPrefab", "chargeParticlesPrefab", "playerSpeedTrailPrefab", "playerImpactEffect", "playerGreatJumpEffect", "deathEffect" })
+            Set(effects, field, effect);
+        effects.playerSwipeEffect = New<ParticleSystem>("Swipe", Prefab<Transform>("Swipe Root")).transform.parent.gameObject;
+        Set(fruit.GetDefinition().GetCharacterDefinition(), "effectsDefinition", effects);
+        PlayerCharacter.EquipNewFruit(fruit);
+        StartPlayer();
+        Steps(1);
+        CharacterCollisionHandler ball = Ball().GetComponent<CharacterCollisionHandler>();
+        Collider wall = Solid("Wall", new Vector3(0f, 0f, 10f), 1f);
+        Collider ground = Solid("Ground", new Vector3(0f, -10f, 0f), 1f);
+
+        // Head-on into a wall at 12 m/s: 12 x 0.25 = 3 damage.
+        Message(ball, "OnCollisionEnter", Hit(wall, Vector3.back, 12f));
+        Assert.Equal(7f, Health(), 3);
+        // A glancing wall contact and a ground hit do nothing.
+        Message(ball, "OnCollisionEnter", Hit(wall, new Vector3(-1f, 0f, -0.5f), 40f));
+        Message(ball, "OnCollisionEnter", Hit(ground, Vector3.back, 40f));
+        Assert.Equal(7f, Health(), 3);
+        // A hard head-on hit is capped at 5.
+        Message(ball, "OnCollisionEnter", Hit(wall, Vector3.back, 40f));
+        Assert.Equal(2f, Health(), 3);
+    }
+
+    static Collision Hit(Collider other, Vector3 normal, float speed) => new Collision
+    {
+        collider = other,
+        contacts = new[] { new ContactPoint { normal = normal } },
+        relativeVelocity = Vector3.forward * speed,
+    };
+
+    [Fact]
+    public void RunStart_WithoutItsSceneObjects_IsRefused()
+    {
+        // No roll starter in the scene: nothing is equipped and no scene load begins.
+        Fruit fruit = OwnedFruit();
+        string log = Output(() => RollStarter.RollFruit(fruit));
+        Assert.Contains("No Roll Starter set up in this scene!", log);
+        Assert.Null(PlayerCharacter.GetEquippedFruit());
+        // Chunks asked for before their biome has loaded: an error and no chunk.
+        BiomeDefinition meadow = AssetLoader.LoadBiome("Meadow");
+        LevelChunk chunk = null;
+        log = Output(() => chunk = LevelChunkSpawner.GetBasicChunk(meadow));
+        Assert.Null(chunk);
+        Assert.Contains("Meadow not loaded", log);
+    }
+}

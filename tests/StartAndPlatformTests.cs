@@ -1,0 +1,747 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using EasyMobile;
+using I2.Loc;
+using OddUI;
+using PlayerProfileBackend;
+using SavingBackend;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// J01-J10: start, consent, sign-in, the profile's load/save/delete, settings, scene loads, menus and prompts.
+/// </summary>
+public class StartAndPlatformTests : EngineTest
+{
+    static string CloudFile => Path.Combine(GameServices.SavedGames.FolderPath, "Farm_Punks_Save.bin");
+
+    public StartAndPlatformTests()
+    {
+        ResetGameStatics();
+    }
+
+    // The game's static handlers outlive a scene, as in Unity; each test starts them as a new run would.
+    static void ResetGameStatics()
+    {
+        RuntimeManager.ResetForTest();
+        Static(typeof(PlayerProfileHandler), "isInitilized", false);
+        Static(typeof(PlayerProfileHandler), "initStarted", false);
+        Static(typeof(PlayerProfileHandler), "playerProfile", null);
+        foreach (string flag in new[] { "savingRestricted", "isCloudSaving", "isSaveBeingWrittenToDisk", "isSaveQueued", "cloudSavesCorrupted" })
+            Static(typeof(SavingHandler), flag, false);
+        Static(typeof(SavingHandler), "lastLoadedProfile", null);
+        Static(typeof(SavingHandler), "loadCallback", null);
+        Static(typeof(GameSettings), "swipeSensativity", GameSettings.SwipeSensativity.Medium);
+        Static(typeof(GameSettings), "musicOn", true);
+        Static(typeof(GameSettings), "sfxOn", true);
+        Static(typeof(GameSettings), "vibrateOn", true);
+        Static(typeof(GameSettings), "batterySaverOn", false);
+        Static(typeof(ConsentDialogueHandler), "regionChecked", false);
+        Static(typeof(ConsentDialogueHandler), "completedCallback", null);
+        Static(typeof(SceneHandler), "beginningSceneLoad", null);
+        Static(typeof(SceneHandler), "completedSceneLoad", null);
+        Static(typeof(AndroidBackButtonHandler), "OnPressed", null);
+        Static(typeof(UIHandler), "openMenus", new Stack<Menu>());
+        Static(typeof(GameInitializer), "sceneToLoad", string.Empty);
+        PlayerCharacter.EquipNewFruit(null);
+    }
+
+    static void Static(Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
+    }
+
+    // Steps 0.1 s frames until the condition holds (at most 20 s).
+    static void StepUntil(Func<bool> condition)
+    {
+        for (int i = 0; i < 200 && !condition(); i++)
+            EngineLoop.Step(0.1f);
+        Assert.True(condition());
+    }
+
+    static void SignIn()
+    {
+        ServicesSignInHandler.SignIn();
+        StepUntil(ServicesSignInHandler.IsSignedIn);
+    }
+
+    static PlayerProfile LoadProfile()
+    {
+        PlayerProfileHandler.InitializePlayerProfile();
+        StepUntil(PlayerProfileHandler.IsInitialized);
+        return PlayerProfileHandler.GetPlayerProfile();
+    }
+
+    // A save as SavingHandler writes it, with the save date given.
+    static SaveChunk Save(PlayerProfile profile, DateTime saved, string version = SavingHandler.SAVESYSTEM_VERSIONNUMBER)
+    {
+        SaveChunk chunk = profile.GetSavableChunk();
+        chunk.UpdateData("lastSaveDate", saved.ToString());
+        chunk.UpdateData("saveVersion", version);
+        return chunk;
+    }
+
+    static PlayerProfile ProfileWith(double money, int scrap = 0)
+    {
+        PlayerProfile profile = new PlayerProfile();
+        profile.ChangeMoney(money - profile.GetMoney());
+        profile.ChangeScrap(scrap);
+        return profile;
+    }
+
+    static void WriteCloud(SaveChunk chunk)
+    {
+        Directory.CreateDirectory(GameServices.SavedGames.FolderPath);
+        File.WriteAllBytes(CloudFile, FileHandler.GetBytesFromSaveChunk(chunk));
+    }
+
+    static PlayerProfile ReadBack(SaveChunk chunk)
+    {
+        PlayerProfile profile = new PlayerProfile();
+        Assert.True(profile.LoadFromChunk(chunk));
+        return profile;
+    }
+
+    // The scene's TwoStepSystemHandler; its prompt prefab (canvas, description, confirm button with icon, title and
+    // cost) is kept under an inactive holder, as a prefab stays out of the scene.
+    static TwoStepSystemHandler TwoStepHandler()
+    {
+        Transform holder = new GameObject("Prefabs").transform;
+        holder.gameObject.SetActive(false);
+        GameObject prompt = new GameObject("Two Step Prompt", typeof(Canvas));
+        prompt.transform.SetParent(holder);
+        TwoStepSystem system = prompt.AddComponent<TwoStepSystem>();
+        GameObject description = Child("Description", prompt.transform, typeof(TextMeshProUGUI), typeof(Localize), typeof(LocalizationParamsManager));
+        GameObject button = Child("Confirm Button", prompt.transform, typeof(Button));
+        Set(system, "description", description.GetComponent<Localize>());
+        Set(system, "descriptionParams", description.GetComponent<LocalizationParamsManager>());
+        Set(system, "confirmIcon", Child("Icon", button.transform, typeof(RectTransform)).GetComponent<RectTransform>());
+        Set(system, "confirmTitle", Child("Title", button.transform, typeof(TextMeshProUGUI), typeof(Localize)).GetComponent<Localize>());
+        Set(system, "confirmCostText", Child("Cost", button.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
+
+        TwoStepSystemHandler handler = Make<TwoStepSystemHandler>();
+        Set(handler, "twoStepPrefab", system);
+        handler.gameObject.SetActive(true);
+        return handler;
+    }
+
+    static GameObject Child(string name, Transform parent, params Type[] components)
+    {
+        GameObject child = new GameObject(name, components);
+        child.transform.SetParent(parent);
+        return child;
+    }
+
+    static GameObject UnderCanvas(string name, params Type[] components)
+    {
+        return Child(name, new GameObject("Canvas", typeof(Canvas)).transform, components);
+    }
+
+    static TwoStepSystem OpenPrompt()
+    {
+        return Array.Find(UnityEngine.Object.FindObjectsOfType<TwoStepSystem>(), p => p.gameObject.activeInHierarchy);
+    }
+
+    static float Volume(string vca)
+    {
+        FMODUnity.RuntimeManager.GetVCA(vca).getVolume(out float volume);
+        return volume;
+    }
+
+    // ---------------------------------------------------------------- J01
+
+    [Fact]
+    public void J01_StartTheGame()
+    {
+        // An earlier run left a save with music off; the scene spawns a persistent managers prefab.
+        GameSettings.SetMusicStatus(false);
+        FileHandler.SaveChunkToFile(Save(ProfileWith(950), DateTime.UtcNow));
+        GameSettings.SetMusicStatus(true);
+        string bundle = Path.Combine(dataPath, "start_objects");
+        File.WriteAllText(bundle, "{\"assets\":{\"Managers\":{\"type\":\"GameObject\",\"components\":[{\"type\":\"DontDestroyOnLoad\"},{\"type\":\"UIHandler\"}]}}}");
+        GameObject[] objectsToSpawn = { AssetBundle.LoadFromFile(bundle).LoadAsset<GameObject>("Managers") };
+        SceneManager.SetInitialScene(SceneHandler.Scenes.INITIALIZATION);
+        FMODUnity.RuntimeManager.GetVCA("vca:/Music").setVolume(1f);
+
+        // Behind the piracy check, GameInitializer's Start and its callbacks call these in this order.
+        bool signedIn = false;
+        TimescaleManager.Pause();
+        ConsentDialogueHandler.ShowStartUpDialogueIfNotSet(() =>
+        {
+            TimescaleManager.UnPause();
+            RuntimeManager.Init();
+            AnalyticsHandler.InitUAAnalytics();
+            ServicesSignInHandler.SignIn(() => signedIn = true);
+        });
+        StepUntil(() => signedIn);
+        Steps(5, 0.1f); // the init routine's first half second
+        PlayerProfileHandler.InitializePlayerProfile();
+        StepUntil(PlayerProfileHandler.IsInitialized);
+        GameSettings.ApplyAllSettings();
+        foreach (GameObject prefab in objectsToSpawn)
+            UnityEngine.Object.Instantiate(prefab);
+        SceneHandler.LoadScene(SceneHandler.Scenes.MAINMENU);
+        StepUntil(() => SceneManager.GetActiveScene().name == SceneHandler.Scenes.MAINMENU);
+
+        Assert.True(ServicesSignInHandler.IsSignedIn());
+        Assert.Equal(950, PlayerProfileHandler.GetPlayerProfile_Money());
+        Assert.False(GameSettings.GetMusicStatus());
+        Assert.Equal(0f, Volume("vca:/Music"));
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIHandler>());
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void PiracyCheckStopsTheStart()
+    {
+        GameInitializer initializer = new GameObject("Initializer").AddComponent<GameInitializer>();
+        Steps(3);
+
+        Assert.Equal("CRITICAL ERROR", NativeUI.CurrentAlert.Title);
+        Assert.True(initializer == null);
+        Assert.True(TimescaleManager.IsPaused());
+        Assert.Equal(0f, Time.timeScale);
+        // Start never ran: no consent check, no sign-in, no profile.
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ConsentDialogueHandler>());
+        Assert.False(ServicesSignInHandler.IsTryingToSignIn());
+        Assert.False(PlayerProfileHandler.IsInitialized());
+
+        NativeUI.CurrentAlert.PressButton(0);
+        Assert.True(EngineLoop.QuitRequested);
+    }
+
+    // ---------------------------------------------------------------- J02
+
+    [Fact]
+    public void J02_AskForAdsConsent()
+    {
+        Privacy.RegionStatusForTest = EEARegionStatus.InEEA;
+        int calls = 0;
+        ConsentDialogueHandler.ShowStartUpDialogueIfNotSet(() => calls++);
+        Steps(2);
+        Assert.NotNull(ConsentDialog.Current);
+        Assert.Equal(0, calls);
+
+        ConsentDialog.Current.PressButton("ACCEPT_BUTTON");
+        Steps(40, 0.1f); // past the region check's time-out
+
+        Assert.Equal(1, calls);
+        Assert.Equal(ConsentStatus.Granted, Advertising.DataPrivacyConsent);
+        Assert.Equal(1, PlayerPrefs.GetInt("ConsentSet"));
+        // A later start finds consent set: no dialog, the callback runs at once.
+        ConsentDialogueHandler.ShowStartUpDialogueIfNotSet(() => calls++);
+        Assert.Equal(2, calls);
+        Assert.Null(ConsentDialog.Current);
+    }
+
+    [Fact]
+    public void ConsentOutsideTheEeaAndFromThePrivacyButtons()
+    {
+        // Outside the EEA: no dialog, callback once, nothing stored; the privacy button removes itself.
+        int calls = 0;
+        ConsentDialogueHandler.ShowStartUpDialogueIfNotSet(() => calls++);
+        Steps(40, 0.1f);
+        GameObject privacyButton = new GameObject("Privacy Button", typeof(UI_PrivacyButtonHandler));
+        Steps(3);
+        Assert.Equal(1, calls);
+        Assert.Null(ConsentDialog.Current);
+        Assert.False(ConsentDialogueHandler.HasSetConsent());
+        Assert.True(privacyButton == null);
+
+        // In the EEA the button shows; the settings' privacy dialog opens the policy, comes back, and accepting
+        // tells the player with an alert.
+        Privacy.RegionStatusForTest = EEARegionStatus.InEEA;
+        privacyButton = new GameObject("Privacy Button", typeof(UI_PrivacyButtonHandler));
+        Steps(3);
+        Assert.True(privacyButton.activeSelf);
+        ConsentDialogueHandler.ShowManualConsentPopUp();
+        string log = Output(() => ConsentDialog.Current.PressButton("PRIVACY_BUTTON"));
+        Assert.Contains("Application.OpenURL", log);
+        Steps(10, 0.1f);
+        ConsentDialog.Current.PressButton("ACCEPT_BUTTON");
+        Assert.True(ConsentDialogueHandler.HasSetConsent());
+        Assert.Equal("Verifications/ConsentChangeTitle", NativeUI.CurrentAlert.Title);
+        Assert.Equal(1, calls);
+    }
+
+    // ---------------------------------------------------------------- J03
+
+    [Fact]
+    public void J03_SignInAndOutOfGameServices()
+    {
+        TwoStepHandler();
+        GameObject buttons = UnderCanvas("Sign In And Out");
+        buttons.SetActive(false);
+        UI_SignInAndOutButtons signInAndOut = buttons.AddComponent<UI_SignInAndOutButtons>();
+        Button signInButton = new GameObject("Sign In", typeof(Button)).GetComponent<Button>();
+        Button signOutButton = new GameObject("Sign Out", typeof(Button)).GetComponent<Button>();
+        Set(signInAndOut, "SignInButton", signInButton);
+        Set(signInAndOut, "SignOutButton", signOutButton);
+        buttons.SetActive(true);
+        Button achievements = new GameObject("Achievements", typeof(Button), typeof(UI_AchievementButton)).GetComponent<Button>();
+        Steps(1);
+        Assert.True(signInButton.gameObject.activeSelf);
+        Assert.False(signOutButton.gameObject.activeSelf);
+        Assert.False(achievements.interactable);
+
+        signInAndOut.SignIn();
+        Steps(3);
+        Assert.True(ServicesSignInHandler.IsSignedIn());
+        Assert.True(signOutButton.gameObject.activeSelf);
+        Assert.False(signInButton.gameObject.activeSelf);
+        Assert.True(achievements.interactable);
+
+        // Signing out asks first; only the confirmation signs out.
+        signInAndOut.SignOut();
+        Steps(1);
+        Assert.True(ServicesSignInHandler.IsSignedIn());
+        OpenPrompt().ConfirmButtonPressed();
+        Steps(2);
+        Assert.False(ServicesSignInHandler.IsSignedIn());
+        Assert.Equal("Verifications/SignOutNotification", NativeUI.LastToast);
+        Assert.True(ServicesSignInHandler.HasFailedSignInBefore());
+        Assert.True(signInButton.gameObject.activeSelf);
+        Assert.False(achievements.interactable);
+    }
+
+    [Fact]
+    public void SignInFailureAndTimeOutCallBackOnce()
+    {
+        // A failed sign-in calls back once and is remembered; a second request while one is pending does nothing.
+        int calls = 0;
+        GameServices.SignInAvailableForTest = false;
+        ServicesSignInHandler.SignIn(() => calls++);
+        ServicesSignInHandler.SignIn(() => calls += 100);
+        Steps(200, 0.1f);
+        Assert.Equal(1, calls);
+        Assert.True(ServicesSignInHandler.HasFailedSignInBefore());
+
+        // A new try clears the mark; when the services never answer, the time-out calls back once, marking nothing.
+        ServicesSignInHandler.SignIn(() => calls++);
+        Assert.False(ServicesSignInHandler.HasFailedSignInBefore());
+        RuntimeManager.ResetForTest();
+        Steps(140, 0.1f);
+        Assert.Equal(1, calls);
+        Assert.True(ServicesSignInHandler.IsTryingToSignIn());
+        Steps(20, 0.1f);
+        Assert.Equal(2, calls);
+        Assert.False(ServicesSignInHandler.IsTryingToSignIn());
+        Assert.False(ServicesSignInHandler.HasFailedSignInBefore());
+    }
+
+    // ---------------------------------------------------------------- J04
+
+    [Fact]
+    public void J04_LoadThePlayerProfile()
+    {
+        // The local file from this device, and a newer copy in the cloud from another one.
+        FileHandler.SaveChunkToFile(Save(ProfileWith(150), DateTime.UtcNow.AddHours(-1)));
+        WriteCloud(Save(ProfileWith(300, 77), DateTime.UtcNow));
+        SignIn();
+
+        PlayerProfile profile = LoadProfile();
+
+        Assert.Equal(300, profile.GetMoney());
+        Assert.Equal(77, profile.GetScrap());
+        Assert.Same(profile, PlayerProfileHandler.GetPlayerProfile());
+    }
+
+    [Fact]
+    public void OlderCloudCopyDoesNotReplaceTheLocalProfile()
+    {
+        FileHandler.SaveChunkToFile(Save(ProfileWith(150), DateTime.UtcNow));
+        WriteCloud(Save(ProfileWith(300), DateTime.UtcNow.AddHours(-1)));
+        SignIn();
+
+        Assert.Equal(150, LoadProfile().GetMoney());
+    }
+
+    [Fact]
+    public void CorruptOrWrongVersionSaveGivesAFreshProfile()
+    {
+        byte[] wrongVersion = FileHandler.GetBytesFromSaveChunk(Save(ProfileWith(900), DateTime.UtcNow, "00004"));
+        foreach (byte[] save in new[] { new byte[] { 1, 2, 3, 4 }, wrongVersion })
+        {
+            ResetGameStatics();
+            File.WriteAllBytes(FileHandler.GetGameSaveFilePath(), save);
+            SignIn();
+            WriteCloud(new SaveChunk());
+
+            PlayerProfile profile = LoadProfile();
+
+            Assert.Equal(50, profile.GetMoney());
+            Assert.Empty(profile.GetTreeSlots());
+        }
+    }
+
+    [Fact]
+    public void SavedGameConflictKeepsTheNewerCopy()
+    {
+        // The cloud holds two copies of the save: the resolver keeps the newer one.
+        SignIn();
+        WriteCloud(Save(ProfileWith(111), DateTime.UtcNow.AddHours(-2)));
+        GameServices.SavedGames.PlaceConflict("Farm_Punks_Save", FileHandler.GetBytesFromSaveChunk(Save(ProfileWith(222), DateTime.UtcNow)));
+        Assert.Equal(222, LoadProfile().GetMoney());
+
+        // A copy that does not parse always loses.
+        ResetGameStatics();
+        SignIn();
+        GameServices.SavedGames.PlaceConflict("Farm_Punks_Save", new byte[] { 9, 9 });
+        Assert.Equal(222, LoadProfile().GetMoney());
+    }
+
+    // ---------------------------------------------------------------- J05
+
+    static void Saves(Action change)
+    {
+        File.Delete(FileHandler.GetGameSaveFilePath());
+        change();
+        Assert.True(File.Exists(FileHandler.GetGameSaveFilePath()));
+    }
+
+    [Fact]
+    public void J05_SaveThePlayerProfileAfterEachChange()
+    {
+        SignIn();
+        LoadProfile();
+        FruitDefinition golden = AssetLoader.GetFruitDefinition("Golden Apple");
+        Fruit fruit = new Fruit(golden, DateTimeUtilities.GetDateTime());
+        fruit.SetValue(37);
+
+        Saves(() => PlayerProfileHandler.GivePlayerProfile_TreeSlot());
+        Saves(() => PlayerProfileHandler.GivePlayerProfile_TreeAtSlot(FruitTree.CreateInstance(AssetLoader.GetTreeDefinition("Basic Apple Tree"), DateTimeUtilities.GetDateTime()), 0));
+        Saves(() => PlayerProfileHandler.GivePlayerProfile_Fruit(fruit));
+        PlayerProfileHandler.GetPlayerProfile_FruitStats().UpdateFruitDiscovery(golden);
+        PlayerProfileHandler.GetDogBonusProfile().ActivateDogBonus();
+        Saves(() => PlayerProfileHandler.ChangePlayerProfile_Money(100));
+        Saves(() => PlayerProfileHandler.ChangePlayerProfile_Scrap(12));
+        Saves(() => PlayerProfileHandler.ChangePlayerProfile_Premium(5));
+        Saves(() => PlayerProfileHandler.SetPlayerProfile_InGameRewardClaimed(true));
+        Steps(10);
+
+        // The local file and the cloud copy each give back every value.
+        foreach (SaveChunk saved in new[] { FileHandler.LoadChunkFromFile(), FileHandler.GetChunkFromBytes(File.ReadAllBytes(CloudFile)) })
+        {
+            PlayerProfile profile = ReadBack(saved);
+            Assert.Equal(150, profile.GetMoney());
+            Assert.Equal(12, profile.GetScrap());
+            Assert.Equal(55, profile.GetPremium());
+            Assert.True(profile.GetInGameRewardClaimed());
+            Assert.Equal("Basic Apple Tree", Assert.Single(profile.GetTreeSlots()).GetDefinition().name);
+            Fruit loaded = Assert.Single(profile.GetFruitList());
+            Assert.Same(golden, loaded.GetDefinition());
+            Assert.Equal(37, loaded.GetValue());
+            Assert.True(profile.GetFruitStats().HasDiscoveredFruit(FruitTypes.Apple, "Golden Apple"));
+            Assert.True(profile.GetDogBonusProfile().IsDogBonusActive());
+        }
+    }
+
+    [Fact]
+    public void NoWritesWhileRestrictedAndOneQueuedCloudRepeat()
+    {
+        SignIn();
+        LoadProfile();
+        SavingHandler.RestrictSaving();
+        PlayerProfileHandler.ChangePlayerProfile_Money(5);
+        Steps(3);
+        Assert.False(File.Exists(FileHandler.GetGameSaveFilePath()));
+        Assert.False(File.Exists(CloudFile) && new FileInfo(CloudFile).Length > 0);
+        SavingHandler.LiftSavingRestriction();
+
+        // Changes made while the cloud write is under way collapse into one more write.
+        string log = Output(() =>
+        {
+            PlayerProfileHandler.ChangePlayerProfile_Money(1);
+            Steps(1);
+            PlayerProfileHandler.ChangePlayerProfile_Money(1);
+            PlayerProfileHandler.ChangePlayerProfile_Money(1);
+            Steps(10);
+        });
+
+        Assert.Equal(2, log.Split("saved game Farm_Punks_Save written").Length - 1);
+        Assert.Equal(58, ReadBack(FileHandler.GetChunkFromBytes(File.ReadAllBytes(CloudFile))).GetMoney());
+        Assert.Equal(58, ReadBack(FileHandler.LoadChunkFromFile()).GetMoney());
+    }
+
+    // ---------------------------------------------------------------- J06
+
+    [Fact]
+    public void J06_DeleteTheSave()
+    {
+        TwoStepHandler();
+        SignIn();
+        LoadProfile();
+        PlayerProfileHandler.ChangePlayerProfile_Money(500);
+        Steps(5);
+        Assert.True(File.Exists(CloudFile));
+        DeveloperMenu developerMenu = UnderCanvas("Developer Menu", typeof(DeveloperMenu)).GetComponent<DeveloperMenu>();
+
+        developerMenu.DeletePlayerProfile();
+        Assert.True(File.Exists(FileHandler.GetGameSaveFilePath()));
+        OpenPrompt().ConfirmButtonPressed();
+        Steps(5);
+
+        Assert.False(File.Exists(FileHandler.GetGameSaveFilePath()));
+        Assert.False(File.Exists(CloudFile));
+        Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Money());
+        Assert.Null(OpenPrompt());
+    }
+
+    // ---------------------------------------------------------------- J07
+
+    [Fact]
+    public void J07_ChangeAndKeepSettings()
+    {
+        SceneManager.SetInitialScene(SceneHandler.Scenes.MAINMENU);
+        LoadProfile();
+        AudioManager.InstanceCheck();
+        MenuStageSettings stage = Make<MenuStageSettings>();
+        OddToggleGroup swipe = Make<OddToggleGroup>();
+        Toggle[] swipeToggles = { new GameObject().AddComponent<Toggle>(), new GameObject().AddComponent<Toggle>(), new GameObject().AddComponent<Toggle>() };
+        Set(swipe, "toggles", swipeToggles);
+        swipe.OnSelectedIndexChanged = new ToggleGroupEvent();
+        swipe.gameObject.SetActive(true);
+        Toggle music = new GameObject().AddComponent<Toggle>(), sfx = new GameObject().AddComponent<Toggle>();
+        Toggle vibrate = new GameObject().AddComponent<Toggle>(), batterySaver = new GameObject().AddComponent<Toggle>();
+        GameObject menuOnly = new GameObject("Main Menu Only"), gameplayOnly = new GameObject("Gameplay Only");
+        Set(stage, "swipeSensitivityGroup", swipe);
+        Set(stage, "musicToggle", music);
+        Set(stage, "sfxToggle", sfx);
+        Set(stage, "vibrateToggle", vibrate);
+        Set(stage, "batterySaverToggle", batterySaver);
+        Set(stage, "mainMenuOnly", new[] { menuOnly });
+        Set(stage, "gameplaySceneOnly", new[] { gameplayOnly });
+        stage.gameObject.SetActive(true);
+        stage.CloseMenuStage();
+
+        stage.OpenMenuStage();
+        Assert.True(music.isOn && sfx.isOn && vibrate.isOn && !batterySaver.isOn);
+        Assert.Equal(1, swipe.GetActiveToggleIndex());
+        Assert.True(menuOnly.activeSelf && !gameplayOnly.activeSelf);
+
+        Saves(() => music.isOn = false);
+        Saves(() => vibrate.isOn = false);
+        Saves(() => batterySaver.isOn = true);
+        Saves(() => swipeToggles[2].isOn = true);
+        Assert.Equal(0f, Volume("vca:/Music"));
+        Assert.Equal(0, QualitySettings.GetQualityLevel());
+
+        // A new run reads them back from the save and applies them.
+        ResetGameStatics();
+        QualitySettings.SetQualityLevel(1, false);
+        FMODUnity.RuntimeManager.GetVCA("vca:/Music").setVolume(1f);
+        LoadProfile();
+        GameSettings.ApplyAllSettings();
+        Assert.Equal(GameSettings.SwipeSensativity.High, GameSettings.GetSwipeSensativityLevel());
+        Assert.Equal(3f, GameSettings.GetSwipeSensativityMultiplier());
+        Assert.False(GameSettings.GetMusicStatus());
+        Assert.True(GameSettings.GetSFXStatus());
+        Assert.False(GameSettings.GetVibrateStatus());
+        Assert.True(GameSettings.GetBatterySaverStatus());
+        Assert.Equal(0f, Volume("vca:/Music"));
+        Assert.Equal(1f, Volume("vca:/Sound Effects"));
+        Assert.Equal(0, QualitySettings.GetQualityLevel());
+    }
+
+    // ---------------------------------------------------------------- J08
+
+    [Fact]
+    public void J08_LoadASceneWithTheLoadingScreen()
+    {
+        LoadProfile();
+        LoadingScreen screen = Make<LoadingScreen>("Loading Screen");
+        screen.gameObject.AddComponent<DontDestroyOnLoad>();
+        GameObject root = Child("Root", screen.transform, typeof(Animator));
+        root.SetActive(false);
+        LoadingScreenFruitIconSetter iconSetter = Child("Icon", root.transform).AddComponent<LoadingScreenFruitIconSetter>();
+        Image icon = Child("Image", iconSetter.transform, typeof(Image)).GetComponent<Image>();
+        GameObject fallback = Child("Fallback", iconSetter.transform);
+        Set(iconSetter, "targetImage", icon);
+        Set(iconSetter, "fallBackImage", fallback);
+        Set(screen, "root", root);
+        screen.gameObject.SetActive(true);
+        PlayerCharacter.EquipNewFruit(new Fruit(AssetLoader.GetFruitDefinition("Red Apple"), string.Empty));
+        int completed = 0;
+        SceneHandler.completedSceneLoad += () => completed++;
+
+        SceneHandler.LoadScene(SceneHandler.Scenes.GAME);
+        Assert.True(root.activeSelf);
+        Assert.True(LoadingScreen.IsLoadingScreenShowing());
+        Assert.True(icon.enabled);
+        Assert.False(fallback.activeSelf);
+
+        // The scene becomes active, but the screen stays until the level has been generated.
+        StepUntil(() => SceneManager.GetActiveScene().name == SceneHandler.Scenes.GAME);
+        Steps(20, 0.1f);
+        Assert.Equal(0, completed);
+        Assert.True(LoadingScreen.IsLoadingScreenShowing());
+
+        new GameObject("Level Generator").AddComponent<LevelGenerator>();
+        StepUntil(() => completed == 1);
+        Assert.False(LoadingScreen.IsLoadingScreenShowing());
+        Assert.True(screen.GetComponentInChildren<Animator>(true).GetBool("Loaded"));
+        Steps(25, 0.1f);
+        Assert.False(root.activeSelf);
+        Assert.Equal(1, completed);
+    }
+
+    [Fact]
+    public void MenuSceneLoadIsHeldUntilActivationAndSkipsTheLevelWait()
+    {
+        SceneManager.SetInitialScene(SceneHandler.Scenes.GAME);
+        GameObject oldSceneObject = new GameObject("Old Scene Object");
+        int completed = 0;
+        SceneHandler.completedSceneLoad += () => completed++;
+
+        new GameObject("Buttons").AddComponent<ButtonFunctions>().GoToScene(SceneHandler.Scenes.MAINMENU);
+        Steps(9, 0.1f); // the real-time second before the load starts
+        Assert.Equal(SceneHandler.Scenes.GAME, SceneManager.GetActiveScene().name);
+        Assert.False(oldSceneObject == null);
+
+        StepUntil(() => completed == 1);
+        Assert.Equal(SceneHandler.Scenes.MAINMENU, SceneManager.GetActiveScene().name);
+        Assert.True(oldSceneObject == null);
+        Assert.False(SceneHandler.IsGameplayScene());
+    }
+
+    // ---------------------------------------------------------------- J09
+
+    // A menu with its stages as children, all closed, as the scene holds it.
+    static T MenuWith<T>(out MenuStage[] stages, params string[] stageNames) where T : Menu
+    {
+        T menu = Make<T>();
+        stages = Array.ConvertAll(stageNames, name => Child(name, menu.transform, typeof(MenuStage)).GetComponent<MenuStage>());
+        foreach (MenuStage stage in stages)
+            stage.gameObject.SetActive(false);
+        Set(menu, "firstStage", stages[0]);
+        menu.gameObject.SetActive(true);
+        return menu;
+    }
+
+    static void Escape()
+    {
+        Input.SetKeyUp(KeyCode.Escape);
+        Steps(1);
+    }
+
+    [Fact]
+    public void J09_NavigateMenusAndTheBackKey()
+    {
+        SceneManager.SetInitialScene(SceneHandler.Scenes.MAINMENU);
+        TwoStepHandler();
+        new GameObject("UI", typeof(UIHandler), typeof(AndroidBackButtonHandler));
+        MainMenu mainMenu = MenuWith<MainMenu>(out _, "Home");
+        SettingsMenu settings = MenuWith<SettingsMenu>(out MenuStage[] settingsStages, "Settings", "Credits");
+        ButtonFunctions buttons = new GameObject("Buttons").AddComponent<ButtonFunctions>();
+        Steps(1);
+        Assert.True(UIHandler.IsOnlyOpenMenu_MainMenu());
+
+        buttons.OpenMenu_SettingsMenu();
+        Steps(1);
+        Assert.Same(settings, UIHandler.CurrentlyOpenMenu());
+        Assert.Equal(0f, Time.timeScale);
+        settingsStages[0].CloseMenuStage();
+        settingsStages[1].OpenMenuStage();
+
+        // Back goes to the menu's first stage, then closes the menu and unpauses.
+        Escape();
+        Assert.True(settingsStages[0].IsOpen() && !settingsStages[1].IsOpen());
+        buttons.GoBackAMenu();
+        Steps(1);
+        Assert.False(settings.IsOpen());
+        Assert.True(UIHandler.IsOnlyOpenMenu_MainMenu());
+        Assert.Equal(1f, Time.timeScale);
+
+        // On the main menu alone, back asks to quit: back again cancels, confirming quits.
+        Escape();
+        Assert.NotNull(OpenPrompt());
+        Assert.True(TimescaleManager.IsPaused());
+        Escape();
+        Steps(1);
+        Assert.Null(OpenPrompt());
+        Assert.False(TimescaleManager.IsPaused());
+        Assert.False(EngineLoop.QuitRequested);
+        Escape();
+        OpenPrompt().ConfirmButtonPressed();
+        Assert.True(EngineLoop.QuitRequested);
+        Assert.True(mainMenu.IsOpen());
+    }
+
+    [Fact]
+    public void GameplayPausesOnBackOrFocusLossAndSlowMotionEasesBack()
+    {
+        SceneManager.SetInitialScene(SceneHandler.Scenes.GAME);
+        SettingsMenu settings = MenuWith<SettingsMenu>(out _, "Paused");
+        new GameObject("UI", typeof(UIHandler), typeof(AndroidBackButtonHandler), typeof(GameplayPauseController));
+        PlayerCharacter player = new GameObject("Player").AddComponent<PlayerCharacter>();
+        player.enabled = false; // alive; its run is not under test here
+        Steps(1);
+
+        Escape();
+        Assert.True(settings.IsOpen());
+        Steps(1);
+        Assert.Equal(0f, Time.timeScale);
+        Escape();
+        Assert.False(settings.IsOpen());
+        EngineLoop.ApplicationFocus(false);
+        EngineLoop.ApplicationPause(true);
+        Assert.True(settings.IsOpen());
+        Assert.Equal(1, UIHandler.NumberOfOpenMenus());
+        settings.CloseMenu();
+        Steps(1);
+        Assert.Equal(1f, Time.timeScale);
+
+        // A dead player is not paused.
+        UnityEngine.Object.DestroyImmediate(player.gameObject);
+        EngineLoop.ApplicationFocus(false);
+        Assert.False(settings.IsOpen());
+
+        // A slow-motion punch eases back to full speed; a second one within half a second is ignored.
+        Steps(40, 0.1f);
+        TimescaleManager.SloMoPunch(0.1f);
+        Steps(1, 0.01f);
+        Assert.Equal(0.1f, Time.timeScale, 3);
+        TimescaleManager.SloMoPunch(0.05f);
+        Steps(1, 0.01f);
+        Assert.True(Time.timeScale > 0.1f);
+        Steps(20, 0.01f);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    // ---------------------------------------------------------------- J10
+
+    [Fact]
+    public void J10_ConfirmAnAction()
+    {
+        TwoStepHandler();
+        new GameObject("Back Key", typeof(AndroidBackButtonHandler));
+        int confirmed = 0, cancelled = 0;
+
+        TwoStepSystem purchase = TwoStepSystemHandler.OpenTwoStepPrompt_Purchase("Verifications/BuyTree", new[] { "Apple Tree", "2" }, "Verifications/Buy", "100", () => confirmed++, () => cancelled++);
+        Localize description = (Localize)Get(purchase, "description");
+        Assert.Equal("Verifications/BuyTree", description.GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("Apple Tree", description.GetComponent<LocalizationParamsManager>().GetParameterValue("PARAM1"));
+        Assert.Equal("2", description.GetComponent<LocalizationParamsManager>().GetParameterValue("PARAM2"));
+        Assert.Equal("Verifications/Buy", ((Localize)Get(purchase, "confirmTitle")).GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("100", ((TextMeshProUGUI)Get(purchase, "confirmCostText")).text);
+        Assert.False(((RectTransform)Get(purchase, "confirmIcon")).gameObject.activeSelf);
+        purchase.ConfirmButtonPressed();
+        Steps(1);
+        Assert.True(purchase == null);
+        Escape(); // the back key no longer reaches the closed prompt
+        Assert.Equal((1, 0), (confirmed, cancelled));
+
+        TwoStepSystem basic = TwoStepSystemHandler.OpenTwoStepPrompt_Basic("Verifications/ExitApp", null, () => confirmed++, () => cancelled++);
+        Assert.True(((RectTransform)Get(basic, "confirmIcon")).gameObject.activeSelf);
+        Assert.False(((TextMeshProUGUI)Get(basic, "confirmCostText")).gameObject.activeSelf);
+        Escape();
+        Escape();
+        Assert.True(basic == null);
+        Assert.Equal((1, 1), (confirmed, cancelled));
+    }
+}
