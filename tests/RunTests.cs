@@ -91,6 +91,16 @@ public abstract class RunTest : EngineTest
         return New<T>(name, holder.transform);
     }
 
+    // Moves the ball forward each frame, as the physics engine would.
+    protected static void RollOn(RollingMovement ball, int frames, float metresPerFrame)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            ball.transform.position += Vector3.forward * metresPerFrame;
+            Steps(1);
+        }
+    }
+
     protected static float Health() => PlayerCharacter.GetCharacterHealthInfo().currentHealth;
 
     // What the physics engine would send: a message to the scripts of one object.
@@ -277,7 +287,8 @@ public class RunTests : RunTest
         title.fontSharedMaterial = new Material((Shader)null);
         TextMeshProUGUI points = New<TextMeshProUGUI>("Points", tricks);
         Set(tricks, "displayRoot", trickRoot);
-        Set(tricks, "titleText", title.gameObject.AddComponent<I2.Loc.Localize>());
+        I2.Loc.Localize titleTerm = title.gameObject.AddComponent<I2.Loc.Localize>();
+        Set(tricks, "titleText", titleTerm);
         Set(tricks, "titleTextDisplay", title);
         Set(tricks, "pointsGainedText", points);
         Set(tricks, "fadeOutCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
@@ -296,17 +307,13 @@ public class RunTests : RunTest
         RollingMovement ball = Ball();
         float start = PlayerScoreTracker.GetDistanceTravelled();
         // Rolling forward 0.2 m a frame for 2 s in the air: distance, and air time after 1.5 s.
-        for (int i = 0; i < 120; i++)
-        {
-            ball.transform.position += Vector3.forward * 0.2f;
-            Steps(1);
-        }
+        RollOn(ball, 120, 0.2f);
         Assert.Equal(start + 23.8f, PlayerScoreTracker.GetDistanceTravelled(), 1);
         Assert.InRange(PlayerScoreTracker.GetTotalAirTime(), 0.45f, 0.55f);
         float airPoints = PlayerScoreTracker.GetTrickPoints();
         Assert.InRange(airPoints, 10f, 14f);
         Assert.True(trickRoot.activeSelf);
-        Assert.Equal("TrickTitles/AirTime", ((I2.Loc.Localize)Get(tricks, "titleText")).Term);
+        Assert.Equal("TrickTitles/AirTime", titleTerm.Term);
         Assert.Equal("+" + StringUtilities.FormatTrickPointsOutput(airPoints), points.text);
         Assert.Equal(StringUtilities.FormatDistanceOutput((int)PlayerScoreTracker.GetDistanceTravelled()), distanceText.text);
 
@@ -318,14 +325,10 @@ public class RunTests : RunTest
         Touch(TouchPhase.Began);
         Steps(1);
         Touch(TouchPhase.Stationary);
-        for (int i = 0; i < 30; i++)
-        {
-            ball.transform.position += Vector3.forward * 0.2f;
-            Steps(1);
-        }
+        RollOn(ball, 30, 0.2f);
         Assert.True(PlayerScoreTracker.GetDistanceWallRidden() > 1f);
         PlayerScoreTracker.OnPlayerPerformedTrick -= onTrick;
-        Assert.Equal("TrickTitles/WallRide", ((I2.Loc.Localize)Get(tricks, "titleText")).Term);
+        Assert.Equal("TrickTitles/WallRide", titleTerm.Term);
         // The last trick event: 0.2 m of wall ride at 10 points a metre, combo 2.
         Assert.Equal((PlayerTrickTypes.WallRide, 4f, 2), (last.Item1, (float)Math.Round(last.Item2, 3), last.Item3));
 
@@ -423,6 +426,11 @@ public class RunTests : RunTest
         LevelChunkBase[] track = Track(generator);
         Assert.Equal(new[] { "Start", "Basic", "Basic", "Basic", "Market" }, Array.ConvertAll(track, c => c.name.Split(' ')[0]));
         Assert.Equal(new[] { 0f, 20f, 60f, 100f, 140f }, Array.ConvertAll(track, c => c.GetStartPosition().z));
+        // The start chunk keeps one variant of its sub-section; the nearest pieces get their boost pads.
+        Steps(1);
+        Assert.Equal(1, track[0].GetComponentInChildren<LevelChunkSubSection>().transform.childCount);
+        Assert.Single(track[0].GetChunkInfo().subSectionIndexes);
+        Assert.Equal(new[] { true, true, false }, Array.ConvertAll(new[] { track[1], track[2], track[3] }, c => c.GetComponentInChildren<SpeedBoost>() != null));
 
         // Rolling on: pieces behind are dropped, and past 500 m an ending chunk closes the meadow and ice follows.
         RollingMovement ball = Ball();
@@ -440,10 +448,8 @@ public class RunTests : RunTest
         Steps(70);
         Assert.Equal(new Color(0.9f, 0.95f, 1f), RenderSettings.fogColor);
 
-        // Death reports the chunk the fruit died on.
-        string log = Output(() => PlayerCharacter.KillCharacter());
-        Assert.Contains("gp_onDeath chunkConfiguration=", log);
-        Assert.Contains(Array.Find(Track(generator), c => c.GetStartPosition().z <= ball.transform.position.z && c.GetEndPosition().z > ball.transform.position.z).name, log);
+        // Death reports the chunk the fruit is on.
+        Assert.Contains("gp_onDeath chunkConfiguration=" + Track(generator)[1].name + Environment.NewLine, Output(() => PlayerCharacter.KillCharacter()));
     }
 
     // The chunks of the generator's path pieces, nearest first (new ones stay hidden until populated).
