@@ -15,7 +15,6 @@ public class LibraryTests : EngineTest
     [Fact]
     public void J48_ReadXlsxWorkbook()
     {
-        // The example, started as its scene would, logs every row of the shipped workbook.
         string log = Output(() =>
         {
             new GameObject("Example").AddComponent<OddExcelExample>();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using I2.Loc;
 using PlayerProfileBackend;
 using TMPro;
@@ -9,89 +8,12 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>
-/// Base of the meta-game tests (J31-J40): a fresh profile in the MainMenu scene, with the game's own statics cleared
-/// as a new play session would have them.
-/// </summary>
+/// <summary>Base of the meta-game tests (J31-J40): the MainMenu scene and the menus its tests share.</summary>
 public abstract class MetaTest : EngineTest
 {
     protected MetaTest()
     {
-        ClearSession();
-        PlayerProfileHandler.DeletePlayerProfile();
         SceneManager.SetInitialScene("MainMenu");
-    }
-
-    // Also on the way out, so no pending plugin callback, stale handler or setting is left to later tests.
-    public override void Dispose()
-    {
-        ClearSession();
-        GameSettings.SetMusicStatus(true);
-        GameSettings.SetSFXStatus(true);
-        base.Dispose();
-    }
-
-    private static void ClearSession()
-    {
-        EasyMobile.RuntimeManager.ResetForTest();
-        SavingHandler.LiftSavingRestriction();
-        ClearStatics(typeof(SavingHandler), "isCloudSaving", "isSaveBeingWrittenToDisk", "isSaveQueued");
-        ClearStatics(typeof(IAPHandler), "OnPurchaseCompleted");
-        ClearStatics(typeof(AdsHandler), "showAdCoroutine", "OnRewardedAdCompleted", "OnRewardedAdSkipped");
-        ClearStatics(typeof(InGameRewarder), "OnClaimableUpdated");
-        ClearStatics(typeof(AppSessionHandler), "OnSessionBegin", "OnSessionEnd");
-        ((Stack<Menu>)Static(typeof(UIHandler), "openMenus")).Clear();
-    }
-
-    protected static object Static(Type type, string field) =>
-        type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
-
-    protected static void ClearStatics(Type type, params string[] fields)
-    {
-        foreach (string field in fields)
-            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
-    }
-
-    // An active UI object with component T, under parent if given.
-    protected static T New<T>(string name = null, Component parent = null) where T : Component
-    {
-        GameObject gameObject = new GameObject(name ?? typeof(T).Name);
-        if (parent != null)
-            gameObject.transform.SetParent(parent.transform);
-        return gameObject.AddComponent<T>();
-    }
-
-    // The profile as the save file holds it now.
-    protected static PlayerProfile Saved()
-    {
-        PlayerProfile profile = new PlayerProfile();
-        profile.LoadFromChunk(SavingBackend.FileHandler.LoadChunkFromFile());
-        return profile;
-    }
-
-    // The confirmation prompt prefab and its handler, as the scene holds them.
-    protected static void MakePromptHandler()
-    {
-        TwoStepSystem prompt = Prefab<TwoStepSystem>("Prompt");
-        Set(prompt, "description", New<Localize>("Description", prompt));
-        Set(prompt, "descriptionParams", New<LocalizationParamsManager>("Params", prompt));
-        RectTransform confirmButton = New<RectTransform>("Confirm", prompt);
-        Set(prompt, "confirmIcon", New<RectTransform>("Icon", confirmButton));
-        Set(prompt, "confirmTitle", New<Localize>("Title", confirmButton));
-        Set(prompt, "confirmCostText", New<TextMeshProUGUI>("Cost", confirmButton));
-        TwoStepSystemHandler handler = Make<TwoStepSystemHandler>();
-        Set(handler, "twoStepPrefab", prompt);
-        handler.gameObject.SetActive(true);
-    }
-
-    protected static TwoStepSystem OpenPrompt() => UnityEngine.Object.FindObjectOfType<TwoStepSystem>();
-
-    // A prefab: active itself, kept under an inactive holder so it runs nothing until it is instantiated.
-    protected static T Prefab<T>(string name = null) where T : Component
-    {
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
-        return New<T>(name, holder.transform);
     }
 
     protected static Sprite NewSprite() => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
@@ -183,13 +105,6 @@ public abstract class MetaTest : EngineTest
         foreach (string tree in treeNames)
             PlayerProfileHandler.GivePlayerProfile_SlotAndTree(FruitTree.CreateInstance(AssetLoader.GetTreeDefinition(tree), DateTimeUtilities.GetDateTime()));
     }
-
-    protected static void SignIn()
-    {
-        ServicesSignInHandler.SignIn();
-        Steps(3);
-        Assert.True(ServicesSignInHandler.IsSignedIn());
-    }
 }
 
 public class MetaGameTests : MetaTest
@@ -232,7 +147,6 @@ public class MetaGameTests : MetaTest
         Assert.Equal(1, Saved().GetMountUnlockProfile().GetEquippedMount(MountTypes.Car).Id);
         Assert.Equal(50, Saved().GetScrap());
 
-        // Back to the tractor: unlocked, so it can be equipped again.
         garage.MoveLeft();
         Button equip = (Button)Get(garage, "equipButton");
         Assert.True(equip.gameObject.activeSelf);
@@ -289,7 +203,7 @@ public class MetaGameTests : MetaTest
     [Fact]
     public void J32_UpgradeTheCannon()
     {
-        MakePromptHandler();
+        PromptHandler();
         MenuStageCannon stage = MakeCannonStage();
         Button upgrade = (Button)Get(stage, "upgradeButton");
         TextMeshProUGUI levelText = (TextMeshProUGUI)Get(stage, "levelAndRangeDisplay");
@@ -333,7 +247,7 @@ public class MetaGameTests : MetaTest
     [Fact]
     public void CannonCostRulesAndMaxLevel()
     {
-        MakePromptHandler();
+        PromptHandler();
         MenuStageCannon stage = MakeCannonStage();
         Button upgrade = (Button)Get(stage, "upgradeButton");
         PersistantDistanceProfile cannon = PlayerProfileHandler.GetPersistantDistanceProfile();
@@ -516,7 +430,6 @@ public class MetaGameTests : MetaTest
         Assert.Contains("400", ((TextMeshProUGUI)Get(content, "currencyGainDisplay")).text);
         Assert.Equal("$2.99", ((TextMeshProUGUI)Get(Get(content, "storeButton"), "priceDisplay")).text);
 
-        // The countdown refreshes each second.
         var offerTimes = (Dictionary<LimitedTimeOfferType, DateTime>)Get(PlayerProfileHandler.GetLimitedTimeOfferProfile(), "offerTimes");
         offerTimes[LimitedTimeOfferType.StarterPack] = DateTime.UtcNow.AddDays(-3).AddMinutes(2);
         Steps(70);

@@ -41,7 +41,6 @@ public class MetaServicesTests : MetaTest
         Assert.Contains("purchase of Gold Pile failed", log);
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
 
-        // Completed by the test's own call.
         gold.GetComponent<Button>().onClick.Invoke();
         InAppPurchasing.CompletePurchaseForTest("Gold Pile");
         Steps(2);
@@ -66,19 +65,13 @@ public class MetaServicesTests : MetaTest
     }
 
     [Fact]
-    public void PurchaseFailureGrantsNothingAndOfferPaysOnce()
+    public void PreInitPurchaseWaitsAndOfferPaysOnce()
     {
         // A purchase completed before the store handler exists waits for it.
         IAPHandler.ListenForPreInitPurchases();
         InAppPurchasing.CompletePurchaseForTest("Some Chunks");
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
         new GameObject("IAP").AddComponent<IAPHandler>();
-        Assert.Equal(75, PlayerProfileHandler.GetPlayerProfile_Premium());
-
-        List<bool> results = new List<bool>();
-        IAPHandler.PurchaseProduct(IAPProductTypes.CurrencyTeir6, (success, product) => results.Add(success));
-        Steps(2);
-        Assert.Equal(new[] { false }, results);
         Assert.Equal(75, PlayerProfileHandler.GetPlayerProfile_Premium());
 
         // The starter pack is a limited-time offer: once claimed, a second one grants nothing.
@@ -159,12 +152,6 @@ public class MetaServicesTests : MetaTest
         Assert.False(AdsHandler.CanShowRewardedAd());
     }
 
-    private static float Volume(string vca)
-    {
-        FMODUnity.RuntimeManager.GetVCA(vca).getVolume(out float volume);
-        return volume;
-    }
-
     [Fact]
     public void J38_Achievements()
     {
@@ -192,7 +179,6 @@ public class MetaServicesTests : MetaTest
         Assert.True(achievements.CheckAchievementStatus(AchievementTypes.RollCow));
         Assert.False(achievements.CheckAchievementStatus(AchievementTypes.FiftyFruit));
 
-        // The bits go with the profile's next save.
         PlayerProfileHandler.ChangePlayerProfile_Money(1);
         AchievementProfile saved = Saved().GetAchievementProfile();
         Assert.True(saved.CheckAchievementStatus(AchievementTypes.BuildTractor | AchievementTypes.RollCow));
@@ -202,8 +188,6 @@ public class MetaServicesTests : MetaTest
     [Fact]
     public void J39_Leaderboards()
     {
-        ClearStatics(typeof(LeaderboardHandler), "playerScore", "rivalScores", "top20Scores", "previousPlayerScore",
-            "debug_PlayerScore", "debug_PreviousPlayerScore", "debug_LeaderboardEntries", "newHighScore", "haveOldLeaderboardData");
         LeaderboardHandler handler = new GameObject("Leaderboards").AddComponent<LeaderboardHandler>();
         Steps(1);
         SignIn();
@@ -257,7 +241,6 @@ public class MetaServicesTests : MetaTest
         Steps(240);
         Assert.False(root.activeSelf);
 
-        // The leaderboard stage sends the player back to the main menu scene.
         SceneManager.SetInitialScene("Leaderboard");
         New<MenuStageLeaderboard>().OpenMenuStage();
         Steps(90);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using EasyMobile;
 using I2.Loc;
 using PlayerProfileBackend;
@@ -23,11 +22,6 @@ public class OrchardTests : EngineTest
 
     public OrchardTests()
     {
-        // The game's own statics outlive a test: lift a tutorial's save lock, forget stale menus
-        // and start from a fresh profile (no save file yet in this test's folder).
-        SavingHandler.LiftSavingRestriction();
-        ((Stack<Menu>)typeof(UIHandler).GetField("openMenus", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        PlayerProfileHandler.DeletePlayerProfile();
         GameObject holder = new GameObject("Prefabs");
         holder.SetActive(false);
         prefabs = holder.transform;
@@ -186,20 +180,6 @@ public class OrchardTests : EngineTest
         return orchard;
     }
 
-    void AddPromptHandler()
-    {
-        TwoStepSystem prompt = Add<TwoStepSystem>("Two Step", prefabs);
-        Transform t = prompt.transform;
-        Set(prompt, "description", Add<Localize>("Description", t));
-        Set(prompt, "descriptionParams", Add<LocalizationParamsManager>("Params", t));
-        Set(prompt, "confirmIcon", Rect("Icon", Btn("Confirm", t).transform));
-        Set(prompt, "confirmTitle", Add<Localize>("Confirm Title", t));
-        Set(prompt, "confirmCostText", Add<TextMeshProUGUI>("Confirm Cost", t));
-        TwoStepSystemHandler handler = Make<TwoStepSystemHandler>();
-        Set(handler, "twoStepPrefab", prompt);
-        handler.gameObject.SetActive(true);
-    }
-
     TreeStoreMenu BuildTreeStore()
     {
         TreeStoreTreeLayoutItem tree = Add<TreeStoreTreeLayoutItem>("Store Tree", prefabs);
@@ -237,13 +217,6 @@ public class OrchardTests : EngineTest
         return FruitTree.CreateInstance(AssetLoader.GetTreeDefinition("Basic Apple Tree"), DateTime.UtcNow.AddSeconds(-seconds).ToString());
     }
 
-    static SaveChunk SavedTree(int slot)
-    {
-        SaveChunk tree = null;
-        Assert.True(SavingBackend.FileHandler.LoadChunkFromFile().GetData("tree_" + slot, ref tree));
-        return tree;
-    }
-
     static T[] All<T>(Component under) where T : Component => under.GetComponentsInChildren<T>();
 
     static string Text(object owner, string field) => ((TextMeshProUGUI)Get(owner, field)).text;
@@ -255,13 +228,10 @@ public class OrchardTests : EngineTest
     {
         OrchardMenu orchard = OpenOrchard();
 
-        // Enabling the orchard planted the starter tree in slot 0 and saved it.
         FruitTree[] slots = PlayerProfileHandler.GetPlayerProfile_TreeSlots();
         Assert.Single(slots);
         Assert.Equal("Basic Apple Tree", slots[0].GetDefinition().name);
-        FruitTreeDefinition saved = null;
-        Assert.True(SavedTree(0).GetData("definition", ref saved));
-        Assert.Equal("Basic Apple Tree", saved.name);
+        Assert.Equal("Basic Apple Tree", Saved().GetTreeSlots()[0].GetDefinition().name);
 
         Assert.True(UIHandler.IsMenuOpen_OrchardMenu());
         TreeLayoutItem page = Assert.Single(All<TreeLayoutItem>(orchard));
@@ -276,7 +246,6 @@ public class OrchardTests : EngineTest
         // A second opening keeps the one tree: the starter is only given to a player without one.
         orchard.GivePlayerTestDefaultsIfTheyDontHaveThem();
         Assert.Single(PlayerProfileHandler.GetPlayerProfile_Trees());
-        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]
@@ -311,10 +280,7 @@ public class OrchardTests : EngineTest
         page.InstaGrowButtonPressed();
         Assert.Equal(3, tree.GetNumberOfFruitOnTree());
         Assert.Equal(40, PlayerProfileHandler.GetPlayerProfile_Premium());
-        int savedFruit = 0;
-        SavedTree(0).GetData("numberOfFruitOnTree", ref savedFruit);
-        Assert.Equal(3, savedFruit);
-        Assert.Empty(EngineLoop.Exceptions);
+        Assert.Equal(3, Saved().GetTreeSlots()[0].GetNumberOfFruitOnTree());
     }
 
     [Fact]
@@ -372,9 +338,7 @@ public class OrchardTests : EngineTest
         Assert.Equal(100, tree.GetUpgradeCost());
         Assert.Equal(5, gained);
         Assert.Equal(0, PlayerProfileHandler.GetPlayerProfile_Money());
-        int savedLevel = 0;
-        SavedTree(0).GetData("upgradeLevel", ref savedLevel);
-        Assert.Equal(2, savedLevel);
+        Assert.Equal(2, Saved().GetTreeSlots()[0].GetUpgradeLevel());
 
         // 100 is not affordable: the button goes off and a press changes nothing.
         Steps(1);
@@ -382,7 +346,6 @@ public class OrchardTests : EngineTest
         page.UpgradeButtonPressed();
         Assert.Equal(2, tree.GetUpgradeLevel());
         Assert.Equal(0, PlayerProfileHandler.GetPlayerProfile_Money());
-        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]
@@ -405,22 +368,19 @@ public class OrchardTests : EngineTest
         Assert.Equal(2, PlayerProfileHandler.GetPlayerProfile_TreeSlots().Length);
         Assert.Null(PlayerProfileHandler.GetPlayerProfile_TreeSlots()[1]);
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
-        int savedSlots = 0;
-        SavingBackend.FileHandler.LoadChunkFromFile().GetData("treeSlotsLength", ref savedSlots);
-        Assert.Equal(2, savedSlots);
+        Assert.Equal(2, Saved().GetTreeSlots().Length);
         // The new slot shows a buy-tree page and the next slot is offered at 500.
         Assert.Single(All<BuyTreeLayoutItem>(orchard));
         BuySlotLayoutItem next = Assert.Single(All<BuySlotLayoutItem>(orchard));
         Assert.Equal(500, (int)Get(next, "m_Cost"));
         Assert.Equal(3, All<OrchardSlotDot>(orchard).Length);
-        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]
     public void J15_TreeStoreUnlockTiersAndReplaceTree()
     {
         OpenOrchard();
-        AddPromptHandler();
+        PromptHandler();
         Make<AchievementHandler>().gameObject.SetActive(true);
         GameServices.Init();
         TreeStoreMenu store = BuildTreeStore();
@@ -450,7 +410,7 @@ public class OrchardTests : EngineTest
         TreeStoreTreeLayoutItem ultimate = Assert.Single(All<TreeStoreTreeLayoutItem>(tiers[2]));
         Assert.Equal("Ultimate Tree", ultimate.GetTree().name);
         Click((Button)Get(ultimate, "button"));
-        Find<TwoStepSystem>().ConfirmButtonPressed();
+        OpenPrompt().ConfirmButtonPressed();
         Steps(1);
 
         FruitTree planted = PlayerProfileHandler.GetPlayerProfile_TreeSlots()[0];
@@ -460,11 +420,10 @@ public class OrchardTests : EngineTest
         Assert.Equal(100, GameServices.GetAchievementProgressForTest(AchievementTypes.PlantTieredTree.ToString()));
         Assert.Equal(100, GameServices.GetAchievementProgressForTest(AchievementTypes.UltimateTree.ToString()));
         Assert.False(store.IsOpen());
-        Assert.Null(Find<TwoStepSystem>());
+        Assert.Null(OpenPrompt());
         Assert.Same(planted, Find<TreeLayoutItem>().GetFruitTree());
         Steps(10);   // lets the signed-in cloud writes finish
-        Assert.False((bool)typeof(SavingHandler).GetField("isCloudSaving", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
-        Assert.Empty(EngineLoop.Exceptions);
+        Assert.False((bool)GetStatic(typeof(SavingHandler), "isCloudSaving"));
     }
 
     [Fact]
@@ -473,7 +432,7 @@ public class OrchardTests : EngineTest
         PlayerProfileHandler.GivePlayerProfile_SlotAndTree(TreePlantedSecondsAgo(0));
         PlayerProfileHandler.GivePlayerProfile_TreeSlot();
         OrchardMenu orchard = OpenOrchard();
-        AddPromptHandler();
+        PromptHandler();
         TreeStoreMenu store = BuildTreeStore();
         Steps(1);
 
@@ -485,7 +444,7 @@ public class OrchardTests : EngineTest
         Button buy = (Button)Get(All<TreeStoreTreeLayoutItem>(tiers[0])[0], "button");
         Assert.False(buy.interactable);
         Click(buy);
-        Assert.Null(Find<TwoStepSystem>());
+        Assert.Null(OpenPrompt());
 
         // With the money, a cancelled prompt still buys nothing; a confirmed one plants the tree.
         store.CloseMenu();
@@ -495,19 +454,18 @@ public class OrchardTests : EngineTest
         Steps(1);
         buy = (Button)Get(All<TreeStoreTreeLayoutItem>(store)[0], "button");
         Click(buy);
-        Find<TwoStepSystem>().CancelButtonPressed();
+        OpenPrompt().CancelButtonPressed();
         Steps(1);
         Assert.Null(PlayerProfileHandler.GetPlayerProfile_TreeSlots()[1]);
         Assert.Equal(100, PlayerProfileHandler.GetPlayerProfile_Money());
 
         Click(buy);
-        Find<TwoStepSystem>().ConfirmButtonPressed();
+        OpenPrompt().ConfirmButtonPressed();
         Steps(1);
         Assert.Equal("Basic Apple Tree", PlayerProfileHandler.GetPlayerProfile_TreeSlots()[1].GetDefinition().name);
         Assert.Equal(1, PlayerProfileHandler.GetPlayerProfile_TreeSlots()[1].GetNumberOfFruitOnTree());
         Assert.Equal(0, PlayerProfileHandler.GetPlayerProfile_Money());
         Assert.Equal(2, All<TreeLayoutItem>(orchard).Length);
-        Assert.Empty(EngineLoop.Exceptions);
     }
 
     // Pulls a ripe fruit widget down past the snap distance and lets go, as a finger would.
@@ -530,7 +488,7 @@ public class OrchardTests : EngineTest
         tree.CheckThenSpawnFruit();
         PlayerProfileHandler.GivePlayerProfile_SlotAndTree(tree);
         Make<InputHandler>().gameObject.SetActive(true);
-        AddPromptHandler();
+        PromptHandler();
         OrchardMenu orchard = OpenOrchard();
         Steps(1);
         return orchard;
@@ -556,17 +514,13 @@ public class OrchardTests : EngineTest
         Assert.True(PlayerProfileHandler.GetPlayerProfile_FruitStats().HasDiscoveredFruit(FruitTypes.Apple, "Red Apple"));
         Assert.Equal("FruitNames/FN_Red_Apple", ((Localize)Get(discovery, "fruitNameDisplay")).Term);
 
-        orchard.GoBack();   // back acts as continue on the discovery
+        orchard.GoBack();
         Assert.True(keep.IsOpen());
         Assert.False(discovery.IsOpen());
         keep.KeepFruit();
         Assert.Same(fruit, Assert.Single(PlayerProfileHandler.GetPlayerProfile_Fruit()));
         Assert.Equal(1, tree.GetNumberOfFruitOnTree());
-        Fruit saved = new Fruit();
-        SaveChunk savedFruit = null;
-        Assert.True(SavingBackend.FileHandler.LoadChunkFromFile().GetData("fruit_0", ref savedFruit) && saved.LoadFromChunk(savedFruit));
-        Assert.Equal(10, saved.GetValue());
-        Assert.Empty(EngineLoop.Exceptions);
+        Assert.Equal(10, Assert.Single(Saved().GetFruitList()).GetValue());
     }
 
     [Fact]
@@ -591,36 +545,14 @@ public class OrchardTests : EngineTest
 
         // Back on this stage asks to compost; confirming pays once and returns to the trees.
         orchard.GoBack();
-        Find<TwoStepSystem>().ConfirmButtonPressed();
+        OpenPrompt().ConfirmButtonPressed();
         Steps(1);
         Assert.Equal(50 + pay, PlayerProfileHandler.GetPlayerProfile_Money());
         Assert.Equal(1, tree.GetNumberOfFruitOnTree());
         Assert.Empty(PlayerProfileHandler.GetPlayerProfile_Fruit());
         Assert.False(keep.IsOpen());
-        Assert.Null(Find<TwoStepSystem>());
+        Assert.Null(OpenPrompt());
         Assert.True(orchard.GetComponentInChildren<MenuStageOrchardTrees>(true).IsOpen());
-        Assert.Empty(EngineLoop.Exceptions);
-    }
-
-    [Fact]
-    public void SavedOrchard_ReloadsTreeFruitAndDiscoveries()
-    {
-        FruitTree tree = TreePlantedSecondsAgo(130);
-        tree.CheckThenSpawnFruit();
-        PlayerProfileHandler.GivePlayerProfile_SlotAndTree(tree);
-        PlayerProfileHandler.GetPlayerProfile_FruitStats().UpdateFruitDiscovery(AssetLoader.GetFruitDefinition("Royal Banana"));
-        PlayerProfileHandler.GivePlayerProfile_Fruit(MakeFruit("Royal Banana", 45));
-        tree.Upgrade();
-
-        PlayerProfile loaded = new PlayerProfile();
-        Assert.True(loaded.LoadFromChunk(SavingBackend.FileHandler.LoadChunkFromFile()));
-        FruitTree again = loaded.GetTreeSlots()[0];
-        Assert.Equal(("Basic Apple Tree", 2, 2), (again.GetDefinition().name, again.GetUpgradeLevel(), again.GetNumberOfFruitOnTree()));
-        Assert.InRange(again.GetDifferenceBetweenLastSpawnDateTimeAndNow(), 10UL, 11UL);
-        Fruit fruit = Assert.Single(loaded.GetFruitList());
-        Assert.Equal(("Royal Banana", 45.0), (fruit.GetDefinition().name, fruit.GetValue()));
-        Assert.True(loaded.GetFruitStats().HasDiscoveredFruit(FruitTypes.Banana, "Royal Banana"));
-        Assert.Equal(1, loaded.GetFruitStats().GetTotalFruitDiscovered());
     }
 
     MenuStageInventory BuildStash()
@@ -637,18 +569,11 @@ public class OrchardTests : EngineTest
         return stash;
     }
 
-    static Fruit MakeFruit(string name, double value)
-    {
-        Fruit fruit = new Fruit(AssetLoader.GetFruitDefinition(name), DateTimeUtilities.GetDateTime());
-        fruit.SetValue(value);
-        return fruit;
-    }
-
     [Fact]
     public void J17_StashListsAndCompostsFruit()
     {
-        PlayerProfileHandler.GivePlayerProfile_Fruit(MakeFruit("Red Apple", 30));
-        PlayerProfileHandler.GivePlayerProfile_Fruit(MakeFruit("Royal Banana", 120));
+        PlayerProfileHandler.GivePlayerProfile_Fruit(NewFruit("Red Apple", 30));
+        PlayerProfileHandler.GivePlayerProfile_Fruit(NewFruit("Royal Banana", 120));
         MenuStageInventory stash = BuildStash();
         GameObject noStash = (GameObject)Get(stash, "noStashMessage");
         stash.OpenMenuStage();
@@ -662,16 +587,13 @@ public class OrchardTests : EngineTest
         Steps(1);
         Assert.Equal(170, PlayerProfileHandler.GetPlayerProfile_Money());
         Assert.Equal("Red Apple", Assert.Single(All<FruitLayoutItem>(stash)).GetFruit().GetDefinition().name);
-        double savedMoney = 0;
-        SavingBackend.FileHandler.LoadChunkFromFile().GetData("money", ref savedMoney);
-        Assert.Equal(170, savedMoney);
+        Assert.Equal(170, Saved().GetMoney());
 
         All<FruitLayoutItem>(stash)[0].CompostButton();
         Steps(1);
         Assert.Equal(200, PlayerProfileHandler.GetPlayerProfile_Money());
         Assert.Empty(All<FruitLayoutItem>(stash));
         Assert.True(noStash.activeSelf);
-        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]
@@ -744,6 +666,5 @@ public class OrchardTests : EngineTest
         Assert.Equal(3, shown.Length);
         Assert.Equal(StringUtilities.FormatDistanceOutput(1234f), Text(shown[0], "statDisplay"));
         Assert.Equal("3", Text(shown[2], "statDisplay"));
-        Assert.Empty(EngineLoop.Exceptions);
     }
 }

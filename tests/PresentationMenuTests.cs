@@ -12,18 +12,10 @@ using static PresentationTests;
 /// <summary>J45–J47: the currency HUD and fly-in, the developer menu and test components, the main-menu mountain.</summary>
 public class PresentationMenuTests : EngineTest
 {
-    public override void Dispose()
-    {
-        System.Exception[] thrown = EngineLoop.Exceptions.ToArray();
-        base.Dispose();
-        Assert.Empty(thrown);
-    }
-
-    // ---- J45 ----
 
     static RectTransform Icon(Component bar, string name, Vector3 at)
     {
-        RectTransform icon = Child<RectTransform>(bar, name);
+        RectTransform icon = New<RectTransform>(name, bar);
         icon.position = at;
         return icon;
     }
@@ -40,7 +32,7 @@ public class PresentationMenuTests : EngineTest
     {
         CurrencyParticleSystem overlay = Prefab<CurrencyParticleSystem>("Currency Particles");
         overlay.gameObject.AddComponent<Canvas>();
-        TopBar bar = Bar(Child<TopBar>(overlay, "Top Bar"), 1800f);
+        TopBar bar = Bar(New<TopBar>("Top Bar", overlay), 1800f);
         bar.gameObject.SetActive(false);
         Set(overlay, "topBar", bar);
         foreach (string solo in new[] { "soloMoney", "soloScrap", "soloPremium", "duoScrapPremium" })
@@ -56,7 +48,7 @@ public class PresentationMenuTests : EngineTest
             ParticleSystem.MainModule main = particles.main;
             main.loop = false;
             main.startLifetime = 1f;
-            particles.gameObject.AddComponent<ParticleAttractTimed>().MagnetPoint = Child<RectTransform>(particles, "Magnet");
+            particles.gameObject.AddComponent<ParticleAttractTimed>().MagnetPoint = New<RectTransform>("Magnet", particles);
             Set(overlay, "prefab_" + currency + "PS", particles);
         }
         return overlay;
@@ -65,12 +57,11 @@ public class PresentationMenuTests : EngineTest
     [Fact]
     public void J45_CurrencyHudAndFlyIn()
     {
-        FreshProfile();
         TopBar hud = Bar(Make<TopBar>("HUD Top Bar"), 1850f);
-        TextMeshProUGUI money = Child<TextMeshProUGUI>(hud, "Money Text"), scrap = Child<TextMeshProUGUI>(hud, "Scrap Text"), premium = Child<TextMeshProUGUI>(hud, "Premium Text");
-        Set(Child<UI_PlayerMoneyDisplay>(hud, "Money Display"), "displayText", money);
-        Set(Child<UI_PlayerScrapDisplay>(hud, "Scrap Display"), "displayText", scrap);
-        Set(Child<UI_PlayerPremiumDisplay>(hud, "Premium Display"), "displayText", premium);
+        TextMeshProUGUI money = New<TextMeshProUGUI>("Money Text", hud), scrap = New<TextMeshProUGUI>("Scrap Text", hud), premium = New<TextMeshProUGUI>("Premium Text", hud);
+        Set(New<UI_PlayerMoneyDisplay>("Money Display", hud), "displayText", money);
+        Set(New<UI_PlayerScrapDisplay>("Scrap Display", hud), "displayText", scrap);
+        Set(New<UI_PlayerPremiumDisplay>("Premium Display", hud), "displayText", premium);
         hud.gameObject.SetActive(true);
         CurrencyParticleSystemHandler handler = Make<CurrencyParticleSystemHandler>();
         Set(handler, "prefab", FlyInPrefab()).gameObject.SetActive(true);
@@ -109,29 +100,14 @@ public class PresentationMenuTests : EngineTest
         Assert.Contains("CurrencyParticleSystemHandler instance", log);
     }
 
-    // ---- J46 ----
-
-    static TwoStepSystem PromptPrefab()
-    {
-        TwoStepSystem prompt = Prefab<TwoStepSystem>("Two Step Prompt");
-        prompt.gameObject.AddComponent<Canvas>();
-        Localize description = Child<TextMeshProUGUI>(prompt, "Description").gameObject.AddComponent<Localize>();
-        Set(prompt, "description", description);
-        Set(prompt, "descriptionParams", description.gameObject.AddComponent<LocalizationParamsManager>());
-        Set(prompt, "confirmIcon", Child<RectTransform>(Child<Button>(prompt, "Confirm"), "Icon"));
-        Set(prompt, "confirmTitle", Child<TextMeshProUGUI>(prompt, "Confirm Title").gameObject.AddComponent<Localize>());
-        return Set(prompt, "confirmCostText", Child<TextMeshProUGUI>(prompt, "Cost"));
-    }
-
     [Fact]
     public void J46_DeveloperMenuAndTestComponents()
     {
-        FreshProfile();
-        Set(Make<TwoStepSystemHandler>(), "twoStepPrefab", PromptPrefab()).gameObject.SetActive(true);
+        PromptHandler();
         Canvas canvas = new GameObject("Developer Canvas").AddComponent<Canvas>();
         canvas.sortingOrder = 5;
-        DeveloperMenu developer = Child<DeveloperMenu>(canvas, "Developer Menu");
-        TMP_InputField field = Child<TMP_InputField>(canvas, "Amount");
+        DeveloperMenu developer = New<DeveloperMenu>("Developer Menu", canvas);
+        TMP_InputField field = New<TMP_InputField>("Amount", canvas);
         Set(developer, "inputField", field);
 
         developer.GiveMoney(100f);
@@ -153,7 +129,7 @@ public class PresentationMenuTests : EngineTest
         Assert.False(FPSCounter.IsActive());
 
         developer.DeletePlayerProfile();                                  // asks first, drawn above the menu
-        TwoStepSystem prompt = Object.FindObjectOfType<TwoStepSystem>();
+        TwoStepSystem prompt = OpenPrompt();
         Assert.Equal(6, prompt.GetComponent<Canvas>().sortingOrder);
         Assert.Equal(150, PlayerProfileHandler.GetPlayerProfile_Money());
         prompt.ConfirmButtonPressed();
@@ -164,17 +140,17 @@ public class PresentationMenuTests : EngineTest
         new GameObject("Ads").AddComponent<AdsHandler>();
         new GameObject("IAP").AddComponent<IAPHandler>();
         AdsHandlerTester adsTester = Make<AdsHandlerTester>();
-        TextMeshProUGUI adStatus = Child<TextMeshProUGUI>(adsTester, "Status");
-        Button adButton = Child<Button>(adsTester, "Play");
+        TextMeshProUGUI adStatus = New<TextMeshProUGUI>("Status", adsTester);
+        Button adButton = New<Button>("Play", adsTester);
         bool? rewarded = null;
         Set(adsTester, "rewardedAdLoadedStatus", adStatus);
         Set(adsTester, "rewardedAdButton", adButton);
         Set(adsTester, "rewardedAdCompleted", (AdsHandler.RewardedAdCompleted)(success => rewarded = success));
         IAPHandlerTester iapTester = Make<IAPHandlerTester>();
-        TextMeshProUGUI amount = Child<TextMeshProUGUI>(iapTester, "Amount");
+        TextMeshProUGUI amount = New<TextMeshProUGUI>("Amount", iapTester);
         Set(iapTester, "amountText", amount);
-        Set(iapTester, "purchaseButton", Child<Button>(iapTester, "Buy"));
-        Set(iapTester, "purchaseButtonText", Child<TextMeshProUGUI>(iapTester, "Buy Text"));
+        Set(iapTester, "purchaseButton", New<Button>("Buy", iapTester));
+        Set(iapTester, "purchaseButtonText", New<TextMeshProUGUI>("Buy Text", iapTester));
         adsTester.gameObject.SetActive(true);
         iapTester.gameObject.SetActive(true);
         Steps(3);
@@ -188,7 +164,7 @@ public class PresentationMenuTests : EngineTest
         amount.text = string.Empty;
         string log = Output(() => { iapTester.PurchaseButton(); Steps(2); });
         Assert.Contains("failed: payment declined", log);
-        Assert.StartsWith("You have ", amount.text);                       // the tester heard back
+        Assert.StartsWith("You have ", amount.text);
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
 
         // The save tester loads a biome, drops it, then unloads the bundles, a step a time.
@@ -199,8 +175,6 @@ public class PresentationMenuTests : EngineTest
         Assert.True(loaded >= 0 && loaded < destroyed && destroyed < unloaded, log);
         Assert.DoesNotContain("Unable to open", log);
     }
-
-    // ---- J47 ----
 
     static void Touch(Vector2 at, TouchPhase phase, Vector2 delta = default(Vector2))
     {
@@ -216,19 +190,13 @@ public class PresentationMenuTests : EngineTest
     [Fact]
     public void J47_MainMenuMountainAndCameras()
     {
-        FreshProfile();
         GameSettings.SetVibrateStatus(true);
         MMVibrationManager.DeviceHasHaptics = true;
-        while (UIHandler.NumberOfOpenMenus() > 0)                           // the menu stack outlives scenes
-            UIHandler.PopCurrentlyOpenMenu();
         InputHandler.IsTouching();                                          // the scene's input handler
         Camera mountainCam = new GameObject("Mountain Camera", typeof(Camera), typeof(MountainCamera)).GetComponent<Camera>();
         mountainCam.transform.position = new Vector3(0f, 0f, -10f);
         mountainCam.enabled = false;
-        MainMenu menu = Make<MainMenu>("Canvas - Main Menu");
-        MenuStage home = Child<MenuStage>(menu, "Home");
-        home.gameObject.SetActive(false);
-        Set(menu, "firstStage", home).gameObject.SetActive(true);
+        MenuWith<MainMenu>(out _, "Home");
         MountainRotator mountain = new GameObject("Mountain").AddComponent<MountainRotator>();
         InspectorEventCaller dogHouse = new GameObject("Dog House", typeof(SphereCollider)).AddComponent<InspectorEventCaller>();
         Set(dogHouse, "soundEffectToPlay", Sound("event:/J47/Woof"));
@@ -239,29 +207,29 @@ public class PresentationMenuTests : EngineTest
         Assert.True(UIHandler.IsOnlyOpenMenu_MainMenu());
         Assert.True(mountainCam.enabled);
 
-        Vector2 centre = new Vector2(540f, 960f);                           // a tap on the dog house
+        Vector2 centre = new Vector2(540f, 960f);
         Touch(centre, TouchPhase.Began);
         Touch(centre, TouchPhase.Ended);
         Assert.Equal(1, clicks);
         Assert.Equal("event:/J47/Woof", FMODUnity.RuntimeManager.LastOneShotPath);
 
-        Vector3 before = mountain.transform.forward;                        // a drag beside it spins the mountain
+        Vector3 before = mountain.transform.forward;
         Touch(new Vector2(200f, 300f), TouchPhase.Began);
         for (int i = 0; i < 5; i++)
             Touch(new Vector2(254f + 54f * i, 300f), TouchPhase.Moved, new Vector2(54f, 0f));
         Touch(new Vector2(470f, 300f), TouchPhase.Ended);
         Assert.True(Vector3.Angle(before, mountain.transform.forward) > 20f);
         Assert.Equal(1, clicks);
-        Steps(120);                                                         // it brakes to a stop...
+        Steps(120);
         Assert.Equal(0f, (float)Get(mountain, "yRotator"));
-        Steps(300);                                                         // ...then idles into a slow spin
+        Steps(300);
         Assert.Equal(0.05f, (float)Get(mountain, "yRotator"));
 
         // The garage stage swaps to the garage camera and hides its signs.
         GarageVisuals garage = Make<GarageVisuals>();
-        Animator garageRig = Child<Animator>(garage, "Rig");
-        Camera garageCam = Child<Camera>(garage, "Garage Camera");
-        Canvas sign = Child<Canvas>(garage, "Sign");
+        Animator garageRig = New<Animator>("Rig", garage);
+        Camera garageCam = New<Camera>("Garage Camera", garage);
+        Canvas sign = New<Canvas>("Sign", garage);
         garage.gameObject.SetActive(true);
         Assert.False(garageCam.enabled);
         MenuStageGarage garageStage = Make<MenuStageGarage>();
@@ -273,8 +241,8 @@ public class PresentationMenuTests : EngineTest
 
         // The cannon shows the saved level's model and plays the launch, then calls back.
         CannonVisuals cannon = Make<CannonVisuals>();
-        Child<Animator>(cannon, "Rig");
-        Camera cannonCam = Child<Camera>(cannon, "Cannon Camera");
+        New<Animator>("Rig", cannon);
+        Camera cannonCam = New<Camera>("Cannon Camera", cannon);
         Transform spawn = new GameObject("Spawn").transform;
         spawn.SetParent(cannon.transform);
         Set(cannon, "cannonSpawnLocation", spawn);

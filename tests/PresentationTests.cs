@@ -11,40 +11,6 @@ using Fmod = FMODUnity.RuntimeManager;
 /// <summary>J41–J44: sound, haptics and hit juice, the rating ask, sharing a picture.</summary>
 public class PresentationTests : EngineTest
 {
-    // ---- helpers shared by the presentation tests ----
-
-    // A script that threw during a frame fails the test (the engine only logs it, as Unity does).
-    public override void Dispose()
-    {
-        System.Exception[] thrown = EngineLoop.Exceptions.ToArray();
-        base.Dispose();
-        Assert.Empty(thrown);
-    }
-
-    // A fresh profile as after a delete (saving allowed), so each test starts from the same player.
-    internal static void FreshProfile()
-    {
-        SavingHandler.LiftSavingRestriction();
-        PlayerProfileHandler.DeletePlayerProfile();
-    }
-
-    // A prefab as the project would hold it: an active object that stays asleep (under an inactive holder) until copied.
-    internal static T Prefab<T>(string name) where T : Component
-    {
-        GameObject holder = new GameObject(name + " (prefab)");
-        holder.SetActive(false);
-        GameObject root = new GameObject(name);
-        root.transform.SetParent(holder.transform);
-        return root.AddComponent<T>();
-    }
-
-    internal static T Child<T>(Component parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform);
-        return child.AddComponent<T>();
-    }
-
     internal static SoundEffect Sound(string eventName, AudioManager.SoundPlayType type = AudioManager.SoundPlayType.OneShot)
     {
         SoundEffect sound = ScriptableObject.CreateInstance<SoundEffect>();
@@ -72,14 +38,6 @@ public class PresentationTests : EngineTest
         parameter.getValue(out float value);
         return value;
     }
-
-    static float Volume(string vca)
-    {
-        Fmod.GetVCA(vca).getVolume(out float volume);
-        return volume;
-    }
-
-    // ---- J41 ----
 
     [Fact]
     public void J41_MusicAndSound()
@@ -164,7 +122,6 @@ public class PresentationTests : EngineTest
     [Fact]
     public void RunAudio_BiomeMusic_Trigger_AndCharacterLoops()
     {
-        FreshProfile();
         new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
         // The run scene's generator; only the biome its Start takes from the profile matters here (generation is J20's).
         LevelGenerator generator = Make<LevelGenerator>();
@@ -175,7 +132,7 @@ public class PresentationTests : EngineTest
         Set(biomeMusic, "music", new[] { Music("event:/Run/Meadow"), Music("event:/Run/Ice"), Music("event:/Run/Tornado") });
         biomeMusic.gameObject.SetActive(true);
         Steps(1);
-        EventInstance meadow = Assert.Single(Playing("event:/Run/Meadow"));   // the first biome is a meadow
+        EventInstance meadow = Assert.Single(Playing("event:/Run/Meadow"));
 
         // The fruit's ball carries its sounds (the character definition names them; none ship, so they are made here).
         CharacterAudioDefinition audio = ScriptableObject.CreateInstance<CharacterAudioDefinition>();
@@ -184,24 +141,18 @@ public class PresentationTests : EngineTest
         audio.death = Sound("event:/Run/Death");
         FruitDefinition apple = AssetLoader.GetFruitDefinition("Red Apple");
         Set(apple.GetCharacterDefinition(), "audioDefinition", audio);
-        RollingMovement ball = Prefab<RollingMovement>("Fruit Ball");
-        ball.gameObject.layer = LayerMask.NameToLayer("Player");
-        ball.gameObject.AddComponent<Rigidbody>();
-        ball.gameObject.AddComponent<SphereCollider>();
-        ball.gameObject.AddComponent<CharacterHealth>();
+        RollingMovement ball = BallPrefab();
         ball.gameObject.AddComponent<CharacterAudioPlayer>();
         Set(apple.GetCharacterDefinition(), "rollingCharacterPrefab", ball);
         Fruit fruit = new Fruit(apple, System.DateTime.Now.ToString());
         PlayerProfileHandler.GivePlayerProfile_Fruit(fruit);
         PlayerCharacter.EquipNewFruit(fruit);
-        GameObject ground = new GameObject("Ground") { layer = LayerMask.NameToLayer("Ground") };
-        ground.transform.position = new Vector3(0f, -10000.5f, 0f);
-        ground.AddComponent<SphereCollider>().radius = 10000f;
+        Ground();
         PlayerCharacter player = Make<PlayerCharacter>();
         Set(player, "fallbackFruitDefinition", apple).gameObject.SetActive(true);
         Steps(3);
         ball = Object.FindObjectOfType<RollingMovement>();
-        Assert.Same(ball.transform, Assert.Single(Playing("event:/Run/Roll")).AttachedTo);   // rolling on the ground
+        Assert.Same(ball.transform, Assert.Single(Playing("event:/Run/Roll")).AttachedTo);
 
         ball.transform.position = new Vector3(0f, 5f, 0f);                  // off the ground: the air loop takes over
         Steps(1);
@@ -213,24 +164,21 @@ public class PresentationTests : EngineTest
         BiomeMusicTrigger trigger = Make<BiomeMusicTrigger>();
         Set(trigger, "gameplayMusic", Music("event:/Run/Gameplay"));
         Set(trigger, "yeehawSound", Sound("event:/Run/Yeehaw")).gameObject.SetActive(true);
-        trigger.GetType().GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(trigger, new object[] { ball.GetComponent<Collider>() });
-        Assert.False(meadow.isValid());                                      // stopped and released
+        Call(trigger, "OnTriggerEnter", ball.GetComponent<Collider>());
+        Assert.False(meadow.isValid());
         Steps(2);
         EventInstance gameplay = Assert.Single(Playing("event:/Run/Gameplay"));
         Assert.Equal(1f, Param(gameplay, "MidRun"));
         Assert.Equal("event:/Run/Yeehaw", Fmod.LastOneShotPath);
         Assert.True(trigger == null);
 
-        ScreenEffector flash = Prefab<ScreenEffector>("Screen Effector");  // the standard canvas's hit flash
-        flash.hitFlash = Child<Image>(flash, "Flash");
+        ScreenEffector flash = Prefab<ScreenEffector>("Screen Effector");
+        flash.hitFlash = New<Image>("Flash", flash);
         Set(Resources.Load<StandardCanvasDefinition>("UI/Standard Canvas Definition"), "screenEffectorPrefab", flash);
-        PlayerCharacter.KillCharacter();                                     // death: loops stop, the death sound plays
+        PlayerCharacter.KillCharacter();
         Assert.Equal("event:/Run/Death", Fmod.LastOneShotPath);
         Assert.Empty(Playing("event:/Run/Roll"));
     }
-
-    // ---- J42 ----
 
     [Fact]
     public void J42_HitJuice()
@@ -247,7 +195,7 @@ public class PresentationTests : EngineTest
         Assert.Equal(HapticTypes.MediumImpact, MMVibrationManager.LastHaptic);
         Assert.Equal(0.8f, (float)Get(followCamera, "currentShakeAmount"), 3);
         Steps(1);
-        Assert.Equal(0.1f, Time.timeScale, 3);                          // slow-motion punch
+        Assert.Equal(0.1f, Time.timeScale, 3);
 
         Steps(30);
         Assert.Equal(1f, Time.timeScale);
@@ -290,14 +238,12 @@ public class PresentationTests : EngineTest
         Assert.True(Time.timeScale > 0.5f);
     }
 
-    // ---- J43 ----
-
     // The standard canvas definition in Resources names the pop-up prefab; the prefab itself is not shipped, so it is built here.
     static void ProvideRatingPopUpPrefab()
     {
         CustomRatingPopUp prefab = Prefab<CustomRatingPopUp>("Custom Rating Pop Up");
-        Set(prefab, "continueButton", Child<Button>(prefab, "Rate"));
-        Set(prefab, "dismissButton", Child<Button>(prefab, "Not Now"));
+        Set(prefab, "continueButton", New<Button>("Rate", prefab));
+        Set(prefab, "dismissButton", New<Button>("Not Now", prefab));
         StandardCanvasDefinition definition = Resources.Load<StandardCanvasDefinition>("UI/Standard Canvas Definition");
         Set(definition, "customRatingPopupPrefab", prefab);
     }
@@ -314,7 +260,6 @@ public class PresentationTests : EngineTest
     [Fact]
     public void J43_AskForAStoreRating()
     {
-        FreshProfile();
         ProvideRatingPopUpPrefab();
         RatingHandler.QueueRatingAsk();
         new GameObject("Main Menu").AddComponent<RatingAskIfQueued>();
@@ -326,8 +271,7 @@ public class PresentationTests : EngineTest
         Steps(1);
         Assert.Null(Object.FindObjectOfType<CustomRatingPopUp>());
         Assert.False(PlayerProfileHandler.GetRatingProfile().CanAskForRating());
-        PlayerProfile saved = new PlayerProfile();
-        saved.LoadFromChunk(SavingBackend.FileHandler.LoadChunkFromFile());
+        PlayerProfile saved = Saved();
         int asks = 0;
         Assert.True(saved.GetRatingProfile().GetSavableChunk().GetData("numberOfAsks", ref asks));
         Assert.Equal(1, asks);
@@ -340,7 +284,6 @@ public class PresentationTests : EngineTest
     [Fact]
     public void RatingProfile_CoolingOff_MaxAsks_AndDismiss()
     {
-        FreshProfile();
         ProvideRatingPopUpPrefab();
         RatingHandler.ShowRateGamePopupIfPossible();
         PopUpButton("Not Now").onClick.Invoke();                         // dismissed: asked once, not disabled
@@ -359,16 +302,11 @@ public class PresentationTests : EngineTest
         Assert.False(rating.CanAskForRating());
     }
 
-    // ---- J44 ----
-
     [Fact]
     public void J44_ShareAPicture()
     {
-        FreshProfile();
-        ServicesSignInHandler.SignIn();
         new GameObject("Achievements").AddComponent<AchievementHandler>();
-        Steps(2);
-        Assert.True(ServicesSignInHandler.IsSignedIn());
+        SignIn();
 
         // The fruit card, 2 x 2 units, 10 units in front of the share camera.
         RectTransform card = new GameObject("Card").AddComponent<RectTransform>();
@@ -379,7 +317,7 @@ public class PresentationTests : EngineTest
         Set(capture, "targetCaptureRect", card).gameObject.SetActive(true);
 
         capture.CaptureAndShare();
-        string log = Output(() => Steps(1));                            // taken after the camera renders
+        string log = Output(() => Steps(1));
 
         byte[] png = File.ReadAllBytes(Path.Combine(dataPath, "ScreenShot.png"));
         Assert.Equal(332, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);   // the card's size on screen
@@ -389,6 +327,6 @@ public class PresentationTests : EngineTest
         Assert.True(RatingHandler.IsRatingAskQueued());
         Assert.True(PlayerProfileHandler.GetAchievementProfile().CheckAchievementStatus(AchievementTypes.SocialMediaShare));
         Assert.Equal(100.0, EasyMobile.GameServices.GetAchievementProgressForTest("SocialMediaShare"));
-        Assert.DoesNotContain("sharing", Output(() => Steps(1)));        // one request, one picture
+        Assert.DoesNotContain("sharing", Output(() => Steps(1)));
     }
 }

@@ -1,32 +1,18 @@
 using System.Collections.Generic;
-using System.Reflection;
 using I2.Loc;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
-using static RunScene;
 
 // J28–J30: challenge update after a run, viewing a fruit's challenges, a tutorial.
-public class RunOutcomeChallengeTests : EngineTest
+public class RunOutcomeChallengeTests : RunOutcomeTest
 {
-    // The tutorial handler keeps its set for the whole session: each test loads it afresh.
-    static void ForgetTutorialSet() =>
-        typeof(TutorialHandler).GetField("tutorialSet", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-
-    public override void Dispose()
-    {
-        ForgetTutorialSet();
-        base.Dispose();
-    }
-
     static Button Collect(UI_SingleChallengeDisplayer d) => (Button)Get(d, "collectRewardButton");
 
     [Fact]
     public void J28_UpdateChallengesAfterRun()
     {
-        FreshProfile();
         Equip("Red Apple", 100);
         RunScore(distance: 150, scrap: 30, mounts: 1);
         ChallengeMenu(out ChallengeUpdater updater, out var displayers);
@@ -55,9 +41,8 @@ public class RunOutcomeChallengeTests : EngineTest
 
     // A reward already collected cannot be claimed again, a shorter run keeps the best, and level 10 never levels up.
     [Fact]
-    public void J28_RewardsOnceAndLevelCap()
+    public void ChallengeRewardsOnceAndLevelCap()
     {
-        FreshProfile();
         Equip("Red Apple", 100);
         var progress = PlayerProfileHandler.GetChallengeProfile().GetProgress(FruitTypes.Apple);
         progress.SetCurrentLevel(12, true);
@@ -90,9 +75,8 @@ public class RunOutcomeChallengeTests : EngineTest
 
     // Every kind of challenge in the dictionary: a second equal run keeps a single-run goal where it was and adds to a cumulative one.
     [Fact]
-    public void J28_EveryChallengeKind()
+    public void EveryChallengeKind()
     {
-        FreshProfile();
         Equip("Banana", 100);
         var tracker = RunScore(distance: 30, scrap: 3, mounts: 1);
         Set(tracker, "airTime", 1f);
@@ -118,14 +102,13 @@ public class RunOutcomeChallengeTests : EngineTest
     [Fact]
     public void J29_ViewFruitChallenges()
     {
-        FreshProfile();
         var progress = PlayerProfileHandler.GetChallengeProfile().GetProgress(FruitTypes.Apple);
         progress.SetProgress(0, 1f);
         progress.SetProgress(1, 0.5f);
         var scroller = Make<ChallengeInfoScroller>();
         var displayer = ChallengeDisplayer(scroller.transform);
-        var title = Child<LocalizationParamsManager>("Title", scroller.transform);
-        var count = Child<LocalizationParamsManager>("Count", scroller.transform);
+        var title = New<LocalizationParamsManager>("Title", scroller.transform);
+        var count = New<LocalizationParamsManager>("Count", scroller.transform);
         Set(scroller, "challengeDisplayer", displayer);
         Set(scroller, "challengeLevelTitleParams", title);
         Set(scroller, "challengeCountParams", count);
@@ -148,7 +131,6 @@ public class RunOutcomeChallengeTests : EngineTest
     [Fact]
     public void J30_PlayTutorial()
     {
-        FreshProfile();
         Equip("Red Apple", 100);
         var hud = Hud();
         var hidden = new GameObject("Boost Button");
@@ -161,13 +143,12 @@ public class RunOutcomeChallengeTests : EngineTest
         // The tutorial prefab: a wait stage then a wait-for-sale stage with a highlighter.
         var prefab = Prefab<Tutorial>("Market Intro Tutorial");
         Set(prefab, "tutorialType", TutorialTypes.MarketIntro);
-        Set(prefab, "raycastBlocker", new GameObject("Blocker").Under(prefab.transform));
+        Set(prefab, "raycastBlocker", New<Transform>("Blocker", prefab.transform).gameObject);
         prefab.gameObject.AddComponent<Canvas>();
-        var wait = Set(Child<TutorialStage_WaitAndContinue>("Wait", prefab.transform, false), "waitTime", 1f);
-        var sell = Child<TutorialStage_WaitForFruitSell>("Sell", prefab.transform, false);
-        Child<UI_ObjectHilighter>("Hilighter", sell.transform);
+        var wait = Set(Make<TutorialStage_WaitAndContinue>("Wait", prefab.transform), "waitTime", 1f);
+        var sell = Make<TutorialStage_WaitForFruitSell>("Sell", prefab.transform);
+        New<UI_ObjectHilighter>("Hilighter", sell.transform);
         Set(prefab, "Stages", new List<TutorialStage> { wait, sell });
-        ForgetTutorialSet();
         Set(Resources.Load<TutorialSet>("Tutorial Set/DefaultTutorialSet"), "marketIntro", prefab);
 
         var trigger = Make<TutorialTrigger>();
@@ -192,7 +173,7 @@ public class RunOutcomeChallengeTests : EngineTest
         PlayerCharacter.SellAndCollectCurrentFruit();
         Steps(1);
         Assert.False(TutorialHandler.IsInTutorial());
-        var saved = Saved(); // then the completion and the sale are saved
+        var saved = Saved();
         Assert.True(saved.GetTutorialCompletionProfile().IsTutorialComplete(TutorialTypes.MarketIntro));
         Assert.Equal(PlayerProfileHandler.GetPlayerProfile_Money(), saved.GetMoney());
 

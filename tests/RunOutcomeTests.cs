@@ -1,4 +1,3 @@
-using System.Reflection;
 using I2.Loc;
 using PlayerProfileBackend;
 using TMPro;
@@ -6,10 +5,9 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
-using static RunScene;
 
 // J25–J27: riding a mount, selling at the market, game over (sell or revive).
-public class RunOutcomeTests : EngineTest
+public class RunOutcomeTests : RunOutcomeTest
 {
     // The equipped mount's prefab and a spawner for its classification, as a level chunk holds them.
     static MountSpawner Spawner(MountTypes type, MountBase mountPrefab)
@@ -28,7 +26,7 @@ public class RunOutcomeTests : EngineTest
         var mount = Prefab<Rigidbody>(name).gameObject;
         mount.AddComponent<MeshCollider>();
         var m = mount.AddComponent<T>();
-        Set(m, "playerMountPosition", new GameObject("Seat").Under(mount.transform).transform);
+        Set(m, "playerMountPosition", New<Transform>("Seat", mount.transform).gameObject.transform);
         Set(m, "breakParticlesPrefab", Prefab<ParticleSystem>("Break"));
         return m;
     }
@@ -36,7 +34,6 @@ public class RunOutcomeTests : EngineTest
     [Fact]
     public void J25_RideMount()
     {
-        FreshProfile();
         Equip("Red Apple", 100);
         var prefab = Set(MountPrefab<LandMount>("Tractor"), "timeToRideCart", 2f);
         Set(prefab, "tireEffects", new ParticleSystem[0]);
@@ -63,9 +60,8 @@ public class RunOutcomeTests : EngineTest
 
     // A bailed-out glider is thrown aside, not broken, can't be boarded again and goes after 3 s.
     [Fact]
-    public void J25_GliderBailOut()
+    public void GliderBailOut()
     {
-        FreshProfile();
         Equip("Red Apple", 100);
         var spawner = Spawner(MountTypes.Glider, MountPrefab<GlidingMount>("CropDuster"));
         Player();
@@ -87,29 +83,28 @@ public class RunOutcomeTests : EngineTest
         Assert.True(glider == null);
     }
 
-    // The market menu with its buttons and texts, and the main camera.
+    // The market menu with its buttons and texts.
     static FruitMarketMenu Market()
     {
-        var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         var menu = Make<FruitMarketMenu>("Market");
-        Child<Camera>("Preview Camera", menu.transform);
-        Set(menu, "choiceMenu", new GameObject("Choice").Under(menu.transform));
-        Set(menu, "sellNotification", new GameObject("Sold").Under(menu.transform));
-        Set(menu, "statsFrame", Child<RectTransform>("Stats", menu.transform));
-        Set(menu, "fruitTitle", Child<Localize>("Title", menu.transform));
-        var preview = Child<UI_3DFruitPreviewHandler>("Preview", menu.transform);
-        Set(preview, "fruitLocation", Child<RectTransform>("Spot", menu.transform));
+        New<Camera>("Preview Camera", menu.transform);
+        Set(menu, "choiceMenu", New<Transform>("Choice", menu.transform).gameObject);
+        Set(menu, "sellNotification", New<Transform>("Sold", menu.transform).gameObject);
+        Set(menu, "statsFrame", New<RectTransform>("Stats", menu.transform));
+        Set(menu, "fruitTitle", New<Localize>("Title", menu.transform));
+        var preview = New<UI_3DFruitPreviewHandler>("Preview", menu.transform);
+        Set(preview, "fruitLocation", New<RectTransform>("Spot", menu.transform));
         Set(menu, "fruitPreviewer", preview);
         foreach (string text in new[] { "fruitSubTitle", "totalTrickPoints", "trickPointsPayout", "totalDistance", "totalDistancePayout",
             "scrapCollected", "sellButtonText", "premiumBoostTitle", "premiumBoostText", "adBoostTitle", "fruitValueDisplay" })
-            Set(menu, text, Child<TextMeshProUGUI>(text, menu.transform));
+            Set(menu, text, New<TextMeshProUGUI>(text, menu.transform));
         foreach (string button in new[] { "sellButton", "premiumBoostButton", "adBoostButton" })
-            Set(menu, button, Child<Button>(button, menu.transform));
-        var money = Child<ParticleSystem>("Money", menu.transform, false);
-        money.gameObject.AddComponent<ParticleAttractTimed>().MagnetPoint = camera.transform;
+            Set(menu, button, New<Button>(button, menu.transform));
+        var money = Make<ParticleSystem>("Money", menu.transform);
+        money.gameObject.AddComponent<ParticleAttractTimed>().MagnetPoint = Camera.main.transform;
         Set(menu, "moneyPS", money);
-        var moneyDisplay = Child<UI_PlayerMoneyDisplay>("Money Display", menu.transform);
-        Set(moneyDisplay, "displayText", Child<TextMeshProUGUI>("Text", moneyDisplay.transform));
+        var moneyDisplay = New<UI_PlayerMoneyDisplay>("Money Display", menu.transform);
+        Set(moneyDisplay, "displayText", New<TextMeshProUGUI>("Text", moneyDisplay.transform));
         Set(menu, "moneyDisplay", moneyDisplay);
         menu.gameObject.SetActive(true);
         return menu;
@@ -118,7 +113,6 @@ public class RunOutcomeTests : EngineTest
     [Fact]
     public void J26_SellAtMarket()
     {
-        FreshProfile();
         var fruit = Equip("Red Apple", 100);
         Player();
         var tracker = RunScore(distance: 500, scrap: 7, mounts: 0);
@@ -152,9 +146,8 @@ public class RunOutcomeTests : EngineTest
 
     // Without enough premium the boost button is off; a failed ad keeps the menu, a watched ad doubles the sale.
     [Fact]
-    public void J26_MarketBoostRules()
+    public void MarketBoostRules()
     {
-        FreshProfile();
         Equip("Red Apple", 100);
         Player();
         RunScore(distance: 0, scrap: 0, mounts: 0);
@@ -181,20 +174,22 @@ public class RunOutcomeTests : EngineTest
     {
         Player();
         gameOver = Make<GameOverMenu>();
-        Set(gameOver, "objectToShowOnGameOver", new GameObject("Game Over Panel").Under(gameOver.transform));
-        Set(gameOver, "mulchPayoutText", Child<TextMeshProUGUI>("Payout", gameOver.transform));
+        Set(gameOver, "objectToShowOnGameOver", New<Transform>("Game Over Panel", gameOver.transform).gameObject);
+        Set(gameOver, "mulchPayoutText", New<TextMeshProUGUI>("Payout", gameOver.transform));
         gameOver.gameObject.SetActive(true);
         var reviver = Make<PlayerReviver>();
         Set(reviver, "menuIfReviveFails", gameOver);
-        Set(reviver, "reviveCounter", Child<TextMeshProUGUI>("Counter", reviver.transform, false));
+        Set(reviver, "reviveCounter", Make<TextMeshProUGUI>("Counter", reviver.transform));
         Set(reviver, "reviveBuildUpParticlesPrefab", Prefab<ParticleSystem>("Build Up"));
         Set(reviver, "reviveSpawnParticlesPrefab", Prefab<ParticleSystem>("Spawn"));
         foreach (string kind in new[] { "premium", "ad" })
         {
-            Set(reviver, kind + "ReviveButton", Child<Button>(kind, reviver.transform));
-            Set(reviver, kind + "ReviveTitle", Child<TextMeshProUGUI>(kind + " title", reviver.transform));
+            var button = New<Button>(kind, reviver.transform);
+            button.targetGraphic = button.gameObject.AddComponent<Image>();
+            Set(reviver, kind + "ReviveButton", button);
+            Set(reviver, kind + "ReviveTitle", New<TextMeshProUGUI>(kind + " title", reviver.transform));
         }
-        Set(reviver, "premiumCostDisplay", Child<TextMeshProUGUI>("Cost", reviver.transform));
+        Set(reviver, "premiumCostDisplay", New<TextMeshProUGUI>("Cost", reviver.transform));
         reviver.gameObject.SetActive(true);
         Steps(1);
         return reviver;
@@ -209,7 +204,6 @@ public class RunOutcomeTests : EngineTest
     [Fact]
     public void J27_GameOverSellOrRevive()
     {
-        FreshProfile();
         var fruit = Equip("Red Apple", 100);
         var reviver = GameOverScene(out GameOverMenu gameOver);
         var panel = (GameObject)Get(gameOver, "objectToShowOnGameOver");
@@ -240,9 +234,8 @@ public class RunOutcomeTests : EngineTest
 
     // Each premium revive doubles the cost; short of premium nothing happens; one ad revive, which does not raise the cost.
     [Fact]
-    public void J27_ReviveRules()
+    public void ReviveRules()
     {
-        FreshProfile();
         Equip("Red Apple", 100);
         new GameObject("Ads").AddComponent<AdsHandler>();
         var reviver = GameOverScene(out _);
@@ -277,179 +270,128 @@ public class RunOutcomeTests : EngineTest
 }
 
 // Scene building shared by the run-outcome tests.
-internal static class RunScene
+public abstract class RunOutcomeTest : EngineTest
 {
-    static GameObject prefabs;
-
-    public static void FreshProfile()
+    protected static Fruit Equip(string definition, double value)
     {
-        SavingHandler.LiftSavingRestriction();
-        PlayerProfileHandler.DeletePlayerProfile();
-    }
-
-    public static Fruit Equip(string definition, double value)
-    {
-        var fruit = new Fruit(AssetLoader.GetFruitDefinition(definition), DateTimeUtilities.GetDateTime());
-        fruit.SetValue(value);
+        var fruit = NewFruit(definition, value);
         PlayerProfileHandler.GivePlayerProfile_Fruit(fruit);
         PlayerCharacter.EquipNewFruit(fruit);
         return fruit;
     }
 
-    // The player character whose fruit rolls (its character prefab as the fruit's definition holds it), and the HUD.
-    public static PlayerCharacter Player()
+    // The player character whose fruit rolls (its character prefab as the fruit's definition holds it), the main camera and the HUD.
+    protected static PlayerCharacter Player()
     {
-        var ball = Prefab<RollingMovement>("Ball");
-        ball.gameObject.layer = LayerMask.NameToLayer("Player");
-        ball.gameObject.AddComponent<Rigidbody>();
-        ball.gameObject.AddComponent<SphereCollider>();
-        ball.gameObject.AddComponent<CharacterHealth>();
+        var ball = BallPrefab();
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         var definition = AssetLoader.GetFruitDefinition("Red Apple");
-        EngineTest.Set(definition.GetCharacterDefinition(), "rollingCharacterPrefab", ball);
+        Set(definition.GetCharacterDefinition(), "rollingCharacterPrefab", ball);
         StandardCanvas();
         Hud();
-        var player = EngineTest.Make<PlayerCharacter>("Player");
-        EngineTest.Set(player, "fallbackFruitDefinition", definition);
+        var player = Make<PlayerCharacter>("Player");
+        Set(player, "fallbackFruitDefinition", definition);
         player.transform.position = new Vector3(0, 2, 40);
         player.gameObject.SetActive(true);
         return player;
     }
 
     // The score tracker (the player's, if there is one) with this run's figures.
-    public static PlayerScoreTracker RunScore(float distance, int scrap, int mounts)
+    protected static PlayerScoreTracker RunScore(float distance, int scrap, int mounts)
     {
-        EngineTest.Steps(1);
+        Steps(1);
         if (Object.FindObjectOfType<PlayerScoreTracker>() == null)
             PlayerScoreTracker.StartTracking();
-        EngineTest.Steps(1);
+        Steps(1);
         var tracker = Object.FindObjectOfType<PlayerScoreTracker>();
-        EngineTest.Set(tracker, "distanceTravelled", distance);
-        EngineTest.Set(tracker, "scrapCollected", scrap);
-        EngineTest.Set(tracker, "mountsEntered", mounts);
+        Set(tracker, "distanceTravelled", distance);
+        Set(tracker, "scrapCollected", scrap);
+        Set(tracker, "mountsEntered", mounts);
         return tracker;
     }
 
-    public static T Child<T>(string name, Transform parent, bool active = true) where T : Component
-    {
-        var go = new GameObject(name).Under(parent);
-        go.SetActive(active);
-        return go.AddComponent<T>();
-    }
-
-    public static GameObject Under(this GameObject go, Transform parent)
-    {
-        go.transform.SetParent(parent);
-        return go;
-    }
-
-    // A prefab: kept under an inactive holder, so it never runs; instantiating it gives a live copy.
-    public static T Prefab<T>(string name) where T : Component
-    {
-        if (prefabs == null)
-        {
-            prefabs = new GameObject("Prefabs");
-            prefabs.SetActive(false);
-        }
-        return new GameObject(name).Under(prefabs.transform).AddComponent<T>();
-    }
-
-    public static void Call(object target, string method, params object[] args)
-    {
-        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
-    }
-
     // An inspector-wired listener on a serialized UnityEvent.
-    public static void On(Component target, string field, UnityAction call)
+    protected static void On(Component target, string field, UnityAction call)
     {
-        if (EngineTest.Get(target, field) == null)
-            EngineTest.Set(target, field, new UnityEvent());
-        ((UnityEvent)EngineTest.Get(target, field)).AddListener(call);
+        if (Get(target, field) == null)
+            Set(target, field, new UnityEvent());
+        ((UnityEvent)Get(target, field)).AddListener(call);
     }
 
     // The standard canvas prefabs the game creates on demand (screen flash, world fill wheel), where the shipped definition lacks them.
-    public static void StandardCanvas()
+    protected static void StandardCanvas()
     {
         var definition = Resources.LoadAll<StandardCanvasDefinition>("UI")[0];
         if (definition.GetScreenEffectorPrefab() == null)
         {
             var effector = Prefab<ScreenEffector>("Screen Effector");
-            effector.hitFlash = Child<Image>("Flash", effector.transform);
-            EngineTest.Set(definition, "screenEffectorPrefab", effector);
+            effector.hitFlash = New<Image>("Flash", effector.transform);
+            Set(definition, "screenEffectorPrefab", effector);
         }
         if (definition.GetWorldUIDisplayerPrefab() == null)
         {
             var world = Prefab<WorldUIDisplayer>("World UI");
-            var wheel = Child<FillBarDisplay>("Wheel", world.transform);
-            EngineTest.Set(wheel, "fillImage", Child<Image>("Fill", wheel.transform));
-            EngineTest.Set(world, "fillWheel", wheel);
-            EngineTest.Set(definition, "worldUIDisplayerPrefab", world);
+            var wheel = New<FillBarDisplay>("Wheel", world.transform);
+            Set(wheel, "fillImage", New<Image>("Fill", wheel.transform));
+            Set(world, "fillWheel", wheel);
+            Set(definition, "worldUIDisplayerPrefab", world);
         }
     }
 
-    // The profile as the save file holds it.
-    public static PlayerProfile Saved()
-    {
-        var profile = new PlayerProfile();
-        Assert.True(profile.LoadFromChunk(SavingBackend.FileHandler.LoadChunkFromFile()));
-        return profile;
-    }
-
     // The HUD canvas with the health display.
-    public static HealthDisplay Hud()
+    protected static HealthDisplay Hud()
     {
         var canvas = new GameObject("HUD").AddComponent<Canvas>();
-        var display = new GameObject("Health").Under(canvas.transform);
+        var display = New<Transform>("Health", canvas.transform).gameObject;
         display.AddComponent<RectTransform>();
         display.SetActive(false);
         var health = display.AddComponent<HealthDisplay>();
-        EngineTest.Set(health, "fillImage", Child<Image>("Fill", canvas.transform));
-        EngineTest.Set(health, "trailingFillImage", Child<Image>("Trail", canvas.transform));
-        EngineTest.Set(health, "healthBarIcons", new GameObject[0]);
+        Set(health, "fillImage", New<Image>("Fill", canvas.transform));
+        Set(health, "trailingFillImage", New<Image>("Trail", canvas.transform));
+        Set(health, "healthBarIcons", new GameObject[0]);
         display.SetActive(true);
         return health;
     }
 
     // The challenge update menu as its prefab holds it: menu → first stage → updater with three displayers.
-    public static UI_ChallengeUpdateMenu ChallengeMenu(out ChallengeUpdater updater, out UI_SingleChallengeDisplayer[] displayers)
+    protected static UI_ChallengeUpdateMenu ChallengeMenu(out ChallengeUpdater updater, out UI_SingleChallengeDisplayer[] displayers)
     {
-        var menu = EngineTest.Make<UI_ChallengeUpdateMenu>("Challenge Update Menu");
-        var stage = EngineTest.Make<MenuStage>("Stage", menu.transform);
-        EngineTest.Set(menu, "firstStage", stage);
-        EngineTest.Set(menu, "fruitIconDisplay", Child<Image>("Icon", menu.transform));
-        EngineTest.Set(menu, "titleDisplay", Child<Localize>("Title", menu.transform));
-        EngineTest.Set(menu, "subTitleDisplay", Child<TextMeshProUGUI>("Sub", menu.transform));
-        updater = Child<ChallengeUpdater>("Updater", stage.transform);
-        EngineTest.Set(updater, "levelTextParams", Child<LocalizationParamsManager>("Level", updater.transform));
-        EngineTest.Set(updater, "challengeUpdateDisplayRoot", new GameObject("Update Root").Under(updater.transform));
-        var levelUp = new GameObject("Level Up Root").Under(updater.transform);
+        var menu = Make<UI_ChallengeUpdateMenu>("Challenge Update Menu");
+        var stage = Make<MenuStage>("Stage", menu.transform);
+        Set(menu, "firstStage", stage);
+        Set(menu, "fruitIconDisplay", New<Image>("Icon", menu.transform));
+        Set(menu, "titleDisplay", New<Localize>("Title", menu.transform));
+        Set(menu, "subTitleDisplay", New<TextMeshProUGUI>("Sub", menu.transform));
+        updater = New<ChallengeUpdater>("Updater", stage.transform);
+        Set(updater, "levelTextParams", New<LocalizationParamsManager>("Level", updater.transform));
+        Set(updater, "challengeUpdateDisplayRoot", New<Transform>("Update Root", updater.transform).gameObject);
+        var levelUp = New<Transform>("Level Up Root", updater.transform).gameObject;
         levelUp.SetActive(false);
-        EngineTest.Set(updater, "levelUpDisplayRoot", levelUp);
-        EngineTest.Set(updater, "levelUpDisplayTitleParams", Child<LocalizationParamsManager>("Level Up Title", updater.transform));
-        EngineTest.Set(updater, "levelUpDescription", Child<Localize>("Level Up Text", updater.transform));
-        EngineTest.Set(updater, "continueButton", Child<Button>("Continue", updater.transform));
-        EngineTest.Set(updater, "OnChallengeUpdaterCompleted", new UnityEvent());
+        Set(updater, "levelUpDisplayRoot", levelUp);
+        Set(updater, "levelUpDisplayTitleParams", New<LocalizationParamsManager>("Level Up Title", updater.transform));
+        Set(updater, "levelUpDescription", New<Localize>("Level Up Text", updater.transform));
+        Set(updater, "continueButton", New<Button>("Continue", updater.transform));
+        Set(updater, "OnChallengeUpdaterCompleted", new UnityEvent());
         displayers = new UI_SingleChallengeDisplayer[3];
         for (int i = 0; i < 3; i++)
             displayers[i] = ChallengeDisplayer(updater.transform);
-        EngineTest.Set(updater, "challengeDisplayers", displayers);
+        Set(updater, "challengeDisplayers", displayers);
         menu.gameObject.SetActive(true);
         // The scene's leaderboard menu, opened when the updater completes.
-        var board = EngineTest.Make<LeaderboardMenu>("Leaderboard");
-        EngineTest.Set(board, "firstStage", EngineTest.Make<MenuStage>("Board Stage", board.transform));
-        board.gameObject.SetActive(true);
+        MenuWith<LeaderboardMenu>(out _, "Board Stage");
         return menu;
     }
 
-    public static UI_SingleChallengeDisplayer ChallengeDisplayer(Transform parent)
+    protected static UI_SingleChallengeDisplayer ChallengeDisplayer(Transform parent)
     {
-        var d = Child<UI_SingleChallengeDisplayer>("Challenge", parent);
-        EngineTest.Set(d, "challengeNameDisplay", Child<Localize>("Name", d.transform));
-        EngineTest.Set(d, "challengeDescriptionDisplay", Child<Localize>("Description", d.transform));
-        EngineTest.Set(d, "challengeDescriptionParams", Child<LocalizationParamsManager>("Params", d.transform));
-        EngineTest.Set(d, "challengeProgressTextDisplay", Child<TextMeshProUGUI>("Progress", d.transform));
-        EngineTest.Set(d, "progressSlider", Child<Slider>("Slider", d.transform));
-        EngineTest.Set(d, "collectRewardButton", Child<Button>("Collect", d.transform));
-        EngineTest.Set(d, "displayRewardCollectedObject", new GameObject("Collected").Under(d.transform));
+        var d = New<UI_SingleChallengeDisplayer>("Challenge", parent);
+        Set(d, "challengeNameDisplay", New<Localize>("Name", d.transform));
+        Set(d, "challengeDescriptionDisplay", New<Localize>("Description", d.transform));
+        Set(d, "challengeDescriptionParams", New<LocalizationParamsManager>("Params", d.transform));
+        Set(d, "challengeProgressTextDisplay", New<TextMeshProUGUI>("Progress", d.transform));
+        Set(d, "progressSlider", New<Slider>("Slider", d.transform));
+        Set(d, "collectRewardButton", New<Button>("Collect", d.transform));
+        Set(d, "displayRewardCollectedObject", New<Transform>("Collected", d.transform).gameObject);
         return d;
     }
 }

@@ -1,6 +1,5 @@
 using PlayerProfileBackend;
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -9,38 +8,19 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Base of the run tests (J19-J24): a fresh profile; the ball prefab, player start and level geometry built as the
-/// run scene holds them. Physics is not simulated: a test moves the ball and calls the trigger/collision messages.
+/// J19-J24: the run scene built as it holds the ball prefab, player start and level geometry. Physics is not
+/// simulated: a test moves the ball and calls the trigger/collision messages.
 /// </summary>
-public abstract class RunTest : EngineTest
+public class RunTests : EngineTest
 {
-    protected RunTest()
-    {
-        SavingHandler.LiftSavingRestriction();
-        PlayerProfileHandler.DeletePlayerProfile();
-        typeof(LoadingScreen).GetField("loadingScreenShowing", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        PlayerCharacter.EquipNewFruit(null);
-    }
-
     // A fruit of the shipped data, in the player's stash; its character spawns the ball prefab built here.
     protected static Fruit OwnedFruit(string name = "Red Apple")
     {
         FruitDefinition definition = AssetLoader.GetFruitDefinition(name);
         Set(definition.GetCharacterDefinition(), "rollingCharacterPrefab", BallPrefab());
-        Fruit fruit = new Fruit(definition, DateTime.Now.ToString());
-        fruit.SetValue(50);
+        Fruit fruit = NewFruit(name, 50);
         PlayerProfileHandler.GivePlayerProfile_Fruit(fruit);
         return fruit;
-    }
-
-    protected static RollingMovement BallPrefab()
-    {
-        RollingMovement ball = Prefab<RollingMovement>("Fruit Ball");
-        ball.gameObject.layer = LayerMask.NameToLayer("Player");
-        ball.gameObject.AddComponent<Rigidbody>();
-        ball.gameObject.AddComponent<SphereCollider>();
-        ball.gameObject.AddComponent<CharacterHealth>();
-        return ball;
     }
 
     // The run scene's player start at the origin; its Start spawns the equipped fruit's character.
@@ -56,40 +36,11 @@ public abstract class RunTest : EngineTest
 
     protected static RollingMovement Ball() => Object.FindObjectOfType<RollingMovement>();
 
-    // Level geometry on a layer; the stand-in raycasts spheres only, so a huge sphere stands for flat ground or a wall.
-    protected static SphereCollider Solid(string layer, Vector3 centre, float radius)
-    {
-        GameObject solid = new GameObject(layer);
-        solid.layer = LayerMask.NameToLayer(layer);
-        solid.transform.position = centre;
-        SphereCollider collider = solid.AddComponent<SphereCollider>();
-        collider.radius = radius;
-        return collider;
-    }
-
-    protected static SphereCollider Ground() => Solid("Ground", new Vector3(0f, -10000.5f, 0f), 10000f);
-
     // One finger on the screen from the next frame on.
     protected static void Touch(TouchPhase phase, float deltaX = 0f) =>
         Input.SetTouches(new Touch { fingerId = 1, phase = phase, position = new Vector2(500f, 500f), deltaPosition = new Vector2(deltaX, 0f) });
 
     protected static void Release() => Input.SetTouches();
-
-    protected static T New<T>(string name = null, Component parent = null) where T : Component
-    {
-        GameObject gameObject = new GameObject(name ?? typeof(T).Name);
-        if (parent != null)
-            gameObject.transform.SetParent(parent.transform);
-        return gameObject.AddComponent<T>();
-    }
-
-    // A prefab template: under an inactive holder, so only its copies wake.
-    protected static T Prefab<T>(string name) where T : Component
-    {
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
-        return New<T>(name, holder.transform);
-    }
 
     // Moves the ball forward each frame, as the physics engine would.
     protected static void RollOn(RollingMovement ball, int frames, float metresPerFrame)
@@ -103,15 +54,8 @@ public abstract class RunTest : EngineTest
 
     protected static float Health() => PlayerCharacter.GetCharacterHealthInfo().currentHealth;
 
-    // What the physics engine would send: a message to the scripts of one object.
-    protected static void Message(Component target, string message, object argument) =>
-        target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, new[] { argument });
+    protected static void Trigger(Component target, Component other) => Call(target, "OnTriggerEnter", other.GetComponent<Collider>());
 
-    protected static void Trigger(Component target, Component other) => Message(target, "OnTriggerEnter", other.GetComponent<Collider>());
-}
-
-public class RunTests : RunTest
-{
     [Fact]
     public void J19_LaunchARun()
     {
@@ -137,6 +81,8 @@ public class RunTests : RunTest
         FruitLayoutItem item = Make<FruitLayoutItem>();
         Set(item, "fruitName", New<TextMeshProUGUI>("Name", item));
         Set(item, "fruitImage", New<Image>("Image", item));
+        Set(item, "fruitValue", New<TextMeshProUGUI>("Value", item));
+        Set(item, "compostValue", New<TextMeshProUGUI>("Compost", item));
         item.gameObject.SetActive(true);
         item.SetFruit(fruit);
         Steps(1);
@@ -337,7 +283,6 @@ public class RunTests : RunTest
         Assert.Equal(1, PlayerScoreTracker.GetScrapCollected());
         Assert.True(scrapRoot.activeSelf);
 
-        // Finishing the roll adds the run to the lifetime stats.
         float run = PlayerScoreTracker.GetDistanceTravelled();
         PlayerCharacter.SellAndCollectCurrentFruit();
         Assert.Equal(run, PlayerProfileHandler.GetPlayerProfile_FruitStats().GetTotalDistanceTraveled(), 3);
@@ -392,7 +337,6 @@ public class RunTests : RunTest
         Assert.Equal(5, PlayerScoreTracker.GetScrapCollected());
         Assert.False(superCoin.gameObject.activeSelf);
 
-        // Pads and wind push the ball.
         ball.HardSetVelocity(Vector3.zero);
         Trigger(New<SpeedBoost>("Boost Pad"), ball);
         Assert.Equal(new Vector3(0f, 0f, 20f), ball.GetVelocity());
@@ -488,7 +432,6 @@ public class RunTests : RunTest
         Assert.False(PlayerCharacter.IsPlayerDead());
         Assert.Contains(fruit, PlayerProfileHandler.GetPlayerProfile_Fruit());
 
-        // The last one's death is the player's.
         second.GetComponent<CharacterHealth>().Kill();
         Assert.True(PlayerCharacter.IsPlayerDead());
         Assert.DoesNotContain(fruit, PlayerProfileHandler.GetPlayerProfile_Fruit());
@@ -532,14 +475,14 @@ public class RunTests : RunTest
         Collider ground = Solid("Ground", new Vector3(0f, -10f, 0f), 1f);
 
         // Head-on into a wall at 12 m/s: 12 x 0.25 = 3 damage.
-        Message(ball, "OnCollisionEnter", Hit(wall, Vector3.back, 12f));
+        Call(ball, "OnCollisionEnter", Hit(wall, Vector3.back, 12f));
         Assert.Equal(7f, Health(), 3);
         // A glancing wall contact and a ground hit do nothing.
-        Message(ball, "OnCollisionEnter", Hit(wall, new Vector3(-1f, 0f, -0.5f), 40f));
-        Message(ball, "OnCollisionEnter", Hit(ground, Vector3.back, 40f));
+        Call(ball, "OnCollisionEnter", Hit(wall, new Vector3(-1f, 0f, -0.5f), 40f));
+        Call(ball, "OnCollisionEnter", Hit(ground, Vector3.back, 40f));
         Assert.Equal(7f, Health(), 3);
         // A hard head-on hit is capped at 5.
-        Message(ball, "OnCollisionEnter", Hit(wall, Vector3.back, 40f));
+        Call(ball, "OnCollisionEnter", Hit(wall, Vector3.back, 40f));
         Assert.Equal(2f, Health(), 3);
     }
 

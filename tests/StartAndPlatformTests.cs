@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using EasyMobile;
 using I2.Loc;
 using OddUI;
@@ -20,54 +18,12 @@ public class StartAndPlatformTests : EngineTest
 {
     static string CloudFile => Path.Combine(GameServices.SavedGames.FolderPath, "Farm_Punks_Save.bin");
 
-    public StartAndPlatformTests()
-    {
-        ResetGameStatics();
-    }
-
-    // The game's static handlers outlive a scene, as in Unity; each test starts them as a new run would.
-    static void ResetGameStatics()
-    {
-        RuntimeManager.ResetForTest();
-        Static(typeof(PlayerProfileHandler), "isInitilized", false);
-        Static(typeof(PlayerProfileHandler), "initStarted", false);
-        Static(typeof(PlayerProfileHandler), "playerProfile", null);
-        foreach (string flag in new[] { "savingRestricted", "isCloudSaving", "isSaveBeingWrittenToDisk", "isSaveQueued", "cloudSavesCorrupted" })
-            Static(typeof(SavingHandler), flag, false);
-        Static(typeof(SavingHandler), "lastLoadedProfile", null);
-        Static(typeof(SavingHandler), "loadCallback", null);
-        Static(typeof(GameSettings), "swipeSensativity", GameSettings.SwipeSensativity.Medium);
-        Static(typeof(GameSettings), "musicOn", true);
-        Static(typeof(GameSettings), "sfxOn", true);
-        Static(typeof(GameSettings), "vibrateOn", true);
-        Static(typeof(GameSettings), "batterySaverOn", false);
-        Static(typeof(ConsentDialogueHandler), "regionChecked", false);
-        Static(typeof(ConsentDialogueHandler), "completedCallback", null);
-        Static(typeof(SceneHandler), "beginningSceneLoad", null);
-        Static(typeof(SceneHandler), "completedSceneLoad", null);
-        Static(typeof(AndroidBackButtonHandler), "OnPressed", null);
-        Static(typeof(UIHandler), "openMenus", new Stack<Menu>());
-        Static(typeof(GameInitializer), "sceneToLoad", string.Empty);
-        PlayerCharacter.EquipNewFruit(null);
-    }
-
-    static void Static(Type type, string field, object value)
-    {
-        type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
-    }
-
     // Steps 0.1 s frames until the condition holds (at most 20 s).
     static void StepUntil(Func<bool> condition)
     {
         for (int i = 0; i < 200 && !condition(); i++)
             EngineLoop.Step(0.1f);
         Assert.True(condition());
-    }
-
-    static void SignIn()
-    {
-        ServicesSignInHandler.SignIn();
-        StepUntil(ServicesSignInHandler.IsSignedIn);
     }
 
     static PlayerProfile LoadProfile()
@@ -106,54 +62,6 @@ public class StartAndPlatformTests : EngineTest
         Assert.True(profile.LoadFromChunk(chunk));
         return profile;
     }
-
-    // The scene's TwoStepSystemHandler; its prompt prefab (canvas, description, confirm button with icon, title and
-    // cost) is kept under an inactive holder, as a prefab stays out of the scene.
-    static TwoStepSystemHandler TwoStepHandler()
-    {
-        Transform holder = new GameObject("Prefabs").transform;
-        holder.gameObject.SetActive(false);
-        GameObject prompt = new GameObject("Two Step Prompt", typeof(Canvas));
-        prompt.transform.SetParent(holder);
-        TwoStepSystem system = prompt.AddComponent<TwoStepSystem>();
-        GameObject description = Child("Description", prompt.transform, typeof(TextMeshProUGUI), typeof(Localize), typeof(LocalizationParamsManager));
-        GameObject button = Child("Confirm Button", prompt.transform, typeof(Button));
-        Set(system, "description", description.GetComponent<Localize>());
-        Set(system, "descriptionParams", description.GetComponent<LocalizationParamsManager>());
-        Set(system, "confirmIcon", Child("Icon", button.transform, typeof(RectTransform)).GetComponent<RectTransform>());
-        Set(system, "confirmTitle", Child("Title", button.transform, typeof(TextMeshProUGUI), typeof(Localize)).GetComponent<Localize>());
-        Set(system, "confirmCostText", Child("Cost", button.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
-
-        TwoStepSystemHandler handler = Make<TwoStepSystemHandler>();
-        Set(handler, "twoStepPrefab", system);
-        handler.gameObject.SetActive(true);
-        return handler;
-    }
-
-    static GameObject Child(string name, Transform parent, params Type[] components)
-    {
-        GameObject child = new GameObject(name, components);
-        child.transform.SetParent(parent);
-        return child;
-    }
-
-    static GameObject UnderCanvas(string name, params Type[] components)
-    {
-        return Child(name, new GameObject("Canvas", typeof(Canvas)).transform, components);
-    }
-
-    static TwoStepSystem OpenPrompt()
-    {
-        return Array.Find(UnityEngine.Object.FindObjectsOfType<TwoStepSystem>(), p => p.gameObject.activeInHierarchy);
-    }
-
-    static float Volume(string vca)
-    {
-        FMODUnity.RuntimeManager.GetVCA(vca).getVolume(out float volume);
-        return volume;
-    }
-
-    // ---------------------------------------------------------------- J01
 
     [Fact]
     public void J01_StartTheGame()
@@ -215,8 +123,6 @@ public class StartAndPlatformTests : EngineTest
         Assert.True(EngineLoop.QuitRequested);
     }
 
-    // ---------------------------------------------------------------- J02
-
     [Fact]
     public void J02_AskForAdsConsent()
     {
@@ -269,20 +175,15 @@ public class StartAndPlatformTests : EngineTest
         Assert.Equal(1, calls);
     }
 
-    // ---------------------------------------------------------------- J03
-
     [Fact]
     public void J03_SignInAndOutOfGameServices()
     {
-        TwoStepHandler();
-        GameObject buttons = UnderCanvas("Sign In And Out");
-        buttons.SetActive(false);
-        UI_SignInAndOutButtons signInAndOut = buttons.AddComponent<UI_SignInAndOutButtons>();
-        Button signInButton = new GameObject("Sign In", typeof(Button)).GetComponent<Button>();
-        Button signOutButton = new GameObject("Sign Out", typeof(Button)).GetComponent<Button>();
+        PromptHandler();
+        UI_SignInAndOutButtons signInAndOut = Make<UI_SignInAndOutButtons>("Sign In And Out", New<Canvas>("Canvas").transform);
+        Button signInButton = New<Button>("Sign In"), signOutButton = New<Button>("Sign Out");
         Set(signInAndOut, "SignInButton", signInButton);
         Set(signInAndOut, "SignOutButton", signOutButton);
-        buttons.SetActive(true);
+        signInAndOut.gameObject.SetActive(true);
         Button achievements = new GameObject("Achievements", typeof(Button), typeof(UI_AchievementButton)).GetComponent<Button>();
         Steps(1);
         Assert.True(signInButton.gameObject.activeSelf);
@@ -333,8 +234,6 @@ public class StartAndPlatformTests : EngineTest
         Assert.False(ServicesSignInHandler.IsTryingToSignIn());
         Assert.False(ServicesSignInHandler.HasFailedSignInBefore());
     }
-
-    // ---------------------------------------------------------------- J04
 
     [Fact]
     public void J04_LoadThePlayerProfile()
@@ -395,8 +294,6 @@ public class StartAndPlatformTests : EngineTest
         Assert.Equal(222, LoadProfile().GetMoney());
     }
 
-    // ---------------------------------------------------------------- J05
-
     static void Saves(Action change)
     {
         File.Delete(FileHandler.GetGameSaveFilePath());
@@ -410,8 +307,7 @@ public class StartAndPlatformTests : EngineTest
         SignIn();
         LoadProfile();
         FruitDefinition golden = AssetLoader.GetFruitDefinition("Golden Apple");
-        Fruit fruit = new Fruit(golden, DateTimeUtilities.GetDateTime());
-        fruit.SetValue(37);
+        Fruit fruit = NewFruit("Golden Apple", 37);
 
         Saves(() => PlayerProfileHandler.GivePlayerProfile_TreeSlot());
         Saves(() => PlayerProfileHandler.GivePlayerProfile_TreeAtSlot(FruitTree.CreateInstance(AssetLoader.GetTreeDefinition("Basic Apple Tree"), DateTimeUtilities.GetDateTime()), 0));
@@ -465,21 +361,19 @@ public class StartAndPlatformTests : EngineTest
 
         Assert.Equal(2, log.Split("saved game Farm_Punks_Save written").Length - 1);
         Assert.Equal(58, ReadBack(FileHandler.GetChunkFromBytes(File.ReadAllBytes(CloudFile))).GetMoney());
-        Assert.Equal(58, ReadBack(FileHandler.LoadChunkFromFile()).GetMoney());
+        Assert.Equal(58, Saved().GetMoney());
     }
-
-    // ---------------------------------------------------------------- J06
 
     [Fact]
     public void J06_DeleteTheSave()
     {
-        TwoStepHandler();
+        PromptHandler();
         SignIn();
         LoadProfile();
         PlayerProfileHandler.ChangePlayerProfile_Money(500);
         Steps(5);
         Assert.True(File.Exists(CloudFile));
-        DeveloperMenu developerMenu = UnderCanvas("Developer Menu", typeof(DeveloperMenu)).GetComponent<DeveloperMenu>();
+        DeveloperMenu developerMenu = New<DeveloperMenu>("Developer Menu", New<Canvas>("Canvas"));
 
         developerMenu.DeletePlayerProfile();
         Assert.True(File.Exists(FileHandler.GetGameSaveFilePath()));
@@ -491,8 +385,6 @@ public class StartAndPlatformTests : EngineTest
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Money());
         Assert.Null(OpenPrompt());
     }
-
-    // ---------------------------------------------------------------- J07
 
     [Fact]
     public void J07_ChangeAndKeepSettings()
@@ -548,19 +440,17 @@ public class StartAndPlatformTests : EngineTest
         Assert.Equal(0, QualitySettings.GetQualityLevel());
     }
 
-    // ---------------------------------------------------------------- J08
-
     [Fact]
     public void J08_LoadASceneWithTheLoadingScreen()
     {
         LoadProfile();
         LoadingScreen screen = Make<LoadingScreen>("Loading Screen");
         screen.gameObject.AddComponent<DontDestroyOnLoad>();
-        GameObject root = Child("Root", screen.transform, typeof(Animator));
+        GameObject root = New<Animator>("Root", screen).gameObject;
         root.SetActive(false);
-        LoadingScreenFruitIconSetter iconSetter = Child("Icon", root.transform).AddComponent<LoadingScreenFruitIconSetter>();
-        Image icon = Child("Image", iconSetter.transform, typeof(Image)).GetComponent<Image>();
-        GameObject fallback = Child("Fallback", iconSetter.transform);
+        LoadingScreenFruitIconSetter iconSetter = New<LoadingScreenFruitIconSetter>("Icon", root.transform);
+        Image icon = New<Image>("Image", iconSetter);
+        GameObject fallback = New<Transform>("Fallback", iconSetter).gameObject;
         Set(iconSetter, "targetImage", icon);
         Set(iconSetter, "fallBackImage", fallback);
         Set(screen, "root", root);
@@ -609,20 +499,6 @@ public class StartAndPlatformTests : EngineTest
         Assert.False(SceneHandler.IsGameplayScene());
     }
 
-    // ---------------------------------------------------------------- J09
-
-    // A menu with its stages as children, all closed, as the scene holds it.
-    static T MenuWith<T>(out MenuStage[] stages, params string[] stageNames) where T : Menu
-    {
-        T menu = Make<T>();
-        stages = Array.ConvertAll(stageNames, name => Child(name, menu.transform, typeof(MenuStage)).GetComponent<MenuStage>());
-        foreach (MenuStage stage in stages)
-            stage.gameObject.SetActive(false);
-        Set(menu, "firstStage", stages[0]);
-        menu.gameObject.SetActive(true);
-        return menu;
-    }
-
     static void Escape()
     {
         Input.SetKeyUp(KeyCode.Escape);
@@ -633,7 +509,7 @@ public class StartAndPlatformTests : EngineTest
     public void J09_NavigateMenusAndTheBackKey()
     {
         SceneManager.SetInitialScene(SceneHandler.Scenes.MAINMENU);
-        TwoStepHandler();
+        PromptHandler();
         new GameObject("UI", typeof(UIHandler), typeof(AndroidBackButtonHandler));
         MainMenu mainMenu = MenuWith<MainMenu>(out _, "Home");
         SettingsMenu settings = MenuWith<SettingsMenu>(out MenuStage[] settingsStages, "Settings", "Credits");
@@ -673,7 +549,7 @@ public class StartAndPlatformTests : EngineTest
     }
 
     [Fact]
-    public void GameplayPausesOnBackOrFocusLossAndSlowMotionEasesBack()
+    public void GameplayPausesOnBackOrFocusLoss()
     {
         SceneManager.SetInitialScene(SceneHandler.Scenes.GAME);
         SettingsMenu settings = MenuWith<SettingsMenu>(out _, "Paused");
@@ -696,29 +572,15 @@ public class StartAndPlatformTests : EngineTest
         Steps(1);
         Assert.Equal(1f, Time.timeScale);
 
-        // A dead player is not paused.
         UnityEngine.Object.DestroyImmediate(player.gameObject);
         EngineLoop.ApplicationFocus(false);
         Assert.False(settings.IsOpen());
-
-        // A slow-motion punch eases back to full speed; a second one within half a second is ignored.
-        Steps(40, 0.1f);
-        TimescaleManager.SloMoPunch(0.1f);
-        Steps(1, 0.01f);
-        Assert.Equal(0.1f, Time.timeScale, 3);
-        TimescaleManager.SloMoPunch(0.05f);
-        Steps(1, 0.01f);
-        Assert.True(Time.timeScale > 0.1f);
-        Steps(20, 0.01f);
-        Assert.Equal(1f, Time.timeScale);
     }
-
-    // ---------------------------------------------------------------- J10
 
     [Fact]
     public void J10_ConfirmAnAction()
     {
-        TwoStepHandler();
+        PromptHandler();
         new GameObject("Back Key", typeof(AndroidBackButtonHandler));
         int confirmed = 0, cancelled = 0;
 

@@ -203,7 +203,8 @@ public class AdsHandler : MonoBehaviour
 
     private void Advertising_RewardedAdSkipped(RewardedAdNetwork arg1, AdPlacement arg2)
     {
-        // Skip passes true to its listeners; only completion reports a real reward.
+        // Skip passes true to its listeners and false to the waiting caller; only completion
+        // reports a real reward.
         if (OnRewardedAdSkipped != null)
             OnRewardedAdSkipped(true);
         if (OnRewardedAdCompleted != null)

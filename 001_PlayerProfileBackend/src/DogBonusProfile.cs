@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -34,11 +33,11 @@ public class DogBonusProfile
     }
 
     /// <summary>
-    /// Whole-number rewards (scrap, premium) stay whole; halves round away from zero like money.
+    /// Scrap and premium rewards are boxed as int and unboxed as int, so they stay int.
     /// </summary>
     public int MultiplyValueWithBonus(int value)
     {
-        return (int)Math.Round(value * DOG_BONUS_MULTIPLIER, MidpointRounding.AwayFromZero);
+        return (int)(value * DOG_BONUS_MULTIPLIER);
     }
 
     #region Saving/Loading

@@ -12,12 +12,9 @@ public static class FruitLevelRewards
     private const float HEALTH_STEP_PER_LEVEL = 0.05f;
     private const float DECAY_TIME_STEP_PER_LEVEL = 0.05f;
 
-    private const int MAX_LEVEL = 10;
-
     private static int GetLevelsGained(FruitTypes fruitType)
     {
-        int level = PlayerProfileHandler.GetChallengeProfile().GetProgress(fruitType).GetCurrentLevel();
-        return Mathf.Clamp(level, 1, MAX_LEVEL) - 1;
+        return PlayerProfileHandler.GetChallengeProfile().GetProgress(fruitType).GetCurrentLevel() - 1;
     }
 
     public static float GetModifiedHealth(FruitTypes fruitType, float baseMaxHealth)
@@ -35,6 +32,6 @@ public static class FruitLevelRewards
     /// </summary>
     public static string GetRewardLocalizationKeyForLevelGain(int level)
     {
-        return "LevelRewards/LR_Level" + Mathf.Clamp(level, 1, MAX_LEVEL);
+        return "LevelRewards/LR_Level" + level;
     }
 }

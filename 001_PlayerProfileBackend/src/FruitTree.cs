@@ -247,6 +247,20 @@ public class FruitTree : ScriptableObject
         PlayerProfileHandler.ChangePlayerProfile_Money(fruit.GetCompostValue());
     }
 
+    /// <summary>
+    /// Same format as DateTimeUtilities.GetDateTime; an unreadable date gives now.
+    /// </summary>
+    private static string AddSecondsToDateTime(string dateTime, ulong seconds)
+    {
+        DateTime parsed;
+        if (!DateTime.TryParse(dateTime, out parsed))
+        {
+            return DateTimeUtilities.GetDateTime();
+        }
+
+        return parsed.AddSeconds(seconds).ToString();
+    }
+
     #endregion Growing
 
     #region Upgrading
@@ -286,17 +300,6 @@ public class FruitTree : ScriptableObject
     }
 
     #endregion Upgrading
-
-    private static string AddSecondsToDateTime(string dateTime, ulong seconds)
-    {
-        DateTime parsed;
-        if (!DateTime.TryParse(dateTime, out parsed))
-        {
-            return DateTimeUtilities.GetDateTime();
-        }
-
-        return parsed.AddSeconds(seconds).ToString();
-    }
 
     #region Saving/Loading
 

@@ -76,10 +76,4 @@ public class TwoStepSystemHandler : MonoBehaviour
         Debug.Log("Cancel button pressed.");
         Invoke("Test", 3f);
     }
-
-    // Re-opens a prompt wired to the debug callbacks, so confirm/cancel can be tried in a loop.
-    void Test()
-    {
-        OpenTwoStepPrompt_Basic("Verifications/ExitApp", null, DebugConfirmPressed, DebugCancelPressed);
-    }
 }

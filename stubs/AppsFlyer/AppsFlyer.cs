@@ -5,9 +5,6 @@ using UnityEngine;
 
 public static class AppsFlyer
 {
-    // Test reader: the uninstall token last handed over.
-    public static string UninstallToken { get; private set; }
-
     public static void setAppsFlyerKey(string key)
     {
         Debug.Log("AppsFlyer: dev key set");
@@ -38,7 +35,6 @@ public static class AppsFlyer
 
     public static void updateServerUninstallToken(string token)
     {
-        UninstallToken = token;
         Debug.Log("AppsFlyer: uninstall token " + token);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Dreamteck Splines library (Dreamteck.Splines): spline and spline-user components that keep what is set on them; rebuilding generates nothing.
+// Stand-in for the Dreamteck Splines library (Dreamteck.Splines): spline components that keep their mesh channels; rebuilding generates nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,23 +6,15 @@ namespace Dreamteck.Splines
 {
     public class SplineComputer : MonoBehaviour
     {
-        // Test reader: how many times the spline was rebuilt.
-        public int RebuildCount { get; private set; }
-
         public void RebuildImmediate()
         {
-            RebuildCount++;
         }
     }
 
     public class SplineUser : MonoBehaviour
     {
-        // Test reader: how many times the user was rebuilt.
-        public int RebuildCount { get; private set; }
-
         public void RebuildImmediate(bool sampleComputer)
         {
-            RebuildCount++;
         }
     }
 
@@ -59,11 +51,6 @@ namespace Dreamteck.Splines
             public void RemoveMesh(int index)
             {
                 meshes.RemoveAt(index);
-            }
-
-            public Mesh GetMesh(int index)
-            {
-                return meshes[index];
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the EasyMobile plugin (advertising): a rewarded ad is always loaded once the runtime is initialized; shown, it closes on the next frame and reports completed.
+// Stand-in for the EasyMobile plugin (advertising): a rewarded ad is ready once the runtime is initialized; shown, it reports completed on the next frame.
 // The ads data-privacy consent is stored in PlayerPrefs ("EM_AdsDataPrivacyConsent").
 // Test-facing: Advertising.SkipNextRewardedAdForTest (the next shown ad reports skipped instead), Advertising.DataPrivacyConsent.
 using System;
@@ -9,7 +9,6 @@ namespace EasyMobile
 {
     public enum RewardedAdNetwork
     {
-        None,
         IronSource
     }
 
@@ -21,14 +20,11 @@ namespace EasyMobile
 
     public class AdPlacement
     {
-        public static readonly AdPlacement Default = new AdPlacement("Default");
+        public static readonly AdPlacement Default = new AdPlacement();
 
-        private AdPlacement(string name)
+        private AdPlacement()
         {
-            Name = name;
         }
-
-        public string Name { get; private set; }
     }
 
     public static class Advertising

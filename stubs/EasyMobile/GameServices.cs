@@ -1,4 +1,4 @@
-// Stand-in for the EasyMobile plugin (game services): signs a local stand-in user in; achievements and leaderboard scores are kept in memory and read back.
+// Stand-in for the EasyMobile plugin (game services): signs a local user in; achievements and best scores are kept in memory.
 // Test-facing: GameServices.SignInAvailableForTest (default true; false makes Init fail, firing UserLoginFailed),
 // GameServices.GetAchievementProgressForTest(id) (0..100, 100 once unlocked), GameServices.LocalUserId.
 using System;
@@ -38,7 +38,7 @@ namespace EasyMobile
             return isAuthenticated;
         }
 
-        /// <summary>Starts a sign-in; the result arrives on a later frame through UserLoginSucceeded or UserLoginFailed.</summary>
+        /// <summary>Signs in; UserLoginSucceeded or UserLoginFailed fires on a later frame.</summary>
         public static void Init()
         {
             RuntimeHelper.RunOnNextFrame(() =>

@@ -49,10 +49,8 @@ namespace EasyMobile
         internal static void ResetState()
         {
             isInitialized = false;
-            InitializeFailed = null;
             PurchaseCompleted = null;
             PurchaseFailed = null;
-            PromotionalPurchaseIntercepted = null;
         }
 
         private static IAPProduct Product(string name, decimal price)
@@ -101,7 +99,7 @@ namespace EasyMobile
                 return null;
             }
             string priceString = "$" + product.Price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-            return new ProductMetadata(priceString, product.Name, string.Empty, CurrencyCode, product.Price);
+            return new ProductMetadata(priceString, product.Name, CurrencyCode, product.Price);
         }
 
         /// <summary>Always fails: no payment can be made through the stand-in.</summary>
@@ -124,7 +122,7 @@ namespace EasyMobile
             Debug.Log("EasyMobile: restore purchases found nothing to restore");
         }
 
-        /// <summary>No promotional purchase is ever intercepted by the stand-in, so there is nothing to continue.</summary>
+        /// <summary>No promotional purchase is ever intercepted, so there is nothing to continue.</summary>
         public static void ContinueApplePromotionalPurchases()
         {
             Debug.Log("EasyMobile: no promotional purchases to continue");

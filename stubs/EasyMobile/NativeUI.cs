@@ -30,7 +30,7 @@ namespace EasyMobile
                 Debug.LogWarning("EasyMobile: another alert is already showing");
                 return null;
             }
-            CurrentAlert = new AlertPopup(title, message, new[] { button });
+            CurrentAlert = new AlertPopup(title, new[] { button });
             Debug.Log("EasyMobile: alert shown: " + title + " / " + message + " [" + button + "]");
             return CurrentAlert;
         }
@@ -43,20 +43,18 @@ namespace EasyMobile
 
         public class AlertPopup
         {
-            internal AlertPopup(string title, string message, string[] buttons)
+            internal AlertPopup(string title, string[] buttons)
             {
                 Title = title;
-                Message = message;
                 Buttons = buttons;
             }
 
             public event Action<int> OnComplete;
 
             public string Title { get; private set; }
-            public string Message { get; private set; }
             public string[] Buttons { get; private set; }
 
-            /// <summary>Test-facing: presses button index on the showing alert; false if not showing or out of range.</summary>
+            /// <summary>Test-facing: presses a button of the showing alert; false if not showing or out of range.</summary>
             public bool PressButton(int index)
             {
                 if (CurrentAlert != this || index < 0 || index >= Buttons.Length)

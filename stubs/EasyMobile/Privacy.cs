@@ -35,12 +35,10 @@ namespace EasyMobile
         public event Action<ConsentDialog, CompletedResults> Completed;
 
         public string Title { get; set; }
-        public string Content { get; private set; } = string.Empty;
-        public IList<Button> Buttons { get { return buttons.AsReadOnly(); } }
 
+        // The text is not kept: nothing reads it.
         public void AppendText(string text)
         {
-            Content += text;
         }
 
         public void AppendButton(Button button)
@@ -60,7 +58,7 @@ namespace EasyMobile
             Debug.Log("EasyMobile: consent dialog shown: " + Title);
         }
 
-        /// <summary>Test-facing: presses the button with that id on the showing dialog; false if not showing or no such button.</summary>
+        /// <summary>Test-facing: presses a button of the showing dialog; false if not showing or no such button.</summary>
         public bool PressButton(string buttonId)
         {
             if (Current != this || buttons.Find(b => b.Id == buttonId) == null)

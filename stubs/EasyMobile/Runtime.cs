@@ -37,7 +37,6 @@ namespace EasyMobile
             Privacy.RegionStatusForTest = EEARegionStatus.NotInEEA;
             ConsentDialog.Current = null;
             NativeUI.ResetState();
-            StoreReview.CanRequestRatingForTest = true;
         }
     }
 }

@@ -117,7 +117,7 @@ namespace EasyMobile
                 });
             }
 
-            /// <summary>Writes the data and the metadata update; the saved game is closed afterwards, as a commit does.</summary>
+            /// <summary>Writes data and metadata, then closes the saved game, as a commit does.</summary>
             public static void WriteSavedGameData(SavedGame savedGame, byte[] data, SavedGameInfoUpdate infoUpdate, Action<SavedGame, string> callback)
             {
                 RuntimeHelper.RunOnNextFrame(() =>

@@ -1,4 +1,4 @@
-// Stand-in for the EasyMobile plugin (sharing): the image is saved as a PNG under persistentDataPath, as the plugin does before sharing, and the share is logged.
+// Stand-in for the EasyMobile plugin (sharing): the image is saved as a PNG under persistentDataPath and the share is logged.
 using System.IO;
 using UnityEngine;
 

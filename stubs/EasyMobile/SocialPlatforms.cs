@@ -11,14 +11,11 @@ namespace UnityEngine.SocialPlatforms
 
     public enum TimeScope
     {
-        Today,
-        Week,
         AllTime
     }
 
     public enum UserScope
     {
-        Global,
-        FriendsOnly
+        Global
     }
 }

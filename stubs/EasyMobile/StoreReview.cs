@@ -1,5 +1,4 @@
 // Stand-in for the EasyMobile plugin (store review): a rating request is logged.
-// Test-facing: StoreReview.CanRequestRatingForTest (default true) is what CanRequestRating answers.
 using UnityEngine;
 
 namespace EasyMobile
@@ -20,11 +19,10 @@ namespace EasyMobile
 
     public static class StoreReview
     {
-        public static bool CanRequestRatingForTest = true;
-
+        // The stand-in store sets no limit on rating requests.
         public static bool CanRequestRating()
         {
-            return CanRequestRatingForTest;
+            return true;
         }
 
         public static void RequestRating(RatingDialogContent content)

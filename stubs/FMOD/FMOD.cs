@@ -7,29 +7,16 @@ namespace FMOD
         ERR_INVALID_HANDLE,
     }
 
-    // A handle to the low-level system; copies share the same mixer state.
+    // A handle to the low-level system; there is no mixer to suspend or resume.
     public struct System
     {
-        internal class MixerState
-        {
-            public bool suspended;
-        }
-
-        internal MixerState state;
-
-        public bool IsMixerSuspended => state != null && state.suspended;
-
         public RESULT mixerSuspend()
         {
-            if (state == null) return RESULT.ERR_INVALID_HANDLE;
-            state.suspended = true;
             return RESULT.OK;
         }
 
         public RESULT mixerResume()
         {
-            if (state == null) return RESULT.ERR_INVALID_HANDLE;
-            state.suspended = false;
             return RESULT.OK;
         }
     }

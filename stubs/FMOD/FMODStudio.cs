@@ -1,4 +1,4 @@
-// Stand-in for the FMOD Studio API (namespace FMOD.Studio): event instances, parameters and VCAs are handles to state that is kept (playing, parameter values, volume); no sound is made.
+// Stand-in for the FMOD Studio API (FMOD.Studio): event, parameter and VCA handles to kept state (playing, values, volume); no sound.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,10 +7,7 @@ namespace FMOD.Studio
     public enum PLAYBACK_STATE
     {
         PLAYING,
-        SUSTAINING,
         STOPPED,
-        STARTING,
-        STOPPING,
     }
 
     public enum STOP_MODE
@@ -122,7 +119,6 @@ namespace FMOD.Studio
 
     internal class VCAState
     {
-        public string path;
         public float volume = 1f;
     }
 
@@ -134,11 +130,6 @@ namespace FMOD.Studio
         internal VCA(VCAState state)
         {
             this.state = state;
-        }
-
-        public bool isValid()
-        {
-            return state != null;
         }
 
         public RESULT setVolume(float volume)
@@ -158,11 +149,9 @@ namespace FMOD.Studio
     // A handle to the Studio system.
     public struct System
     {
-        internal FMOD.System lowLevel;
-
         public RESULT getLowLevelSystem(out FMOD.System system)
         {
-            system = lowLevel;
+            system = new FMOD.System();
             return RESULT.OK;
         }
     }

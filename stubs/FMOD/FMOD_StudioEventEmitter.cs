@@ -1,4 +1,4 @@
-// Stand-in for the legacy FMOD Unity integration's FMOD_StudioEventEmitter: an emitter component with no event assigned; no sound is made.
+// Stand-in for the legacy FMOD Unity integration's FMOD_StudioEventEmitter: an emitter component with no event; no sound.
 using UnityEngine;
 
 public class FMOD_StudioEventEmitter : MonoBehaviour

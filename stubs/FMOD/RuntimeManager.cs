@@ -9,9 +9,8 @@ namespace FMODUnity
     {
         private static readonly Dictionary<string, VCAState> vcas = new Dictionary<string, VCAState>();
         private static readonly List<EventState> liveInstances = new List<EventState>();
-        private static FMOD.Studio.System studioSystem = new FMOD.Studio.System { lowLevel = new FMOD.System { state = new FMOD.System.MixerState() } };
 
-        public static FMOD.Studio.System StudioSystem => studioSystem;
+        public static FMOD.Studio.System StudioSystem => new FMOD.Studio.System();
 
         // Test reader: the path of the last one-shot played and how many were played.
         public static string LastOneShotPath { get; private set; }
@@ -61,7 +60,7 @@ namespace FMODUnity
             VCAState state;
             if (!vcas.TryGetValue(path, out state))
             {
-                state = new VCAState { path = path };
+                state = new VCAState();
                 vcas[path] = state;
             }
             return new VCA(state);

@@ -1,4 +1,4 @@
-// Stand-in for the Firebase SDK (Firebase, Firebase.Messaging): the dependency check completes at once and messaging only raises what a test feeds it; nothing contacts a server.
+// Stand-in for the Firebase SDK (Firebase, Firebase.Messaging): the dependency check completes at once; messaging receives nothing.
 using System;
 using System.Threading.Tasks;
 
@@ -23,22 +23,12 @@ namespace Firebase.Messaging
 {
     public sealed class TokenReceivedEventArgs : EventArgs
     {
-        public string Token { get; private set; }
-
-        public TokenReceivedEventArgs(string token)
-        {
-            Token = token;
-        }
+        public string Token { get; }
     }
 
     public static class FirebaseMessaging
     {
+        // No token is ever received: nothing contacts a server.
         public static event EventHandler<TokenReceivedEventArgs> TokenReceived;
-
-        // Test hook: delivers a registration token as the messaging service would.
-        public static void ReceiveToken(string token)
-        {
-            TokenReceived?.Invoke(null, new TokenReceivedEventArgs(token));
-        }
     }
 }

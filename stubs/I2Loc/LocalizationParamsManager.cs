@@ -1,4 +1,4 @@
-// Stand-in for the I2 Localization library (I2.Loc): keeps named parameters that fill the {[NAME]} places of the translations of the Localize on the same object.
+// Stand-in for the I2 Localization library (I2.Loc): named parameters that fill the {[NAME]} places of the Localize on the same object.
 using System.Collections.Generic;
 using UnityEngine;
 

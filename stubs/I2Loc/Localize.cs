@@ -1,4 +1,4 @@
-// Stand-in for the I2 Localization library (I2.Loc): a component that keeps a term and writes its translation, with the parameters of the params managers on its object filled in, to the text on its object.
+// Stand-in for the I2 Localization library (I2.Loc): keeps a term and writes its translation, parameters filled in, to the text on its object.
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -11,11 +11,7 @@ namespace I2.Loc
         public bool AlwaysForceLocalize;
         public EventCallback LocalizeCallBack = new EventCallback();
 
-        public string Term
-        {
-            get { return mTerm; }
-            set { SetTerm(value); }
-        }
+        public string Term => mTerm;
 
         private void OnEnable()
         {

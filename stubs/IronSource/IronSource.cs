@@ -3,9 +3,7 @@ using UnityEngine;
 
 public class IronSource
 {
-    private static readonly IronSource agent = new IronSource();
-
-    public static IronSource Agent => agent;
+    public static IronSource Agent { get; } = new IronSource();
 
     public void validateIntegration()
     {

@@ -19,14 +19,12 @@ namespace MoreMountains.NiceVibrations
         // The stand-in device has haptics; a test may turn this off.
         public static bool DeviceHasHaptics = true;
 
-        // Test readers: the last haptic played, how many were played, whether initialization ran.
+        // Test readers: the last haptic played and how many were played.
         public static HapticTypes? LastHaptic { get; private set; }
         public static int HapticCount { get; private set; }
-        public static bool HapticsInitialized { get; private set; }
 
         public static void iOSInitializeHaptics()
         {
-            HapticsInitialized = true;
         }
 
         public static bool HapticsSupported()

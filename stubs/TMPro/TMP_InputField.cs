@@ -1,4 +1,4 @@
-// Stand-in for the TextMesh Pro library (TMPro): an input field that holds the text typed into it (a test sets it); nothing is drawn.
+// Stand-in for the TextMesh Pro library (TMPro): an input field that holds its text (a test sets it); nothing is drawn.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -22,7 +22,7 @@ namespace TMPro
             set { m_fontSize = value; }
         }
 
-        // The material shared with other texts of the same font (the graphic's material); a text made in code gets one of its own.
+        // The font's shared material (the graphic's material); a text made in code gets one of its own.
         public Material fontSharedMaterial
         {
             get

@@ -29,10 +29,9 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
 
-        public static void Quit() => Quit(0);
-        public static void Quit(int exitCode)
+        public static void Quit()
         {
-            Debug.Log("Application.Quit(" + exitCode + ")");
+            Debug.Log("Application.Quit(0)");
             EngineLoop.QuitRequested = true;
         }
 

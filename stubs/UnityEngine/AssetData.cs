@@ -6,14 +6,13 @@
 //   Texture2D/Sprite of the PNG's size). Paths are given without extension, as in Unity.
 // <asset>:
 //   { "type": "FruitTreeDefinition", "fields": { "<field>": <value>, ... } }      a ScriptableObject (or other Object)
-//   { "type": "Sprite", "width": 4, "height": 4 } / { "type": "Texture2D", ... }  a blank image placeholder
 //   { "type": "GameObject", "active": true, "layer": 0, "tag": "Untagged",
 //     "localPosition": {"x":0,"y":0,"z":0}, "localEulerAngles": {...}, "localScale": {...},
 //     "components": [ { "type": "X", "enabled": true, "fields": { ... } } ], "children": [ <GameObject asset>, ... ] }   a prefab
 //   { "type": "AssetBundleManifest", "bundles": { "<bundle>": ["<direct dependency>", ...], ... } }
 // <value>: a JSON number / string / bool / null; an enum by name (or number); an array (for T[] or List<T>);
-//   {"x":..,"y":..,"z":..,"w":..} for Vector2/3/4/Quaternion, {"r":..,"g":..,"b":..,"a":..} for Color/Color32,
-//   {"x":..,"y":..,"width":..,"height":..} for Rect; an object of field values for a [Serializable] class or struct;
+//   {"r":..,"g":..,"b":..,"a":..} for Color (a defaults to 1); an object of field values for a struct
+//   (e.g. {"x":..,"y":..,"z":..} for a Vector3) or a [Serializable] class;
 //   {"ref": "<Other Asset Name>"} for a reference to another asset of the same bundle (Resources: its path),
 //   {"ref": "<name>", "bundle": "<other bundle file>"} for one in another bundle of the same folder;
 //   {"child": "<name>"} inside a prefab for the object of that name in the same prefab (or its component of the field's type);
@@ -54,13 +53,8 @@ namespace UnityEngine
             return bundle;
         }
 
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
-        Object LoadAsset(string name, Type type)
-        {
-            Object o = source.Get(name);
-            return o != null && type.IsInstanceOfType(o) ? o : null;
-        }
+        public Object LoadAsset(string name) => source.Get(name);
+        public T LoadAsset<T>(string name) where T : Object => source.Get(name) as T;
 
         void Unload(bool unloadAllLoadedObjects)
         {
@@ -98,24 +92,13 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        static Object Load(string path, Type systemTypeInstance)
-        {
-            Object o = AssetSource.Resources.Get(path);
-            return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-        }
+        public static T Load<T>(string path) where T : Object => AssetSource.Resources.Get(path) as T;
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
             var l = new List<T>();
-            foreach (Object o in LoadAll(path, typeof(T))) l.Add((T)o);
-            return l.ToArray();
-        }
-        static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            var l = new List<Object>();
             string dir = Path.Combine(Root, path);
             if (!Directory.Exists(dir)) return l.ToArray();
             var files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
@@ -126,8 +109,7 @@ namespace UnityEngine
                 if (ext != ".json" && ext != ".png") continue;
                 string rel = Path.GetRelativePath(Root, f);
                 rel = rel.Substring(0, rel.Length - ext.Length).Replace('\\', '/');
-                Object o = AssetSource.Resources.Get(rel);
-                if (o != null && systemTypeInstance.IsInstanceOfType(o)) l.Add(o);
+                if (AssetSource.Resources.Get(rel) is T o) l.Add(o);
             }
             return l.ToArray();
         }
@@ -144,7 +126,7 @@ namespace UnityEngine
         readonly Dictionary<string, Object> built = new Dictionary<string, Object>();
 
         static AssetSource resources;
-        internal static AssetSource Resources => resources ??= new AssetSource { resourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources") };
+        internal static AssetSource Resources => resources ??= new AssetSource { resourcesRoot = UnityEngine.Resources.Root };
 
         static readonly JsonDocumentOptions Options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
 
@@ -153,12 +135,6 @@ namespace UnityEngine
             using var doc = JsonDocument.Parse(File.ReadAllText(file), Options);
             JsonElement a = doc.RootElement.TryGetProperty("assets", out var x) ? x.Clone() : default;
             return new AssetSource { file = file, assets = a };
-        }
-
-        internal IEnumerable<string> Names()
-        {
-            if (assets.ValueKind != JsonValueKind.Object) yield break;
-            foreach (JsonProperty p in assets.EnumerateObject()) yield return p.Name;
         }
 
         internal Object Get(string name)
@@ -223,7 +199,6 @@ namespace UnityEngine
             Object o;
             if (type == typeof(GameObject)) o = BuildPrefab(e, name);
             else if (type == typeof(AssetBundleManifest)) o = BuildManifest(e);
-            else if (type == typeof(Texture2D) || type == typeof(Sprite)) o = BuildImage(e, type);
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 var so = ScriptableObject.Construct(type);
@@ -243,18 +218,10 @@ namespace UnityEngine
             return o;
         }
 
-        static Object BuildImage(JsonElement e, Type type)
-        {
-            int w = e.TryGetProperty("width", out var x) ? x.GetInt32() : 4, h = e.TryGetProperty("height", out var y) ? y.GetInt32() : 4;
-            var tex = new Texture2D(w, h);
-            return type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0f, 0f, w, h), new Vector2(0.5f, 0.5f)) : tex;
-        }
-
         static AssetBundleManifest BuildManifest(JsonElement e)
         {
             var m = new AssetBundleManifest();
-            JsonElement map = e.TryGetProperty("bundles", out var b) ? b : e.TryGetProperty("fields", out var f) && f.TryGetProperty("bundles", out var fb) ? fb : default;
-            if (map.ValueKind == JsonValueKind.Object)
+            if (e.TryGetProperty("bundles", out var map))
                 foreach (JsonProperty p in map.EnumerateObject())
                 {
                     var deps = new List<string>();
@@ -317,7 +284,7 @@ namespace UnityEngine
             return go;
         }
 
-        void Fill(object target, JsonElement fields)
+        void Fill(object target, JsonElement fields, int depth = 0)
         {
             if (fields.ValueKind != JsonValueKind.Object) return;
             List<FieldInfo> known = SavedFields.Fields(target.GetType());
@@ -325,7 +292,7 @@ namespace UnityEngine
             {
                 FieldInfo f = known.Find(x => x.Name == p.Name) ?? known.Find(x => x.Name == "<" + p.Name + ">k__BackingField");
                 if (f == null) { Debug.LogWarning("Asset data: " + target.GetType().Name + " has no saved field '" + p.Name + "'"); continue; }
-                f.SetValue(target, Value(p.Value, f.FieldType, 0));
+                f.SetValue(target, Value(p.Value, f.FieldType, depth));
             }
         }
 
@@ -339,7 +306,6 @@ namespace UnityEngine
             if (type == typeof(bool)) return v.ValueKind == JsonValueKind.True || (v.ValueKind == JsonValueKind.Number && v.GetDouble() != 0);
             if (type == typeof(float)) return v.GetSingle();
             if (type == typeof(double)) return v.GetDouble();
-            if (type == typeof(char)) return v.ValueKind == JsonValueKind.String ? v.GetString()[0] : (char)v.GetInt32();
             if (type.IsPrimitive) return Convert.ChangeType(v.GetInt64(), type, System.Globalization.CultureInfo.InvariantCulture);
             if (type.IsArray)
             {
@@ -368,21 +334,9 @@ namespace UnityEngine
                 return o != null && type.IsInstanceOfType(o) ? o : null;
             }
             if (v.ValueKind != JsonValueKind.Object || depth > 10) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            if (type == typeof(Vector2)) return new Vector2(F(v, "x"), F(v, "y"));
-            if (type == typeof(Vector3)) return new Vector3(F(v, "x"), F(v, "y"), F(v, "z"));
-            if (type == typeof(Vector4)) return new Vector4(F(v, "x"), F(v, "y"), F(v, "z"), F(v, "w"));
-            if (type == typeof(Quaternion)) return new Quaternion(F(v, "x"), F(v, "y"), F(v, "z"), v.TryGetProperty("w", out _) ? F(v, "w") : 1f);
             if (type == typeof(Color)) return new Color(F(v, "r"), F(v, "g"), F(v, "b"), v.TryGetProperty("a", out _) ? F(v, "a") : 1f);
-            if (type == typeof(Color32)) return new Color32((byte)F(v, "r"), (byte)F(v, "g"), (byte)F(v, "b"), v.TryGetProperty("a", out _) ? (byte)F(v, "a") : (byte)255);
-            if (type == typeof(Rect)) return new Rect(F(v, "x"), F(v, "y"), F(v, "width"), F(v, "height"));
             object inst = SavedFields.New(type);
-            List<FieldInfo> known = SavedFields.Fields(type);
-            foreach (JsonProperty p in v.EnumerateObject())
-            {
-                FieldInfo f = known.Find(x => x.Name == p.Name) ?? known.Find(x => x.Name == "<" + p.Name + ">k__BackingField");
-                if (f == null) { Debug.LogWarning("Asset data: " + type.Name + " has no saved field '" + p.Name + "'"); continue; }
-                f.SetValue(inst, Value(p.Value, f.FieldType, depth + 1));
-            }
+            Fill(inst, v, depth + 1);
             return inst;
         }
 
@@ -429,7 +383,5 @@ namespace UnityEngine
                 return t;
             }
         }
-
-        internal static void Reset() => AssetSource.Reset();
     }
 }

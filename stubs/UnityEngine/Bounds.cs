@@ -6,9 +6,8 @@ namespace UnityEngine
     [Serializable]
     public struct Bounds
     {
-        public Vector3 center;
         public Vector3 extents;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
+        public Bounds(Vector3 center, Vector3 size) { extents = size * 0.5f; }
+        public Vector3 size => extents * 2f;
     }
 }

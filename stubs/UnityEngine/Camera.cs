@@ -59,11 +59,11 @@ namespace UnityEngine
         [SerializeField] float m_PlaneDistance = 100f;
         [SerializeField] float m_ScaleFactor = 1f;
 
-        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
-        public Camera worldCamera { get => m_WorldCamera; set => m_WorldCamera = value; }
+        public RenderMode renderMode => m_RenderMode;
+        public Camera worldCamera => m_WorldCamera;
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
         public float planeDistance { get => m_PlaneDistance; set => m_PlaneDistance = value; }
-        public float scaleFactor { get => m_ScaleFactor; set => m_ScaleFactor = value; }
+        public float scaleFactor => m_ScaleFactor;
 
         // Nothing is laid out or drawn.
         public static void ForceUpdateCanvases() { }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Component and Behaviour (engine host, not rebuilt): component base classes and their lifecycle state.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

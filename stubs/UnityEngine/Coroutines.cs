@@ -18,13 +18,13 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
+        public void Reset() { }
     }
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
+        readonly float waitTime;
         float until = -1f;
-        public float waitTime { get; set; }
         public WaitForSecondsRealtime(float time) { waitTime = time; }
         public override bool keepWaiting
         {
@@ -36,7 +36,6 @@ namespace UnityEngine
                 return false;
             }
         }
-        public override void Reset() { until = -1f; }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
@@ -50,7 +49,6 @@ namespace UnityEngine
     {
         internal enum Wait { Frame, Seconds, Other, Async }
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal Wait wait;
         internal float until;
@@ -74,17 +72,16 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + (ReferenceEquals(owner, null) || owner.gameObject == null ? "null" : owner.gameObject.name) + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             all.Add(c);
             Advance(c);
             return c;
         }
 
-        internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> match)
+        internal static void Stop(MonoBehaviour owner, Coroutine c)
         {
-            foreach (Coroutine c in all.ToArray())
-                if (c.owner == owner && !c.done && match(c)) Finish(c, false);
+            if (c != null && c.owner == owner && !c.done) Finish(c, false);
         }
 
         internal static void StopAll(MonoBehaviour owner)

@@ -9,7 +9,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly HashSet<GameObject> objectSet = new HashSet<GameObject>(ReferenceEqualityComparer.Instance);
         static readonly List<MonoBehaviour> invokers = new List<MonoBehaviour>();
-        static readonly List<(Object obj, float due)> pendingDestroys = new List<(Object, float)>();
+        static readonly List<Object> pendingDestroys = new List<Object>();
         static float fixedAccumulator;
 
         /// <summary>Set by Application.Quit; the host stops stepping when it is true.</summary>
@@ -31,7 +31,6 @@ namespace UnityEngine
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f && maxSteps-- > 0)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
-                Time.fixedStepTime += Time.fixedDeltaTime;
                 Time.inFixedStep = true;
                 try { CallAll("FixedUpdate"); }
                 finally { Time.inFixedStep = false; }
@@ -50,9 +49,10 @@ namespace UnityEngine
             ProcessDestroys();
         }
 
-        /// <summary>Steps frames of the given length until at least the given (unscaled) seconds have passed.</summary>
-        public static void RunFor(float seconds, float deltaTime = 1f / 60f)
+        /// <summary>Steps 60 fps frames until at least the given (unscaled) seconds have passed.</summary>
+        public static void RunFor(float seconds)
         {
+            const float deltaTime = 1f / 60f;
             float end = Time.unscaledTime + seconds - deltaTime * 0.001f;
             while (Time.unscaledTime < end && !QuitRequested) Step(deltaTime);
         }
@@ -72,7 +72,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Reset();
             SceneManagement.SceneManager.Reset();
-            AssetData.Reset();
+            AssetSource.Reset();
             Application.Reset();
             Screen.Reset();
             Physics.Reset();
@@ -138,27 +138,24 @@ namespace UnityEngine
         {
             for (int guard = 0; guard < 100; guard++)
             {
-                var due = pendingDestroys.FindAll(p => p.due <= Time.time);
-                if (due.Count == 0) return;
-                pendingDestroys.RemoveAll(p => p.due <= Time.time);
-                foreach (var p in due) DestroyNow(p.obj);
+                if (pendingDestroys.Count == 0) return;
+                Object[] due = pendingDestroys.ToArray();
+                pendingDestroys.Clear();
+                foreach (Object o in due) DestroyNow(o);
             }
         }
 
         // Marked by Destroy for this frame's end: Start no longer runs (as in Unity, e.g. Destroy(this) in Awake).
         static bool DestroyPending(Component c)
         {
-            foreach (var p in pendingDestroys)
-                if (p.due <= Time.time && (ReferenceEquals(p.obj, c) || (p.obj is GameObject g && c.transform.IsChildOf(g.transform))))
-                    return true;
+            foreach (Object o in pendingDestroys)
+                if (ReferenceEquals(o, c) || (o is GameObject g && c.transform.IsChildOf(g.transform))) return true;
             return false;
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            float due = Time.time + Math.Max(0f, delay);
-            foreach (var p in pendingDestroys) if (ReferenceEquals(p.obj, obj) && p.due <= due) return;
-            pendingDestroys.Add((obj, due));
+            if (!pendingDestroys.Exists(o => ReferenceEquals(o, obj))) pendingDestroys.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)

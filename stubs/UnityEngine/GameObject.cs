@@ -124,16 +124,11 @@ namespace UnityEngine
                 foreach (Component c in components) if (!c.isDestroyed && c is T t) l.Add(t);
             foreach (Transform child in transform.children) child.gameObject.CollectInChildren(l, includeInactive);
         }
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T), false);
-        internal Component GetComponentInParent(Type type, bool includeInactive)
+        public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
+                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(typeof(T)) is T c) return c;
+            return default;
         }
         // ---- lookup ----
         public static GameObject Find(string name)

@@ -17,18 +17,16 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> nextDown = new HashSet<KeyCode>(), nextUp = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> up = new HashSet<KeyCode>(), nextUp = new HashSet<KeyCode>();
         static Touch[] current = new Touch[0], next;
 
-        public static Vector3 mousePosition { get; set; }
+        public static Vector3 mousePosition => Vector3.zero;   // there is no mouse
         public static int touchCount => current.Length;
         public static Touch[] touches => (Touch[])current.Clone();
-        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        // No test presses a key down; a test may release one.
+        public static bool GetKeyDown(KeyCode key) => false;
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
-        /// <summary>Test setter: the key goes down (and is held) in the next stepped frame.</summary>
-        public static void SetKeyDown(KeyCode key) => nextDown.Add(key);
         /// <summary>Test setter: the key is released in the next stepped frame.</summary>
         public static void SetKeyUp(KeyCode key) => nextUp.Add(key);
         /// <summary>Test setter: the touches seen from the next stepped frame on (until set again; pass none to clear).</summary>
@@ -36,25 +34,22 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            down.Clear(); up.Clear();
-            foreach (KeyCode k in nextDown) { down.Add(k); held.Add(k); }
-            foreach (KeyCode k in nextUp) { up.Add(k); held.Remove(k); }
-            nextDown.Clear(); nextUp.Clear();
+            up.Clear();
+            up.UnionWith(nextUp);
+            nextUp.Clear();
             if (next != null) { current = next; next = null; }
         }
 
         internal static void Reset()
         {
-            held.Clear(); down.Clear(); up.Clear(); nextDown.Clear(); nextUp.Clear();
-            current = new Touch[0]; next = null; mousePosition = Vector3.zero;
-            TouchScreenKeyboard.SetVisible(false);
+            up.Clear(); nextUp.Clear();
+            current = new Touch[0]; next = null;
         }
     }
 
     public static class TouchScreenKeyboard
     {
-        public static bool visible { get; private set; }
-        /// <summary>Test setter: whether the on-screen keyboard is shown.</summary>
-        public static void SetVisible(bool value) => visible = value;
+        // No on-screen keyboard is ever shown.
+        public static bool visible => false;
     }
 }

@@ -101,8 +101,7 @@ namespace UnityEngine
                 GameObject root = CloneTree(src, map);
                 root.name = src.name + "(Clone)";
                 foreach (var pair in map)
-                    if (pair.Key is Component c && !(c is Transform)) CopyComponent(c, (Component)pair.Value, map);
-                    else if (pair.Key is RectTransform rt) SavedFields.CopyFields(rt, pair.Value, map, 0);
+                    if (pair.Key is Component c && (!(c is Transform) || c is RectTransform)) SavedFields.CopyFields(c, pair.Value, map, 0);
                 Transform t = root.transform;
                 if (pose.HasValue)
                 {
@@ -167,7 +166,5 @@ namespace UnityEngine
             }
             return go;
         }
-
-        static void CopyComponent(Component from, Component to, IDictionary<Object, Object> map) => SavedFields.CopyFields(from, to, map, 0);
     }
 }

@@ -107,7 +107,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        // Finds a method by name on the type or its bases (private ones too, as Unity does); args = wanted parameter count, -1 any.
+        // Finds a method by name on the type or its bases (private ones too, as Unity does) with args parameters, else one with none.
         internal static MethodInfo Find(Type type, string name, int args)
         {
             var key = (type, name, args);
@@ -119,7 +119,7 @@ namespace UnityEngine
                 {
                     if (m.Name != name || m.IsGenericMethodDefinition) continue;
                     int n = m.GetParameters().Length;
-                    if (n == args || (args < 0 && n <= 1)) { found = m; break; }
+                    if (n == args) { found = m; break; }
                     if (n == 0) zero = m;
                 }
                 if (found == null) found = zero;

@@ -13,8 +13,7 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.root == routine);
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
+        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);
         public void StopAllCoroutines() => Coroutines.StopAll(this);
 
         public void Invoke(string methodName, float time)

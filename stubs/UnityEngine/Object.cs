@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Object (engine host, not rebuilt): names, ids, Destroy/Instantiate, Unity's null rule.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -39,11 +38,10 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        // Destroy: takes effect at the end of the current frame (or after t seconds).
-        public static void Destroy(Object obj, float t = 0f)
+        // Destroy: takes effect at the end of the current frame.
+        public static void Destroy(Object obj)
         {
-            if (IsNull(obj)) return;
-            EngineLoop.ScheduleDestroy(obj, t);
+            if (!IsNull(obj)) EngineLoop.ScheduleDestroy(obj);
         }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
         {

@@ -41,8 +41,8 @@ namespace UnityEngine
             public bool loop { get => ps.m_Loop; set => ps.m_Loop = value; }
             public MinMaxCurve startLifetime { get => ps.m_StartLifetime; set => ps.m_StartLifetime = value.constant; }
             public MinMaxGradient startColor { get => ps.m_StartColor; set => ps.m_StartColor = value; }
-            public bool useUnscaledTime { get => ps.m_UseUnscaledTime; set => ps.m_UseUnscaledTime = value; }
-            public ParticleSystemSimulationSpace simulationSpace { get => ps.m_SimulationSpace; set => ps.m_SimulationSpace = value; }
+            public bool useUnscaledTime => ps.m_UseUnscaledTime;
+            public ParticleSystemSimulationSpace simulationSpace => ps.m_SimulationSpace;
         }
 
         public struct EmissionModule

@@ -68,7 +68,7 @@ namespace UnityEngine
         [SerializeField] Vector3 m_AngularVelocity;
         [SerializeField] Vector3 m_CenterOfMass;
 
-        public float mass { get => m_Mass; set => m_Mass = value; }
+        public float mass => m_Mass;
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         public float maxAngularVelocity { get => m_MaxAngularVelocity; set => m_MaxAngularVelocity = value; }
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
@@ -97,12 +97,12 @@ namespace UnityEngine
         }
 
         // The turning part of an off-centre force is not modelled.
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) => AddForce(force, mode);
+        public void AddForceAtPosition(Vector3 force, Vector3 position) => AddForce(force);
 
         // Treats the body's inertia as its mass.
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        public void AddTorque(Vector3 torque)
         {
-            if (!m_IsKinematic) angularVelocity = m_AngularVelocity + Change(torque, mode);
+            if (!m_IsKinematic) angularVelocity = m_AngularVelocity + Change(torque, ForceMode.Force);
         }
 
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
@@ -115,8 +115,8 @@ namespace UnityEngine
         // Called by EngineLoop.Reset.
         internal static void Reset() => gravity = new Vector3(0f, -9.81f, 0f);
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5)
-            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
+            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
 
         // Only the spheres of active SphereColliders on the mask's layers are hit (the nearest one); a ray that
         // starts inside a sphere does not hit it, as in Unity.

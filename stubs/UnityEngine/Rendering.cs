@@ -11,13 +11,10 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        // Global shader values are kept so they can be read back; nothing draws with them.
-        static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
-
         public static Shader Find(string name) => new Shader { name = name };
-        internal static void ResetGlobals() => globals.Clear();
-        public static void SetGlobalFloat(string name, float value) => globals[name] = value;
-        public static void SetGlobalVector(string name, Vector4 value) => globals[name] = value;
+        // Nothing draws, so global shader values go nowhere.
+        public static void SetGlobalFloat(string name, float value) { }
+        public static void SetGlobalVector(string name, Vector4 value) { }
     }
 
     public class Material : Object
@@ -26,7 +23,6 @@ namespace UnityEngine
         // (or on the material it was copied from).
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
-        Material() { }   // for the asset loader
         public Material(Shader shader) { name = shader != null ? shader.name : ""; }
         public Material(Material source)
         {
@@ -76,7 +72,6 @@ namespace UnityEngine
         public Material[] materials
         {
             get { for (int i = 0; i < m_Materials.Length; i++) Instance(i); return (Material[])m_Materials.Clone(); }
-            set => sharedMaterials = value;
         }
 
         Material Instance(int i)
@@ -154,12 +149,11 @@ namespace UnityEngine
         public static Color ambientSkyColor { get; set; }
         public static Color fogColor { get; set; }
 
-        // Called by EngineLoop.Reset: clears the render settings, the global shader values and the gizmo state.
+        // Called by EngineLoop.Reset: clears the render settings and the gizmo state.
         internal static void Reset()
         {
             skybox = DefaultSkybox();
             ambientGroundColor = ambientEquatorColor = ambientSkyColor = fogColor = default;
-            Shader.ResetGlobals();
             Gizmos.color = Color.white;
             Gizmos.matrix = Matrix4x4.identity;
         }

@@ -35,8 +35,6 @@ namespace UnityEngine.SceneManagement
         internal string sceneName;
 
         public string name => sceneName;
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public bool Equals(Scene o) => handle == o.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
         public override int GetHashCode() => handle;

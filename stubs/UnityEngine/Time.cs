@@ -4,7 +4,7 @@ namespace UnityEngine
     public static class Time
     {
         static float scale = 1f;
-        internal static float frameDelta, fixedStepTime;
+        internal static float frameDelta;
         internal static bool inFixedStep;
 
         public static float time { get; private set; }
@@ -13,7 +13,7 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        internal static float maximumDeltaTime = 0.3333333f;
+        internal const float maximumDeltaTime = 0.3333333f;
         public static int frameCount { get; private set; }
         public static float timeScale
         {
@@ -32,9 +32,9 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            scale = 1f; time = 0f; frameDelta = 0f; fixedStepTime = 0f; inFixedStep = false;
+            scale = 1f; time = 0f; frameDelta = 0f; inFixedStep = false;
             unscaledDeltaTime = 0f; unscaledTime = 0f; frameCount = 0;
-            fixedDeltaTime = 0.02f; maximumDeltaTime = 0.3333333f;
+            fixedDeltaTime = 0.02f;
         }
     }
 }

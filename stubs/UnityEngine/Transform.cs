@@ -15,7 +15,7 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Transform parent { get => parentTransform; set => SetParent(value, true); }
+        public Transform parent => parentTransform;
         public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI (engine host, not rebuilt): graphics hold their values and draw nothing; Button, Toggle (with ToggleGroup) and Slider keep Unity's events; nothing is laid out.
-using System.Collections.Generic;
+// Stand-in for Unity's UnityEngine.UI (engine host, not rebuilt): graphics hold their values and draw nothing; Button and Toggle keep Unity's events; nothing is laid out.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -11,11 +10,11 @@ namespace UnityEngine.UI
         [SerializeField] protected Color m_Color = Color.white;
         [SerializeField] protected Material m_Material;
 
-        public virtual Color color { get => m_Color; set => m_Color = value; }
+        public Color color { get => m_Color; set => m_Color = value; }
         static Material defaultMaterial;
 
         // As in Unity, a graphic without its own material reads the shared default UI material.
-        public virtual Material material
+        public Material material
         {
             get => m_Material != null ? m_Material : defaultMaterial ??= new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
             set => m_Material = value;
@@ -55,117 +54,62 @@ namespace UnityEngine.UI
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+        public Image image => m_TargetGraphic as Image;
         public SpriteState spriteState { get => m_SpriteState; set => m_SpriteState = value; }
 
-        public virtual bool IsInteractable() => m_Interactable;
+        public bool IsInteractable() => m_Interactable;
     }
 
-    // A click (OnPointerClick/OnSubmit, called by a test where input would) on an active,
-    // interactable button invokes onClick.
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    // A click (OnPointerClick, called by a test where input would) on an active, interactable button invokes onClick.
+    public class Button : Selectable, IPointerClickHandler
     {
         [System.Serializable] public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick => m_OnClick;
 
-        void Press()
+        public void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable()) m_OnClick.Invoke();
         }
-
-        public virtual void OnPointerClick(PointerEventData eventData) => Press();
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [System.Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] bool m_IsOn;
-        [SerializeField] ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                if (m_Group != null) m_Group.toggles.Remove(this);
-                m_Group = value;
-                if (m_Group == null || !IsActive()) return;
-                m_Group.Register(this);
-                if (m_IsOn) m_Group.NotifyToggleOn(this);
-            }
-        }
-
-        // onValueChanged is raised only when the value changes. In an active group, turning one
-        // on turns the others off, and the last one on stays on unless the group allows all off.
+        // onValueChanged is raised only when the value changes.
         public bool isOn
         {
             get => m_IsOn;
             set
             {
                 if (m_IsOn == value) return;
-                bool inGroup = m_Group != null && m_Group.isActiveAndEnabled && IsActive();
-                if (inGroup && !value && !m_Group.allowSwitchOff && !m_Group.toggles.Exists(t => t != this && t.isOn)) return;
                 m_IsOn = value;
-                if (inGroup && value) m_Group.NotifyToggleOn(this);
                 onValueChanged.Invoke(m_IsOn);
             }
         }
 
-        void OnEnable() { if (m_Group != null) m_Group.Register(this); }
-        void OnDisable() { if (m_Group != null) m_Group.toggles.Remove(this); }
-
-        void Press()
+        public void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable()) isOn = !isOn;
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData) => Press();
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        [SerializeField] bool m_AllowSwitchOff;
-        internal readonly List<Toggle> toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
-
-        internal void Register(Toggle toggle) { if (!toggles.Contains(toggle)) toggles.Add(toggle); }
-
-        internal void NotifyToggleOn(Toggle toggle)
-        {
-            foreach (Toggle other in toggles.ToArray())
-                if (other != toggle) other.isOn = false;
         }
     }
 
     public class Slider : Selectable
     {
-        [System.Serializable] public class SliderEvent : UnityEvent<float> { }
-
         [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-        // Clamped to the slider's range; onValueChanged only on a change.
+        // Clamped to the slider's range.
         public float value
         {
             get => m_Value;
-            set
-            {
-                float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
-                if (m_Value == v) return;
-                m_Value = v;
-                m_OnValueChanged.Invoke(v);
-            }
+            set => m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue);
         }
     }
 
@@ -189,7 +133,7 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour
     {
         [SerializeField] protected RectOffset m_Padding = new RectOffset();
-        public RectOffset padding { get => m_Padding; set => m_Padding = value; }
+        public RectOffset padding => m_Padding;
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup

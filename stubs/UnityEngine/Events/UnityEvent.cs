@@ -16,7 +16,6 @@ namespace UnityEngine.Events
         List<Delegate> listeners => runtimeListeners ??= new List<Delegate>();
 
         internal void Add(Delegate d) { if (d != null) listeners.Add(d); }
-        internal void Remove(Delegate d) { int i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
         public void RemoveAllListeners() => listeners.Clear();
 
         // Calls each listener in the order added (a snapshot, so listeners may change the list).
@@ -30,7 +29,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() => Raise(d => ((UnityAction)d)());
     }
 
@@ -38,15 +36,12 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) => Raise(d => ((UnityAction<T0>)d)(arg0));
     }
 
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
         public void Invoke(T0 arg0, T1 arg1) => Raise(d => ((UnityAction<T0, T1>)d)(arg0, arg1));
     }
 }
