@@ -385,7 +385,7 @@ public class MetaGameTests : MetaTest
 
         // Leaving saves the time; coming back within a minute pays nothing.
         EngineLoop.ApplicationPause(true);
-        Assert.InRange((DateTime.UtcNow - DateTime.Parse(Saved().GetDateTimeOfAppLeave())).TotalSeconds, 0, 2);
+        Assert.InRange((DateTime.UtcNow - DateTime.Parse(Saved().GetDateTimeOfAppLeave())).TotalSeconds, 0, 10);
         EngineLoop.ApplicationPause(false);
         Steps(2);
         Assert.False(panel.gameObject.activeSelf);

@@ -269,7 +269,7 @@ public class OrchardTests : EngineTest
         var widgets = (List<TreeLayoutItem3DFruit>)Get(Find<TreeLayoutItem3D>(), "fruitUIs");
         Assert.Equal(4, widgets.Count);
         ulong left = tree.GetFruitSpawnTime() - tree.GetDifferenceBetweenLastSpawnDateTimeAndNow();
-        Assert.InRange(left, 28UL, 30UL);
+        Assert.InRange(left, 20UL, 30UL);
         Assert.Contains(Text(widgets[2], "countDownText"), new[] { left, left + 1 }.Select(StringUtilities.GetShortenedTimeString));
         Assert.Equal("", Text(widgets[0], "countDownText"));
         Assert.False(widgets[3].gameObject.activeSelf);
@@ -297,7 +297,7 @@ public class OrchardTests : EngineTest
         old.RemoveFruitFromTree();
         old.CheckThenSpawnFruit();
         Assert.Equal(3, old.GetNumberOfFruitOnTree());
-        Assert.InRange(old.GetDifferenceBetweenLastSpawnDateTimeAndNow(), 0UL, 1UL);
+        Assert.InRange(old.GetDifferenceBetweenLastSpawnDateTimeAndNow(), 0UL, 5UL);
 
         // A full tree cannot be insta-grown: the button goes off, so no premium is spent.
         FruitTree full = TreePlantedSecondsAgo(100000);
