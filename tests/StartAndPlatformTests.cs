@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using EasyMobile;
 using I2.Loc;
 using OddUI;
@@ -68,34 +69,25 @@ public class StartAndPlatformTests : EngineTest
     {
         // An earlier run left a save with music off; the scene spawns a persistent managers prefab.
         GameSettings.SetMusicStatus(false);
-        FileHandler.SaveChunkToFile(Save(ProfileWith(950), DateTime.UtcNow));
+        PlayerProfile earlier = ProfileWith(950);
+        earlier.UpdateDateTimeOfAppLeave(); // not the first boot, so a touch may skip the intro
+        FileHandler.SaveChunkToFile(Save(earlier, DateTime.UtcNow));
         GameSettings.SetMusicStatus(true);
         string bundle = Path.Combine(dataPath, "start_objects");
         File.WriteAllText(bundle, "{\"assets\":{\"Managers\":{\"type\":\"GameObject\",\"components\":[{\"type\":\"DontDestroyOnLoad\"},{\"type\":\"UIHandler\"}]}}}");
-        GameObject[] objectsToSpawn = { AssetBundle.LoadFromFile(bundle).LoadAsset<GameObject>("Managers") };
         SceneManager.SetInitialScene(SceneHandler.Scenes.INITIALIZATION);
         FMODUnity.RuntimeManager.GetVCA("vca:/Music").setVolume(1f);
 
-        // Behind the piracy check, GameInitializer's Start and its callbacks call these in this order.
-        bool signedIn = false;
-        TimescaleManager.Pause();
-        ConsentDialogueHandler.ShowStartUpDialogueIfNotSet(() =>
-        {
-            TimescaleManager.UnPause();
-            RuntimeManager.Init();
-            AnalyticsHandler.InitUAAnalytics();
-            ServicesSignInHandler.SignIn(() => signedIn = true);
-        });
-        StepUntil(() => signedIn);
-        Steps(5, 0.1f); // the init routine's first half second
-        PlayerProfileHandler.InitializePlayerProfile();
-        StepUntil(PlayerProfileHandler.IsInitialized);
-        GameSettings.ApplyAllSettings();
-        foreach (GameObject prefab in objectsToSpawn)
-            UnityEngine.Object.Instantiate(prefab);
-        SceneHandler.LoadScene(SceneHandler.Scenes.MAINMENU);
-        StepUntil(() => SceneManager.GetActiveScene().name == SceneHandler.Scenes.MAINMENU);
+        // Behind the piracy check: Awake counts as run, the engine runs Start and the object's own sequence.
+        GameInitializer initializer = Make<GameInitializer>();
+        typeof(Component).GetField("awoken", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(initializer, true);
+        Set(initializer, "objectsToSpawn", new[] { AssetBundle.LoadFromFile(bundle).LoadAsset<GameObject>("Managers") });
+        initializer.gameObject.SetActive(true);
+        StepUntil(() => UnityEngine.Object.FindObjectOfType<UIHandler>() != null);
+        Input.SetTouches(new Touch { phase = TouchPhase.Ended }); // skips the 6.7 s intro
+        Steps(20, 0.1f);
 
+        Assert.Equal(SceneHandler.Scenes.MAINMENU, SceneManager.GetActiveScene().name);
         Assert.True(ServicesSignInHandler.IsSignedIn());
         Assert.Equal(950, PlayerProfileHandler.GetPlayerProfile_Money());
         Assert.False(GameSettings.GetMusicStatus());

@@ -6,10 +6,7 @@ using UnityEngine;
 /// </summary>
 public class DogBonusProfile
 {
-    /// <summary>
-    /// No file or data in the game gives the bonus's size; the rewards are doubled, the same
-    /// factor as the ad "double" offered beside them.
-    /// </summary>
+    // Rewards are doubled while the bonus is active.
     private const double DOG_BONUS_MULTIPLIER = 2.0;
 
     private bool dogBonusActive;

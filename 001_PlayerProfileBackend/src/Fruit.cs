@@ -38,9 +38,7 @@ public class Fruit
     }
 
     /// <summary>
-    /// The boosted reading is the one shown and paid. Nothing in the game boosts a single fruit's
-    /// value: the dog bonus is written into the value itself with SetValue, and market boosts
-    /// multiply the sale, not the fruit. So both readings are the stored value.
+    /// Returns the stored value, boosted or not.
     /// </summary>
     public double GetValue(bool boosted = true)
     {
@@ -48,9 +46,7 @@ public class Fruit
     }
 
     /// <summary>
-    /// Composting pays the fruit's shown value. The ratio of 1 comes from MenuStageDogHouseReward:
-    /// its compost text is first set to GetCompostValue and then counted up starting from
-    /// GetValue(true), "the old displayed value", so the two must be the same amount.
+    /// Composting pays the fruit's shown value.
     /// </summary>
     public double GetCompostValue()
     {

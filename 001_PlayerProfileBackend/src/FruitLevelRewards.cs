@@ -7,8 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class FruitLevelRewards
 {
-    // The step is our own choice: the game holds no tuning data for level rewards. 5% per level
-    // gained gives +45% at level 10.
+    // 5% of the base value is added per level gained above 1 (+45% at level 10).
     private const float HEALTH_STEP_PER_LEVEL = 0.05f;
     private const float DECAY_TIME_STEP_PER_LEVEL = 0.05f;
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Camera, Canvas and RectTransformUtility (engine host, not rebuilt): projections done with plain maths from the camera's transform and the Screen size; nothing renders.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceCamera = 1 }
 
     public class Camera : Behaviour
     {

@@ -10,13 +10,11 @@ namespace UnityEngine
 
         public GameObject gameObject { get => go; internal set => go = value; }
         public Transform transform => go?.transform;
-        public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string tag) => go.CompareTag(tag);
         internal override string GetName() => go != null ? go.name : base.GetName();
         internal override void SetName(string value) { if (go != null) go.name = value; else base.SetName(value); }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);

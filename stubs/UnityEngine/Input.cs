@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
+    public enum KeyCode { Escape = 27, RightArrow = 275, LeftArrow = 276 }
 
     public struct Touch
     {
@@ -17,16 +17,17 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> up = new HashSet<KeyCode>(), nextUp = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), nextDown = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), nextUp = new HashSet<KeyCode>();
         static Touch[] current = new Touch[0], next;
 
         public static Vector3 mousePosition => Vector3.zero;   // there is no mouse
         public static int touchCount => current.Length;
         public static Touch[] touches => (Touch[])current.Clone();
-        // No test presses a key down; a test may release one.
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
+        /// <summary>Test setter: the key is pressed in the next stepped frame.</summary>
+        public static void SetKeyDown(KeyCode key) => nextDown.Add(key);
         /// <summary>Test setter: the key is released in the next stepped frame.</summary>
         public static void SetKeyUp(KeyCode key) => nextUp.Add(key);
         /// <summary>Test setter: the touches seen from the next stepped frame on (until set again; pass none to clear).</summary>
@@ -34,6 +35,9 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
+            down.Clear();
+            down.UnionWith(nextDown);
+            nextDown.Clear();
             up.Clear();
             up.UnionWith(nextUp);
             nextUp.Clear();
@@ -42,7 +46,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            up.Clear(); nextUp.Clear();
+            down.Clear(); nextDown.Clear(); up.Clear(); nextUp.Clear();
             current = new Touch[0]; next = null;
         }
     }

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
-    public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
+    public enum ParticleSystemSimulationSpace { World = 1 }
+    public enum ParticleSystemGradientMode { Color, TwoColors = 2 }
 
     public class ParticleSystem : Component
     {

@@ -1,7 +1,7 @@
 // Stand-in for Unity's physics types (engine host, not rebuilt): physics is not simulated; bodies and colliders keep what is set, raycasts hit only the spheres of SphereColliders; tests build Collision values themselves.
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
     public struct Ray
     {
@@ -78,7 +78,7 @@ namespace UnityEngine
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         // No simulation: a force changes the velocity at once, as one fixed step would
-        // (Force/Acceleration over fixedDeltaTime, Impulse/VelocityChange at once; mass divides Force and Impulse).
+        // (Force/Acceleration over fixedDeltaTime, Impulse at once; mass divides Force and Impulse).
         Vector3 Change(Vector3 force, ForceMode mode)
         {
             float m = m_Mass > 0f ? m_Mass : 1f;

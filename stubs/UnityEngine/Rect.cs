@@ -13,7 +13,6 @@ namespace UnityEngine
         public float y { get => my; set => my = value; }
         public float width { get => mw; set => mw = value; }
         public float height { get => mh; set => mh = value; }
-        public Vector2 position { get => new Vector2(mx, my); set { mx = value.x; my = value.y; } }
         public Vector2 size => new Vector2(mw, mh);
         public float xMin { get => Math.Min(mx, mx + mw); set { float old = xMax; mx = value; mw = old - mx; } }
         public float yMin { get => Math.Min(my, my + mh); set { float old = yMax; my = value; mh = old - my; } }

@@ -34,7 +34,6 @@ namespace UnityEngine
             { "Ground", 8 }, { "Wall", 9 }, { "Player", 10 }, { "Obstacle", 11 },
         };
         int mask;
-        public int value { get => mask; set => mask = value; }
         public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
         public static int NameToLayer(string layerName) => layerName != null && layers.TryGetValue(layerName, out int l) ? l : -1;

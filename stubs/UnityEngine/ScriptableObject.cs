@@ -15,12 +15,6 @@ namespace UnityEngine
             return so;
         }
 
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type t = AssetData.FindType(className);
-            return t != null ? CreateInstance(t) : null;
-        }
-
         // The object without its Awake/OnEnable (callers fill fields first, as Unity's loader does).
         internal static ScriptableObject Construct(Type type)
         {
