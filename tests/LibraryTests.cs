@@ -37,20 +37,24 @@ public class LibraryTests : EngineTest
     }
 
     [Fact]
-    public void SharedStringIndexPastTheEndGivesNull()
+    public void BadSharedStringIndexAndUnheldCellTypesReadAsNull()
     {
         string path = Path.Combine(dataPath, "Broken.xlsx");
         Directory.CreateDirectory(dataPath);
         using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
         {
             Write(zip, "xl/sharedStrings.xml", "<sst uniqueCount=\"1\"><si><t>Only</t></si></sst>");
-            Write(zip, "xl/worksheets/sheet1.xml", "<worksheet><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>4</v></c><c r=\"C1\"/></row></sheetData></worksheet>");
+            Write(zip, "xl/worksheets/sheet1.xml", "<worksheet><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>4</v></c><c r=\"C1\"/></row>" +
+                "<row r=\"2\"><c r=\"A2\" t=\"str\"><f>B2</f><v>x</v></c><c r=\"B2\"><v>3</v></c><c r=\"C2\" t=\"e\"><v>#N/A</v></c></row></sheetData></worksheet>");
             Write(zip, "xl/worksheets/sheet2.xml", "<worksheet><sheetData/></worksheet>");
         }
         ExcelWorkbook workbook = ExcelWorkbook.LoadFromPath(path);
 
         Assert.Null(workbook.workSheets[0].GetDataFromCoordinate(0, 0).GetString());
-        Assert.Equal(1, workbook.workSheets[0].sizeX);
+        // Formula text and error cells read as empty; the empty C1 and C2 widen nothing.
+        Assert.Null(workbook.workSheets[0].GetDataFromCoordinate(0, 1));
+        Assert.Equal(3, workbook.workSheets[0].GetDataFromCoordinate(1, 1).GetInt());
+        Assert.Equal(2, workbook.workSheets[0].sizeX);
         Assert.True(workbook.workSheets[1].empty);
     }
 
@@ -75,35 +79,37 @@ public class LibraryTests : EngineTest
         return table;
     }
 
+    private static int Clones(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name + "(Clone)");
+
     [Fact]
     public void J49_DrawWeightedRandomDrop()
     {
-        GameObject prefab = new GameObject("Prefab");
+        // Two prefabs weighted 8 and 2, as a tree's fruit pool (a third entry is added, then removed again).
+        GameObject common = Prefab<Transform>("Common").gameObject, rare = Prefab<Transform>("Rare").gameObject;
         DropTestComponent spawner = Make<DropTestComponent>();
-        spawner.prefabsToSpawn = Table((prefab, 1f));
+        spawner.prefabsToSpawn = Table((common, 8f), (rare, 2f), (rare, 90f));
+        spawner.prefabsToSpawn.RemoveEntry();
         spawner.gameObject.SetActive(true);
         Random.InitState(7);
 
-        spawner.SpawnObject();
+        for (int i = 0; i < 300; i++)
+            spawner.SpawnObject();
+        Assert.Equal(300, Clones("Common") + Clones("Rare"));
+        Assert.InRange(Clones("Rare"), 30, 110);
 
-        Assert.Equal(2, Object.FindObjectsOfType<GameObject>().Count(o => o.name.StartsWith("Prefab")));
+        // A zero total gives each entry an even chance.
+        spawner.prefabsToSpawn.SetProbabilityAtIndex(0, 0f);
+        spawner.prefabsToSpawn.SetProbabilityAtIndex(1, 0f);
+        int rares = Clones("Rare");
+        for (int i = 0; i < 300; i++)
+            spawner.SpawnObject();
+        Assert.InRange(Clones("Rare") - rares, 110, 190);
     }
 
     [Fact]
-    public void DropWeightsZeroTotalAndEmptyTables()
+    public void EmptyTablesAndEntryGaps()
     {
-        GameObject heavy = new GameObject("Heavy"), light = new GameObject("Light");
-        Random.InitState(11);
-
-        RandomDropTable weighted = Table((light, 1f), (heavy, 9f));
-        List<Object> draws = Enumerable.Range(0, 400).Select(i => weighted.GetRandomDrop()).ToList();
-        Assert.True(draws.Count(d => d == heavy) > draws.Count(d => d == light) * 2);
-
-        // A zero total gives every entry an even chance.
-        RandomDropTable even = Table((light, 0f), (heavy, 0f));
-        List<Object> evenDraws = Enumerable.Range(0, 400).Select(i => even.GetRandomDrop()).ToList();
-        Assert.InRange(evenDraws.Count(d => d == heavy), 150, 250);
-
+        GameObject light = new GameObject("Light");
         Assert.Null(new RandomDropTable().GetRandomDrop());
 
         RandomDropTable withGap = Table((light, 1f), (null, 1f));
@@ -129,16 +135,20 @@ public class LibraryTests : EngineTest
         OddToggleGroup group = ToggleGroup(false, out Toggle[] toggles);
         List<int> raised = new List<int>();
         group.OnSelectedIndexChanged.AddListener(raised.Add);
-        Assert.True(toggles[0].isOn);
+        toggles[0].OnPointerClick(null); // the toggle selected at start cannot be clicked off
+        Assert.Equal(new[] { true, false, false }, toggles.Select(t => t.isOn));
 
-        toggles[2].isOn = true;
-        group.SetActiveToggleIndex(2);
+        toggles[2].OnPointerClick(null);
+        toggles[2].OnPointerClick(null);
+        toggles[1].OnPointerClick(null);
+        Assert.Equal(new[] { false, true, false }, toggles.Select(t => t.isOn));
+        Assert.Equal(new[] { true, false, true }, toggles.Select(t => t.interactable));
 
-        Assert.Equal(new[] { false, false, true }, toggles.Select(t => t.isOn));
-        Assert.Equal(new List<int> { 2 }, raised);
-        Assert.Equal(2, group.GetActiveToggleIndex());
-        Assert.False(toggles[2].interactable);
-        Assert.True(toggles[0].interactable);
+        group.SetActiveToggleIndex(0);
+        Assert.Equal(new[] { true, false, false }, toggles.Select(t => t.isOn));
+        Assert.Equal(new List<int> { 2, 1, 0 }, raised);
+        Assert.Equal(0, group.GetActiveToggleIndex());
+        Assert.False(toggles[0].interactable);
     }
 
     [Fact]
@@ -146,7 +156,7 @@ public class LibraryTests : EngineTest
     {
         OddToggleGroup group = ToggleGroup(true, out Toggle[] toggles);
         toggles[1].isOn = true;
-        Assert.True(toggles[1].interactable);
+        Assert.True(toggles[0].interactable && toggles[1].interactable);
 
         toggles[1].isOn = false;
         Assert.DoesNotContain(toggles, t => t.isOn);

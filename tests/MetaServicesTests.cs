@@ -206,19 +206,10 @@ public class MetaServicesTests : MetaTest
         Assert.Equal((1, GameServices.LocalUserId, 1234f), (rival.rank, rival.userID, rival.value));
         Assert.Single(LeaderboardHandler.GetTop20LeaderboardEntries());
 
-        LeaderboardEntry entry = New<LeaderboardEntry>();
-        entry.playerNameTextMesh = New<TextMeshProUGUI>("Name", entry);
-        entry.playerRankTextMesh = New<TextMeshProUGUI>("Rank", entry);
-        entry.distanceTextMesh = New<TextMeshProUGUI>("Distance", entry);
-        entry.SetLeaderboardData(4, rival.userID, rival.value);
-        Assert.Equal("5. " + GameServices.LocalUserId, entry.playerNameTextMesh.text);
-        Assert.Equal(StringUtilities.FormatDistanceOutput(1234f), entry.distanceTextMesh.text);
-        entry.SetLeaderboardData(0, rival.userID, rival.value);
-        Assert.Equal(GameServices.LocalUserId, entry.playerNameTextMesh.text);
-        Assert.Equal(StringUtilities.FormatRankIconOutput(0), entry.playerRankTextMesh.text);
-
-        // The rank-up counts to the (generated) rank, then hides.
-        LeaderboardRankUp rankUp = Make<LeaderboardRankUp>();
+        // The stage as its menu holds it: the rank-up graphic (already started), the loading fruit, both lists,
+        // the entry and divider prefabs.
+        MenuStageLeaderboard stage = Make<MenuStageLeaderboard>("Leaderboard Stage");
+        LeaderboardRankUp rankUp = Make<LeaderboardRankUp>("Rank Up");
         GameObject root = New<Animator>("Root", rankUp).gameObject;
         TextMeshProUGUI rankText = New<TextMeshProUGUI>("Rank", rankUp);
         Set(rankUp, "root", root);
@@ -226,23 +217,44 @@ public class MetaServicesTests : MetaTest
         Set(rankUp, "rankMessageText", New<TextMeshProUGUI>("Message", rankUp));
         Set(rankUp, "rankBG_Image", New<Image>("Background", rankUp));
         rankUp.gameObject.SetActive(true);
+        Set(stage, "rankUpGraphic", rankUp);
+        GameObject loading = New<Transform>("Loading Fruit", stage).gameObject;
+        Set(stage, "loadingFruit", loading);
+        foreach (string list in new[] { "rival_Leaderboard", "rival_LeaderboardEntries", "top20_Leaderboard", "top20_LeaderboardEntries", "top20_PlayerScoreEnty" })
+            Set(stage, list, New<Transform>(list, stage).gameObject);
+        foreach (string prefab in new[] { "entry_Rank1", "entry_Rank2", "entry_Rank3", "entry_PlayerSmall", "entry_PlayerLarge", "entry_FlatColour", "entry_PatternedColour", "divider_Black", "divider_Brown" })
+        {
+            LeaderboardEntry entry = Prefab<LeaderboardEntry>(prefab);
+            entry.playerNameTextMesh = New<TextMeshProUGUI>("Name", entry);
+            entry.playerRankTextMesh = New<TextMeshProUGUI>("Rank", entry);
+            entry.distanceTextMesh = New<TextMeshProUGUI>("Distance", entry);
+            Set(stage, prefab, entry.gameObject);
+        }
+
+        // The boards as an earlier visit left them; opening the stage generates them again, so the rank changes.
         Steps(1);
         UnityEngine.Random.InitState(5);
         LeaderboardHandler.Debug_GetLeaderboards();
+        int previous = LeaderboardHandler.Debug_GetPlayerLeaderboardEntry().rank;
+        stage.OpenMenuStage();
+        Steps(2);
         int rank = LeaderboardHandler.Debug_GetPlayerLeaderboardEntry().rank;
-        Assert.Equal(20, LeaderboardHandler.Debug_GetRangeOfLeaderboardEntries(rank, 20).Length);
-        rankUp.Show();
-        Steps(1);
-        Assert.True(root.activeSelf);
-        Steps(150);
-        Assert.True(rankUp.HasLoopedToRank());
+        Assert.True(previous != 0 && previous != rank);
+        Assert.Equal(StringUtilities.FormatRankOutput(previous + 1), rankText.text);
+        Assert.True(root.activeSelf && loading.activeSelf);
+        Steps(150); // the rank-up counts to the new rank, then the lists fill
         Assert.Equal(StringUtilities.FormatRankOutput(rank + 1), rankText.text);
-        rankUp.Hide();
+        Assert.False(loading.activeSelf);
+        Transform top20 = ((GameObject)Get(stage, "top20_LeaderboardEntries")).transform;
+        Assert.Equal(39, top20.childCount); // 20 entries, 19 dividers
+        Assert.Equal(StringUtilities.FormatRankIconOutput(0), top20.GetChild(0).GetComponent<LeaderboardEntry>().playerRankTextMesh.text);
+        Assert.Equal("5. debugplayer5", top20.GetChild(8).GetComponent<LeaderboardEntry>().playerNameTextMesh.text);
+        Assert.Equal(rank + 1 + ". PLAYER", ((GameObject)Get(stage, "top20_PlayerScoreEnty")).GetComponentInChildren<LeaderboardEntry>().playerNameTextMesh.text);
         Steps(240);
         Assert.False(root.activeSelf);
 
         SceneManager.SetInitialScene("Leaderboard");
-        New<MenuStageLeaderboard>().OpenMenuStage();
+        stage.CloseMenuStage();
         Steps(90);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }

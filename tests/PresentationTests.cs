@@ -265,6 +265,7 @@ public class PresentationTests : EngineTest
         new GameObject("Main Menu").AddComponent<RatingAskIfQueued>();
         Steps(1);
         Assert.False(RatingHandler.IsRatingAskQueued());
+        Assert.True((bool)GetStatic(typeof(StandardCanvasLoader), "initialized")); // the definition is loaded once
 
         string log = Output(() => PopUpButton("Rate").onClick.Invoke());
         Assert.Contains("market://details?id=", log);

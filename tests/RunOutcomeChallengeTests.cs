@@ -13,6 +13,7 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
     [Fact]
     public void J28_UpdateChallengesAfterRun()
     {
+        SignIn(); // signed in, the leaderboard opens when the update completes
         Equip("Red Apple", 100);
         RunScore(distance: 150, scrap: 30, mounts: 1);
         ChallengeMenu(out ChallengeUpdater updater, out var displayers);
@@ -71,6 +72,9 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         Assert.Equal(10, progress.GetCurrentLevel());
         Assert.Equal(1f, progress.GetProgress(0));
         Assert.False(((GameObject)Get(updater, "levelUpDisplayRoot")).activeSelf);
+        Assert.False(UIHandler.GetLeaderboardMenu().IsOpen()); // not signed in: MainMenu loads instead
+        Steps(120);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
     // Every kind of challenge in the dictionary: a second equal run keeps a single-run goal where it was and adds to a cumulative one.

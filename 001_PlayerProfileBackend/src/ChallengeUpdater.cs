@@ -180,7 +180,7 @@ public class ChallengeUpdater : MonoBehaviour
             yield return new WaitForSecondsRealtime(waitTime);
         }
 
-        if (OnChallengeUpdaterCompleted != null)
+        if (OnChallengeUpdaterCompleted != null && ServicesSignInHandler.IsSignedIn())
         {
             UIHandler.OpenMenu_LeaderboardMenu();
 

@@ -42,8 +42,8 @@ public class MenuStageLeaderboard : MenuStage {
 
 	// Methods
 	public override void OpenMenuStage() {
-		// Opening this stage immediately closes it, which loads the MainMenu scene.
-		CloseMenuStage();
+		base.OpenMenuStage();
+		createDataCorutine = StartCoroutine(UpdateAndShowLeaderboard());
 	}
 
 	public override void CloseMenuStage() {

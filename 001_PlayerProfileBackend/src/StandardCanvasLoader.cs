@@ -27,11 +27,11 @@ public class StandardCanvasLoader : MonoBehaviour
         }
 
         standardCanvasDefinition = definitions[0];
+        initialized = true;
     }
 
     static bool InitCheck()
     {
-        // initialized is never set, so the folder is loaded again on each call.
         if (!initialized)
         {
             Initialize();

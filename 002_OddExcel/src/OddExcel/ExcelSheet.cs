@@ -28,9 +28,11 @@ namespace OddExcel
                 while (reader.ReadToFollowing("c"))
                 {
                     string reference = reader.GetAttribute("r");
-                    // t="s" marks a shared string index; any other value is read as a number.
-                    ExcelDataType type = reader.GetAttribute("t") == "s" ? ExcelDataType.Text : ExcelDataType.Number;
-                    if (reader.IsEmptyElement)
+                    // t="s" marks a shared string index and no t, "n" or "b" a number; a cell of any other type
+                    // (formula text, error, date, inline string) holds what an ExcelData cannot, so it is left out.
+                    string cellType = reader.GetAttribute("t");
+                    ExcelDataType type = cellType == "s" ? ExcelDataType.Text : ExcelDataType.Number;
+                    if (reader.IsEmptyElement || (cellType != null && cellType != "s" && cellType != "n" && cellType != "b"))
                         continue;
                     using (XmlReader cell = reader.ReadSubtree())
                     {

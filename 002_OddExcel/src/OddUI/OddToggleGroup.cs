@@ -32,6 +32,8 @@ namespace OddUI
                 if (activeToggleIndex == i)
                     toggles[i].isOn = true;
                 else toggles[i].isOn = false;
+                if (activeToggleIndex == i && !allowAllTogglesOff)
+                    toggles[i].interactable = false;
                 //Create a function delegate that allows up to pass the index of the toggle to the OnToggle Function.
                 int newIndex = i;
                 // The listener captures the copied newIndex. A for-loop variable is shared across
