@@ -138,8 +138,11 @@ public class MetaGameTests : MetaTest
         Assert.True(unlock.interactable);
         Assert.True(badgeRoot.activeSelf);
 
+        // Bought and equipped once: one equip sound.
+        int sounds = FMODUnity.RuntimeManager.OneShotCount;
         unlock.onClick.Invoke();
         Steps(1);
+        Assert.Equal(sounds + 1, FMODUnity.RuntimeManager.OneShotCount);
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Scrap());
         Assert.True(PlayerProfileHandler.GetMountUnlockProfile().IsEquipped(1, MountTypes.Car));
         Assert.True(((Image)Get(garage, "equippedImage")).gameObject.activeSelf);
@@ -169,8 +172,10 @@ public class MetaGameTests : MetaTest
         garage.MoveRight();
         Assert.Equal("MountNames/MN_Biplane", ((Localize)Get(garage, "mountNameDisplay")).Term);
 
-        // Pressed anyway (the button is only greyed out): no scrap taken, nothing unlocked or equipped.
+        // Pressed anyway (the button is only greyed out): no scrap taken, nothing unlocked or equipped, no equip sound.
+        int sounds = FMODUnity.RuntimeManager.OneShotCount;
         ((Button)Get(garage, "unlockButton")).onClick.Invoke();
+        Assert.Equal(sounds, FMODUnity.RuntimeManager.OneShotCount);
         Assert.Equal(299, PlayerProfileHandler.GetPlayerProfile_Scrap());
         Assert.False(PlayerProfileHandler.GetMountUnlockProfile().IsMountUnlocked(1, MountTypes.Glider));
         Assert.Equal(0, PlayerProfileHandler.GetMountUnlockProfile().GetEquippedMount(MountTypes.Glider).Id);
@@ -196,6 +201,7 @@ public class MetaGameTests : MetaTest
         foreach (string button in new[] { "leftButton", "rightButton", "unlockButton", "equipButton" })
             Set(garage, button, New<Button>(button, garage));
         Set(garage, "equippedImage", New<Image>("Equipped", garage));
+        Set(garage, "equipSound", PresentationTests.Sound("event:/J31/Equip"));
         garage.gameObject.SetActive(true);
         return garage;
     }
@@ -294,12 +300,12 @@ public class MetaGameTests : MetaTest
         MenuStageDogHouseReward rewardStage = MakeDogHouse();
         GiveTrees("Basic Apple Tree", "Banana Tree");
         PlayerProfileHandler.GetDogBonusProfile().ActivateDogBonus();
-        MakeInGameRewarder(610);
+        InGameRewarder rewarder = MakeInGameRewarder(610);
         DogHouseIconNotificationBadge badge = Make<DogHouseIconNotificationBadge>();
         GameObject badgeRoot = new GameObject("Badge");
         Set(badge, "root", badgeRoot);
         badge.gameObject.SetActive(true);
-        UnityEngine.Random.InitState(0);
+        UnityEngine.Random.InitState(3);
         Steps(1);
 
         UIHandler.OpenMenu_DogHouseMenu();
@@ -323,6 +329,22 @@ public class MetaGameTests : MetaTest
         Assert.False(TimescaleManager.IsPaused());
         Assert.True(UIHandler.IsMenuOpen_MainMenu());
         Assert.Single(PlayerProfileHandler.GetLimitedTimeOfferProfile().GetAvailableOffers());
+
+        // The next cycle offers a reward again.
+        PlayerProfileHandler.SetPlayerProfile_InGameRewardCycleProgress(905);
+        InGameRewarder.CheckProgress();
+        PlayerProfileHandler.SetPlayerProfile_InGameRewardCycleProgress(620);
+        InGameRewarder.CheckProgress();
+        Assert.True(InGameRewarder.IsRewardClaimable());
+
+        // The rolls follow the weights Money 4, Scrap 3, Premium 1, Mystery fruit 2.
+        int[] rolls = new int[4];
+        for (int i = 0; i < 4000; i++)
+        {
+            Call(rewarder, "RollAReward");
+            rolls[(int)InGameRewarder.GetRewardType()]++;
+        }
+        Assert.All(new[] { 4, 3, 1, 2 }, (weight, type) => Assert.InRange(rolls[type], weight * 400 - 100, weight * 400 + 100));
     }
 
     [Fact]
@@ -348,7 +370,7 @@ public class MetaGameTests : MetaTest
         // A mystery fruit from the next tier goes to the stash when kept; claimed, no second roll in the cycle.
         UIHandler.GetDogHouseMenu().CloseMenu();
         PlayerProfileHandler.SetPlayerProfile_InGameRewardCycleProgress(700);
-        UnityEngine.Random.InitState(2);
+        UnityEngine.Random.InitState(4);
         UIHandler.OpenMenu_DogHouseMenu();
         Assert.True(rewardStage.IsOpen());
         Assert.Equal(InGameRewarder.RewardType.MysteryFruit, InGameRewarder.GetRewardType());
@@ -400,11 +422,14 @@ public class MetaGameTests : MetaTest
         OutOfGameRewarder rewarder = MakeOutOfGameRewarder();
         Steps(2);
 
-        // No trees: the fallback average of 50, then doubled by the dog.
+        // No trees: the fallback average of 50, then doubled by the dog; doubled again by an ad, which frees the back key.
         Assert.InRange((double)Get(rewarder, "reward"), 199.9, 200.1);
         Assert.Same(Get(rewarder, "goldenDogSprite"), ((Image)Get(rewarder, "dogImage")).sprite);
-        rewarder.ThanksPressed();
-        Assert.InRange(Saved().GetMoney(), 249.9, 250.1);
+        new GameObject("Ads").AddComponent<AdsHandler>();
+        rewarder.AdBoostPressed();
+        Steps(3);
+        Assert.InRange(Saved().GetMoney(), 449.9, 450.1);
+        Assert.Null(GetStatic(typeof(AndroidBackButtonHandler), "OnPressed"));
     }
 
     [Fact]
@@ -435,7 +460,7 @@ public class MetaGameTests : MetaTest
         Steps(70);
         Assert.Equal("2m", ((LocalizationParamsManager)Get(content, "timeDisplayParams")).GetParameterValue("TIME"));
 
-        // Bought from the offer's own button: claimed, the section and badge go, and the next save keeps it.
+        // Bought from the offer's own button: claimed, the section and badge go, and the save holds the claim.
         ((PremiumStoreButton)Get(content, "storeButton")).GetComponent<Button>().onClick.Invoke();
         EasyMobile.InAppPurchasing.CompletePurchaseForTest("Starter Pack");
         Steps(2);
@@ -443,7 +468,6 @@ public class MetaGameTests : MetaTest
         Assert.False(section.activeSelf);
         Assert.False(dealsBubble.activeSelf);
         Assert.Null(offers.GetComponentInChildren<OfferUIContent>());
-        PlayerProfileHandler.SavePlayerProfile();
         Assert.True(Saved().GetLimitedTimeOfferProfile().OfferClaimed(IAPProductTypes.StarterPack));
     }
 

@@ -36,10 +36,11 @@ public class MetaServicesTests : MetaTest
         Assert.Equal("Store/CurrencyTeir2", ((I2.Loc.Localize)Get(gold, "nameDisplay")).Term);
         Assert.Equal(1, PlayerPrefs.GetInt("IAPStoreVisits"));
 
-        // The billing stand-in answers unpaid: the failure shows and nothing is granted.
-        string log = Output(() => { gold.GetComponent<Button>().onClick.Invoke(); Steps(2); });
-        Assert.Contains("purchase of Gold Pile failed", log);
-        Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
+        // The billing stand-in answers unpaid: nothing is granted and the offer stays unclaimed.
+        starter.GetComponent<Button>().onClick.Invoke();
+        Steps(2);
+        Assert.Equal((50, 0), (PlayerProfileHandler.GetPlayerProfile_Premium(), PlayerProfileHandler.GetPlayerProfile_Scrap()));
+        Assert.False(PlayerProfileHandler.GetLimitedTimeOfferProfile().OfferClaimed(IAPProductTypes.StarterPack));
 
         gold.GetComponent<Button>().onClick.Invoke();
         InAppPurchasing.CompletePurchaseForTest("Gold Pile");
@@ -52,12 +53,12 @@ public class MetaServicesTests : MetaTest
         Assert.Equal(370, PlayerProfileHandler.GetPlayerProfile_Premium());
         Assert.Equal(400, Saved().GetScrap());
         Assert.True(Saved().GetDogBonusProfile().IsDogBonusActive());
-        Assert.True(PlayerProfileHandler.GetLimitedTimeOfferProfile().OfferClaimed(IAPProductTypes.StarterPack));
+        Assert.True(Saved().GetLimitedTimeOfferProfile().OfferClaimed(IAPProductTypes.StarterPack));
 
         // Restoring finds nothing more to grant.
-        log = Output(() => { Make<RestorePurchasesButton>().RestorePurchases(); Steps(2); });
-        Assert.Contains("nothing to restore", log);
-        Assert.Equal(370, PlayerProfileHandler.GetPlayerProfile_Premium());
+        Make<RestorePurchasesButton>().RestorePurchases();
+        Steps(2);
+        Assert.Equal((370, 400), (PlayerProfileHandler.GetPlayerProfile_Premium(), PlayerProfileHandler.GetPlayerProfile_Scrap()));
 
         store.CloseMenu();
         Steps(1);
@@ -170,13 +171,14 @@ public class MetaServicesTests : MetaTest
         AchievementHandler.UpdateAchievementProgress(AchievementTypes.FiftyFruit, 40f);
         Assert.Equal(40.0, GameServices.GetAchievementProgressForTest("FiftyFruit"));
 
-        // A delayed unlock is marked in the profile after its real-time wait; a repeat request is dropped.
+        // A delayed unlock is made (profile and game services) after its real-time wait; a repeat request is dropped.
         AchievementHandler.DelayAchievementUnlock(AchievementTypes.RollCow, 2f);
         AchievementHandler.DelayAchievementUnlock(AchievementTypes.RollCow, 0f);
         Steps(60);
         Assert.False(achievements.CheckAchievementStatus(AchievementTypes.RollCow));
         Steps(70);
         Assert.True(achievements.CheckAchievementStatus(AchievementTypes.RollCow));
+        Assert.Equal(100.0, GameServices.GetAchievementProgressForTest("RollCow"));
         Assert.False(achievements.CheckAchievementStatus(AchievementTypes.FiftyFruit));
 
         PlayerProfileHandler.ChangePlayerProfile_Money(1);

@@ -89,6 +89,7 @@ public class PresentationMenuTests : EngineTest
         Assert.Equal(new Vector2(200f, 1850f), TopBar.GetMoneyWorldPosition());
         Assert.Equal(StringUtilities.FormatMoneyOutputWithoutIcon(1550), money.text);
         Assert.Equal(StringUtilities.FormatScrapOutputWithoutIcon(30), scrap.text);
+        Assert.EndsWith("2.00 ee", StringUtilities.FormatMoneyOutputWithoutIcon(2e27));  // the last suffix
     }
 
     [Fact]
@@ -167,10 +168,14 @@ public class PresentationMenuTests : EngineTest
         Assert.StartsWith("You have ", amount.text);
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
 
-        // The save tester loads a biome, drops it, then unloads the bundles, a step a time.
+        // The save tester loads a biome, destroys it, then unloads the bundles, a step a time. The loader keeps biome
+        // bundles from earlier tests, so this one is loaded afresh and later tests get theirs undestroyed.
+        ((System.Collections.Generic.Dictionary<string, AssetBundle>)GetStatic(typeof(AssetLoader), "biomeBundles")).Clear();
         SaveTestingComponent saveTest = Make<SaveTestingComponent>();
         Set(saveTest, "biomeReference", "Assets/Biomes/Meadow.asset").gameObject.SetActive(true);
-        log = Output(() => Steps(60 * 5));
+        log = Output(() => Steps(60 * 3));
+        Assert.True(AssetLoader.LoadBiome("Meadow") == null);
+        log += Output(() => Steps(60 * 2));
         int loaded = log.IndexOf("BiomeLoaded"), destroyed = log.IndexOf("Biome Destroyed"), unloaded = log.IndexOf("Bundles Unloaded");
         Assert.True(loaded >= 0 && loaded < destroyed && destroyed < unloaded, log);
         Assert.DoesNotContain("Unable to open", log);
@@ -213,11 +218,15 @@ public class PresentationMenuTests : EngineTest
         Assert.Equal(1, clicks);
         Assert.Equal("event:/J47/Woof", FMODUnity.RuntimeManager.LastOneShotPath);
 
+        // A drag after the idle spin has begun keeps its release speed.
+        Steps(60 * 6);
+        Assert.Equal(0.05f, (float)Get(mountain, "yRotator"));
         Vector3 before = mountain.transform.forward;
         Touch(new Vector2(200f, 300f), TouchPhase.Began);
         for (int i = 0; i < 5; i++)
             Touch(new Vector2(254f + 54f * i, 300f), TouchPhase.Moved, new Vector2(54f, 0f));
         Touch(new Vector2(470f, 300f), TouchPhase.Ended);
+        Assert.True((float)Get(mountain, "yRotator") > 1f);
         Assert.True(Vector3.Angle(before, mountain.transform.forward) > 20f);
         Assert.Equal(1, clicks);
         Steps(120);

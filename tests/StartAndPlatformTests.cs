@@ -309,7 +309,10 @@ public class StartAndPlatformTests : EngineTest
         FruitDefinition golden = AssetLoader.GetFruitDefinition("Golden Apple");
         Fruit fruit = NewFruit("Golden Apple", 37);
 
+        // A NaN balance is saved as the start money.
+        Set(PlayerProfileHandler.GetPlayerProfile(), "m_Money", double.NaN);
         Saves(() => PlayerProfileHandler.GivePlayerProfile_TreeSlot());
+        Assert.Equal(50, Saved().GetMoney());
         Saves(() => PlayerProfileHandler.GivePlayerProfile_TreeAtSlot(FruitTree.CreateInstance(AssetLoader.GetTreeDefinition("Basic Apple Tree"), DateTimeUtilities.GetDateTime()), 0));
         Saves(() => PlayerProfileHandler.GivePlayerProfile_Fruit(fruit));
         PlayerProfileHandler.GetPlayerProfile_FruitStats().UpdateFruitDiscovery(golden);
@@ -362,6 +365,16 @@ public class StartAndPlatformTests : EngineTest
         Assert.Equal(2, log.Split("saved game Farm_Punks_Save written").Length - 1);
         Assert.Equal(58, ReadBack(FileHandler.GetChunkFromBytes(File.ReadAllBytes(CloudFile))).GetMoney());
         Assert.Equal(58, Saved().GetMoney());
+
+        // A cloud write that fails (signed out meanwhile) leaves the next change free to write.
+        PlayerProfileHandler.ChangePlayerProfile_Money(1);
+        Steps(1);
+        ServicesSignInHandler.SignOut();
+        Steps(2);
+        SignIn();
+        PlayerProfileHandler.ChangePlayerProfile_Money(1);
+        Steps(10);
+        Assert.Equal(60, ReadBack(FileHandler.GetChunkFromBytes(File.ReadAllBytes(CloudFile))).GetMoney());
     }
 
     [Fact]

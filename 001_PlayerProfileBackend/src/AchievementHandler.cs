@@ -106,8 +106,8 @@ public class AchievementHandler : MonoBehaviour {
         // Uses real time, so slow motion or pause does not stretch the delay.
         yield return new WaitForSecondsRealtime(waitTime);
 
-        //point of return where the achievement is marked as unlocked in the profile
-        PlayerProfileHandler.GetAchievementProfile().UpdateUnlockStatus(achievementType);
+        //point of return where the achievement is unlocked in the profile and at the game services
+        UnlockAchievement(achievementType);
         runningCoroutines.Remove(achievementType);
     }
 }

@@ -314,13 +314,9 @@ public class GarageStoreMenu : MenuStage {
 
             AnalyticsHandler.Garage_PurchaseMount(currentMount, PlayerProfileHandler.GetPlayerProfile_TreeStoreTier());
 
-            // EquipMount also runs again below whatever the outcome, and each call plays the equip
-            // sound.
             EquipMount();
 
         }
-
-        EquipMount();
 
         UpdateData(loadedMounts[currentFocusIndex]);
 

@@ -263,6 +263,11 @@ public class IAPHandler : MonoBehaviour
             int premiumPayout = GetProductPremiumPayout(productType);
             int scrapPayout = GetProductScrapPayout(productType);
 
+            if(PlayerProfileHandler.GetLimitedTimeOfferProfile().IsProductLimitedTimeOffer(productType))
+            {
+                PlayerProfileHandler.GetLimitedTimeOfferProfile().ClaimOffer(productType);
+            }
+
             ActivateSpecialProductEffects(productType);
 
             if (premiumPayout > 0)
@@ -273,11 +278,6 @@ public class IAPHandler : MonoBehaviour
             if(scrapPayout > 0)
             {
                 PlayerProfileHandler.ChangePlayerProfile_Scrap(scrapPayout);
-            }
-
-            if(PlayerProfileHandler.GetLimitedTimeOfferProfile().IsProductLimitedTimeOffer(productType))
-            {
-                PlayerProfileHandler.GetLimitedTimeOfferProfile().ClaimOffer(productType);
             }
         }
     }

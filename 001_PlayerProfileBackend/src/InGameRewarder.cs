@@ -329,6 +329,7 @@ public class InGameRewarder : MonoBehaviour
         {
             progressTracker.StopwatchStartNew();
             PlayerProfileHandler.SetPlayerProfile_InGameRewardCycleProgress(0);
+            PlayerProfileHandler.SetPlayerProfile_InGameRewardClaimed(false);
             ClearReward();
         }
         else
@@ -382,12 +383,12 @@ public class InGameRewarder : MonoBehaviour
             cycleCapacity += 1 * i;
         }
 
-        int cycleResult = Random.Range(0, cycleCapacity + 1);
+        int cycleResult = Random.Range(0, cycleCapacity);
 
         int cycleStep = Random.Range(0, rewardCycleProbability.Count);
 
-        // Walks round the weights from a random start, counting the result down until it is no
-        // longer above the current weight. The index it stops on is the reward type.
+        // Walks round the weights from a random start, counting the result down by each weight
+        // until it falls below zero. The index it stops on is the reward type.
         do
         {
             if(cycleStep < rewardCycleProbability.Count - 1)
@@ -398,9 +399,9 @@ public class InGameRewarder : MonoBehaviour
             {
                 cycleStep = 0;
             }
-            --cycleResult;
+            cycleResult -= rewardCycleProbability[cycleStep];
 
-        } while (cycleResult > rewardCycleProbability[cycleStep]);
+        } while (cycleResult >= 0);
 
         // The cast depends on the weight list having the same order and length as RewardType.
         rewardType = (RewardType)cycleStep;

@@ -73,6 +73,7 @@ public class MountainRotator : MonoBehaviour
         smoothTouchMovement.x *= (float)Screen.width / (float)Screen.height;
         this.yRotator = smoothTouchMovement.x * this.sensitivity;
         this.doSoftBrake = false;
+        this.timer = 0f;
     }
     public void FinishedInput()
     {

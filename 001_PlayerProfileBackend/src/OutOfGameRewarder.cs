@@ -428,6 +428,8 @@ public class OutOfGameRewarder : MonoBehaviour
 
         CurrencyParticleSystemHandler.PlayMoneyParticle(adBoostButton.transform.position, TopBar.GetMoneyWorldPosition(), 0.5f, 25f);
 
+        AndroidBackButtonHandler.RemoveListener(AutoAcceptOnBackButton);
+
         runningRewardCode = false;
     }
 

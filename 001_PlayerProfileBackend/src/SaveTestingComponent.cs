@@ -18,7 +18,7 @@ public class SaveTestingComponent : MonoBehaviour
 
     private void LoadBiome()
     {
-        AssetLoader.LoadBiome(System.IO.Path.GetFileNameWithoutExtension(biomeReference));
+        loadedBiome = AssetLoader.LoadBiome(System.IO.Path.GetFileNameWithoutExtension(biomeReference));
 
         Debug.Log("BiomeLoaded");
         Invoke("DestroyBiome", 1.0f);

@@ -179,7 +179,7 @@ public static class StringUtilities
             value /= 1000;
             suffixIndex++;
             // Past the end of the table an error is logged and the suffix keeps its last value.
-            if (suffixIndex < NUMBER_SUFFIXES.Length)
+            if (suffixIndex <= NUMBER_SUFFIXES.Length)
                 suffix = NUMBER_SUFFIXES[suffixIndex - 1];
             else
             {

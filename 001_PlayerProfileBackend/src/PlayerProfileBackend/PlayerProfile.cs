@@ -606,14 +606,12 @@ namespace PlayerProfileBackend
             m_LastSaveDate = DateTimeUtilities.GetDateTime();
             savableChunk.UpdateData("lastSaveDate", m_LastSaveDate);
 
-            // Money is written before the NaN check, so a NaN balance is saved as NaN and only the
-            // in-memory value is reset.
-            savableChunk.UpdateData("money", m_Money);
             if (Double.IsNaN(m_Money))
             {
                 //fallback to start money
                 m_Money = startMoney;
             }
+            savableChunk.UpdateData("money", m_Money);
 
             savableChunk.UpdateData("scrap", m_Scrap);
             savableChunk.UpdateData("premium", m_Premium);

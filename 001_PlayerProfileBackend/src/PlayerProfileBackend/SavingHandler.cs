@@ -368,28 +368,27 @@ namespace PlayerProfileBackend
         }
 
         /// <summary>
-        /// On error the in-progress flags stay set, so later calls never start a new cloud write
-        /// and each just queues.
+        /// On either outcome the in-progress flags are cleared and a queued save runs.
         /// </summary>
         private static void CloudSavePerformed(SavedGame savedGame, string errorMessage)
         {
+            isSaveBeingWrittenToDisk = false;
+            isCloudSaving = false;
+
             if (!string.IsNullOrEmpty(errorMessage))
             {
                 Debug.LogWarning("CLOUD SAVE WARNING: " + errorMessage);
             }
             else
             {
-                isSaveBeingWrittenToDisk = false;
-                isCloudSaving = false;
-
                 Debug.Log("Game Saved using Game Services");
+            }
 
-                // Queued requests collapse into one extra save.
-                if(isSaveQueued)
-                {
-                    isSaveQueued = false;
-                    SavePlayerProfile();
-                }
+            // Queued requests collapse into one extra save.
+            if(isSaveQueued)
+            {
+                isSaveQueued = false;
+                SavePlayerProfile();
             }
         }
         #endregion Saving
