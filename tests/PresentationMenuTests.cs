@@ -168,9 +168,7 @@ public class PresentationMenuTests : EngineTest
         Assert.StartsWith("You have ", amount.text);
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
 
-        // The save tester loads a biome, destroys it, then unloads the bundles, a step a time. The loader keeps biome
-        // bundles from earlier tests, so this one is loaded afresh and later tests get theirs undestroyed.
-        ((System.Collections.Generic.Dictionary<string, AssetBundle>)GetStatic(typeof(AssetLoader), "biomeBundles")).Clear();
+        // The save tester loads a biome, destroys it, then unloads the bundles, a step a time.
         SaveTestingComponent saveTest = Make<SaveTestingComponent>();
         Set(saveTest, "biomeReference", "Assets/Biomes/Meadow.asset").gameObject.SetActive(true);
         log = Output(() => Steps(60 * 3));
