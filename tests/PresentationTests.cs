@@ -134,16 +134,8 @@ public class PresentationTests : EngineTest
         Steps(1);
         EventInstance meadow = Assert.Single(Playing("event:/Run/Meadow"));
 
-        // The fruit's ball carries its sounds (the character definition names them; none ship, so they are made here).
-        CharacterAudioDefinition audio = ScriptableObject.CreateInstance<CharacterAudioDefinition>();
-        audio.roll = Set(Sound("event:/Run/Roll", AudioManager.SoundPlayType.Loop), "parameterName", "playerSpeed");
-        audio.inAir = Sound("event:/Run/Air", AudioManager.SoundPlayType.Loop);
-        audio.death = Sound("event:/Run/Death");
+        // The fruit's ball carries its sounds, as its character definition names them.
         FruitDefinition apple = AssetLoader.GetFruitDefinition("Red Apple");
-        Set(apple.GetCharacterDefinition(), "audioDefinition", audio);
-        RollingMovement ball = BallPrefab();
-        ball.gameObject.AddComponent<CharacterAudioPlayer>();
-        Set(apple.GetCharacterDefinition(), "rollingCharacterPrefab", ball);
         Fruit fruit = new Fruit(apple, System.DateTime.Now.ToString());
         PlayerProfileHandler.GivePlayerProfile_Fruit(fruit);
         PlayerCharacter.EquipNewFruit(fruit);
@@ -151,13 +143,13 @@ public class PresentationTests : EngineTest
         PlayerCharacter player = Make<PlayerCharacter>();
         Set(player, "fallbackFruitDefinition", apple).gameObject.SetActive(true);
         Steps(3);
-        ball = Object.FindObjectOfType<RollingMovement>();
-        Assert.Same(ball.transform, Assert.Single(Playing("event:/Run/Roll")).AttachedTo);
+        RollingMovement ball = Object.FindObjectOfType<RollingMovement>();
+        Assert.Same(ball.transform, Assert.Single(Playing("event:/Fruit/Roll")).AttachedTo);
 
         ball.transform.position = new Vector3(0f, 5f, 0f);                  // off the ground: the air loop takes over
         Steps(1);
-        Assert.Empty(Playing("event:/Run/Roll"));
-        Assert.Single(Playing("event:/Run/Air"));
+        Assert.Empty(Playing("event:/Fruit/Roll"));
+        Assert.Single(Playing("event:/Fruit/In Air"));
         ball.transform.position = Vector3.zero;
 
         // The biome-end trigger ends the track; landing starts the gameplay music with a yeehaw.
@@ -172,12 +164,9 @@ public class PresentationTests : EngineTest
         Assert.Equal("event:/Run/Yeehaw", Fmod.LastOneShotPath);
         Assert.True(trigger == null);
 
-        ScreenEffector flash = Prefab<ScreenEffector>("Screen Effector");
-        flash.hitFlash = New<Image>("Flash", flash);
-        Set(Resources.Load<StandardCanvasDefinition>("UI/Standard Canvas Definition"), "screenEffectorPrefab", flash);
         PlayerCharacter.KillCharacter();
-        Assert.Equal("event:/Run/Death", Fmod.LastOneShotPath);
-        Assert.Empty(Playing("event:/Run/Roll"));
+        Assert.Equal("event:/Fruit/Death", Fmod.LastOneShotPath);
+        Assert.Empty(Playing("event:/Fruit/Roll"));
     }
 
     [Fact]
@@ -238,16 +227,6 @@ public class PresentationTests : EngineTest
         Assert.True(Time.timeScale > 0.5f);
     }
 
-    // The standard canvas definition in Resources names the pop-up prefab; the prefab itself is not shipped, so it is built here.
-    static void ProvideRatingPopUpPrefab()
-    {
-        CustomRatingPopUp prefab = Prefab<CustomRatingPopUp>("Custom Rating Pop Up");
-        Set(prefab, "continueButton", New<Button>("Rate", prefab));
-        Set(prefab, "dismissButton", New<Button>("Not Now", prefab));
-        StandardCanvasDefinition definition = Resources.Load<StandardCanvasDefinition>("UI/Standard Canvas Definition");
-        Set(definition, "customRatingPopupPrefab", prefab);
-    }
-
     static Button PopUpButton(string name)
     {
         CustomRatingPopUp popUp = Object.FindObjectOfType<CustomRatingPopUp>();
@@ -260,7 +239,6 @@ public class PresentationTests : EngineTest
     [Fact]
     public void J43_AskForAStoreRating()
     {
-        ProvideRatingPopUpPrefab();
         RatingHandler.QueueRatingAsk();
         new GameObject("Main Menu").AddComponent<RatingAskIfQueued>();
         Steps(1);
@@ -284,7 +262,6 @@ public class PresentationTests : EngineTest
     [Fact]
     public void RatingProfile_CoolingOff_MaxAsks_AndDismiss()
     {
-        ProvideRatingPopUpPrefab();
         RatingHandler.ShowRateGamePopupIfPossible();
         PopUpButton("Not Now").onClick.Invoke();                         // dismissed: asked once, not disabled
         Steps(1);

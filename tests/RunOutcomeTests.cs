@@ -9,53 +9,36 @@ using Xunit;
 // J25–J27: riding a mount, selling at the market, game over (sell or revive).
 public class RunOutcomeTests : RunOutcomeTest
 {
-    // The equipped mount's prefab and a spawner for its classification, as a level chunk holds them.
-    static MountSpawner Spawner(MountTypes type, MountBase mountPrefab)
+    // The run's track from the shipped chunks: its first basic chunk holds a car and a glider, spawned from the equipped mounts.
+    static T TrackMount<T>() where T : MountBase
     {
-        PlayerProfileHandler.GetMountUnlockProfile().GetEquippedMount(type).mountPrefab = mountPrefab.gameObject;
-        var config = ScriptableObject.CreateInstance<MountSpawnConfig>();
-        Set(config, "mountClassification", type);
-        var spawner = Make<MountSpawner>();
-        Set(spawner, "spawnConfig", config);
-        spawner.gameObject.SetActive(true);
-        return spawner;
-    }
-
-    static T MountPrefab<T>(string name) where T : MountBase
-    {
-        var mount = Prefab<Rigidbody>(name).gameObject;
-        mount.AddComponent<MeshCollider>();
-        var m = mount.AddComponent<T>();
-        Set(m, "playerMountPosition", New<Transform>("Seat", mount.transform).gameObject.transform);
-        Set(m, "breakParticlesPrefab", Prefab<ParticleSystem>("Break"));
-        return m;
+        new GameObject("Level Generator").AddComponent<LevelGenerator>();
+        Player();
+        Steps(60); // the track loads with time paused
+        return Object.FindObjectOfType<T>();
     }
 
     [Fact]
     public void J25_RideMount()
     {
         Equip("Red Apple", 100);
-        var prefab = Set(MountPrefab<LandMount>("Tractor"), "timeToRideCart", 2f);
-        Set(prefab, "tireEffects", new ParticleSystem[0]);
-        var spawner = Spawner(MountTypes.Standard, prefab);
-        Player();
-        Steps(40);
+        var cart = TrackMount<LandMount>();
         var ball = Object.FindObjectOfType<RollingMovement>();
+        Assert.Equal("Tractor(Clone)", cart.name);
+        Assert.NotNull(cart.GetComponentInParent<MountSpawner>());
 
-        spawner.SpawnObject();
-        var cart = spawner.GetComponentInChildren<LandMount>();
-        Assert.NotNull(cart);
         Call(cart, "OnTriggerEnter", ball.GetComponent<Collider>());
         Assert.Null(cart.transform.parent); // leaves the chunk once ridden
         Assert.Same(cart, Get(ball, "currentMount"));
         Assert.Equal(1, PlayerScoreTracker.GetMountsEntered());
 
-        Steps(60);
+        Steps(300); // 10 s of fuel, shown on the fuel wheel
         Assert.InRange(cart.fuelPercentage, 0.4f, 0.6f);
-        Steps(70); // fuel runs out: the cart breaks and drops the fruit
+        Assert.Equal(cart.fuelPercentage, ((Image)Get(Object.FindObjectOfType<FillBarDisplay>(), "fillImage")).fillAmount, 2);
+        Steps(310); // fuel runs out: the cart breaks and drops the fruit
         Assert.True(cart == null);
         Assert.Null(Get(ball, "currentMount"));
-        Assert.NotNull(GameObject.Find("Break(Clone)"));
+        Assert.NotNull(GameObject.Find("Mount Break(Clone)"));
     }
 
     // A bailed-out glider is thrown aside, not broken, can't be boarded again and goes after 3 s.
@@ -63,19 +46,15 @@ public class RunOutcomeTests : RunOutcomeTest
     public void GliderBailOut()
     {
         Equip("Red Apple", 100);
-        var spawner = Spawner(MountTypes.Glider, MountPrefab<GlidingMount>("CropDuster"));
-        Player();
-        Steps(2);
+        var glider = TrackMount<GlidingMount>();
         var ball = Object.FindObjectOfType<RollingMovement>();
-        spawner.SpawnObject();
-        var glider = spawner.GetComponentInChildren<GlidingMount>();
         Call(glider, "OnTriggerEnter", ball.GetComponent<Collider>());
         Steps(10);
 
         ball.PlayerActionHold();
         ball.PlayerActionRelease();
         Assert.Null(Get(ball, "currentMount"));
-        Assert.Null(GameObject.Find("Break(Clone)"));
+        Assert.Null(GameObject.Find("Mount Break(Clone)"));
         Call(glider, "OnTriggerEnter", ball.GetComponent<Collider>());
         Assert.Null(Get(ball, "currentMount"));
         Assert.Equal(1, PlayerScoreTracker.GetMountsEntered());
@@ -283,14 +262,10 @@ public abstract class RunOutcomeTest : EngineTest
     // The player character whose fruit rolls (its character prefab as the fruit's definition holds it), the main camera and the HUD.
     protected static PlayerCharacter Player()
     {
-        var ball = BallPrefab();
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        var definition = AssetLoader.GetFruitDefinition("Red Apple");
-        Set(definition.GetCharacterDefinition(), "rollingCharacterPrefab", ball);
-        StandardCanvas();
         Hud();
         var player = Make<PlayerCharacter>("Player");
-        Set(player, "fallbackFruitDefinition", definition);
+        Set(player, "fallbackFruitDefinition", AssetLoader.GetFruitDefinition("Red Apple"));
         player.transform.position = new Vector3(0, 2, 40);
         player.gameObject.SetActive(true);
         return player;
@@ -316,26 +291,6 @@ public abstract class RunOutcomeTest : EngineTest
         if (Get(target, field) == null)
             Set(target, field, new UnityEvent());
         ((UnityEvent)Get(target, field)).AddListener(call);
-    }
-
-    // The standard canvas prefabs the game creates on demand (screen flash, world fill wheel), where the shipped definition lacks them.
-    protected static void StandardCanvas()
-    {
-        var definition = Resources.LoadAll<StandardCanvasDefinition>("UI")[0];
-        if (definition.GetScreenEffectorPrefab() == null)
-        {
-            var effector = Prefab<ScreenEffector>("Screen Effector");
-            effector.hitFlash = New<Image>("Flash", effector.transform);
-            Set(definition, "screenEffectorPrefab", effector);
-        }
-        if (definition.GetWorldUIDisplayerPrefab() == null)
-        {
-            var world = Prefab<WorldUIDisplayer>("World UI");
-            var wheel = New<FillBarDisplay>("Wheel", world.transform);
-            Set(wheel, "fillImage", New<Image>("Fill", wheel.transform));
-            Set(world, "fillWheel", wheel);
-            Set(definition, "worldUIDisplayerPrefab", world);
-        }
     }
 
     // The HUD canvas with the health display.

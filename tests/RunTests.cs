@@ -13,11 +13,9 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class RunTests : EngineTest
 {
-    // A fruit of the shipped data, in the player's stash; its character spawns the ball prefab built here.
+    // A fruit of the shipped data, in the player's stash; its character spawns the data's ball prefab.
     protected static Fruit OwnedFruit(string name = "Red Apple")
     {
-        FruitDefinition definition = AssetLoader.GetFruitDefinition(name);
-        Set(definition.GetCharacterDefinition(), "rollingCharacterPrefab", BallPrefab());
         Fruit fruit = NewFruit(name, 50);
         PlayerProfileHandler.GivePlayerProfile_Fruit(fruit);
         return fruit;
@@ -356,6 +354,7 @@ public class RunTests : EngineTest
     public void J20_GenerateTheEndlessTrack()
     {
         PlayerCharacter.EquipNewFruit(OwnedFruit());
+        Ground();
         LevelGenerator generator = Make<LevelGenerator>();
         Set(generator, "activePathLength", 5);
         generator.gameObject.SetActive(true);
@@ -366,27 +365,34 @@ public class RunTests : EngineTest
         Assert.True(LevelGenerator.IsLevelLoaded());
         Assert.False(TimescaleManager.IsPaused());
         Assert.Equal("Meadow", LevelGenerator.GetCurrentBiome().name);
-        // Start, three basic chunks, and the 4th piece is a market (the biome's market frequency), joined end to start.
+        // Start, two basic chunks, a connecting one (the biome's small-chunk frequency) and a market (its market frequency), joined end to start.
         LevelChunkBase[] track = Track(generator);
-        Assert.Equal(new[] { "Start", "Basic", "Basic", "Basic", "Market" }, Array.ConvertAll(track, c => c.name.Split(' ')[0]));
-        Assert.Equal(new[] { 0f, 20f, 60f, 100f, 140f }, Array.ConvertAll(track, c => c.GetStartPosition().z));
-        // The start chunk keeps one variant of its sub-section; the nearest pieces get their boost pads.
+        Assert.Equal(new[] { "Start", "Basic", "Basic", "Connecting", "Market" }, Array.ConvertAll(track, c => c.name.Split(' ')[0]));
+        Assert.Equal(new[] { 0f, 20f, 60f, 100f, 110f }, Array.ConvertAll(track, c => c.GetStartPosition().z));
+        // The start chunk keeps one variant of its sub-section; the nearest pieces get their boost pads and mounts.
         Steps(1);
         Assert.Equal(1, track[0].GetComponentInChildren<LevelChunkSubSection>().transform.childCount);
         Assert.Single(track[0].GetChunkInfo().subSectionIndexes);
-        Assert.Equal(new[] { true, true, false }, Array.ConvertAll(new[] { track[1], track[2], track[3] }, c => c.GetComponentInChildren<SpeedBoost>() != null));
+        Assert.All(new[] { track[1], track[2] }, c => Assert.NotNull(c.GetComponentInChildren<SpeedBoost>()));
+        Assert.NotNull(track[2].GetComponentInChildren<LandMount>());
+        Assert.NotNull(track[2].GetComponentInChildren<GlidingMount>());
+        // Every basic chunk is populated: the biome's rocks on the ground of its spawn zone, its beam swapped for the meadow's.
+        Assert.Contains(Object.FindObjectsOfType<Obstacle>(), rock => rock.transform.position.z > 78f && rock.transform.position.z < 82f);
+        Assert.Null(track[2].GetComponentInChildren<BiomeSwapObject>());
+        Assert.Contains(track[2].GetComponentsInChildren<Transform>(), t => t.name == "Meadow Beam(Clone)");
 
-        // Rolling on: pieces behind are dropped, and past 500 m an ending chunk closes the meadow and ice follows.
+        // Rolling on: pieces behind are dropped, and past 500 m an ending chunk closes the meadow and ice follows, where paths split.
         RollingMovement ball = Ball();
-        bool ending = false;
+        bool ending = false, split = false;
         for (int i = 0; i < 70; i++)
         {
             ball.transform.position += Vector3.forward * 10f;
             Steps(1);
-            Assert.Equal(5, Track(generator).Length);
+            Assert.Equal(5, Pieces(generator).Count);
             ending |= Array.Exists(Track(generator), c => c.name.StartsWith("Ending"));
+            split |= Array.Exists(Track(generator), c => c is LevelChunkSplit);
         }
-        Assert.True(ending);
+        Assert.True(ending && split);
         Assert.True(Track(generator)[0].GetStartPosition().z > 500f);
         Assert.Equal("Ice", LevelGenerator.GetCurrentBiome().name);
         Steps(70);
@@ -396,11 +402,14 @@ public class RunTests : EngineTest
         Assert.Contains("gp_onDeath chunkConfiguration=" + Track(generator)[1].name + Environment.NewLine, Output(() => PlayerCharacter.KillCharacter()));
     }
 
-    // The chunks of the generator's path pieces, nearest first (new ones stay hidden until populated).
+    static System.Collections.Generic.List<PathPiece> Pieces(LevelGenerator generator) =>
+        (System.Collections.Generic.List<PathPiece>)Get(generator, "activePathPieces");
+
+    // The chunks of the generator's path pieces, nearest first (a piece after a split has one at each end).
     static LevelChunkBase[] Track(LevelGenerator generator)
     {
         var chunks = new System.Collections.Generic.List<LevelChunkBase>();
-        foreach (PathPiece piece in (System.Collections.Generic.List<PathPiece>)Get(generator, "activePathPieces"))
+        foreach (PathPiece piece in Pieces(generator))
             chunks.AddRange((LevelChunkBase[])Get(piece, "chunks"));
         return chunks.ToArray();
     }
@@ -408,16 +417,7 @@ public class RunTests : EngineTest
     [Fact]
     public void TwoInOneFruit_NextRollerTakesOverUntilTheLast()
     {
-        FruitDefinition definition = AssetLoader.GetFruitDefinition("Banana");
-        MovementConfig movement = ((StandardRollingCharacterDefinition)definition.GetCharacterDefinition()).GetMovementConfig();
-        TwoInOneRollingCharacterDefinition twoInOne = ScriptableObject.CreateInstance<TwoInOneRollingCharacterDefinition>();
-        RollingMovement outer = BallPrefab(), inner = BallPrefab();
-        Set(twoInOne, "characters", new[] {
-            new TwoInOneRollingCharacterDefinition.CharacterSpawn { characterPrefab = outer, movementConfig = movement },
-            new TwoInOneRollingCharacterDefinition.CharacterSpawn { characterPrefab = inner, movementConfig = movement } });
-        Set(definition, "characterDefinition", twoInOne);
-        Fruit fruit = new Fruit(definition, "");
-        PlayerProfileHandler.GivePlayerProfile_Fruit(fruit);
+        Fruit fruit = OwnedFruit("Golden Apple"); // the data's two-in-one fruit: two rollers, one inside the other
         PlayerCharacter.EquipNewFruit(fruit);
         StartPlayer();
 
@@ -451,23 +451,7 @@ public class RunTests : EngineTest
     [Fact]
     public void WallHits_HurtOnlyHeadOnAndAreCapped()
     {
-        Fruit fruit = OwnedFruit();
-        // The ball's look: an outlined model and the effects its definition names.
-        RollingMovement prefab = (RollingMovement)Get(fruit.GetDefinition().GetCharacterDefinition(), "rollingCharacterPrefab");
-        CharacterVisuals visuals = prefab.gameObject.AddComponent<CharacterVisuals>();
-        Material outline = new Material((Shader)null);
-        outline.SetColor("_OutlineColor", Color.black);
-        outline.SetFloat("_OutlineWidth", 1f);
-        MeshRenderer model = New<MeshRenderer>("Model", prefab);
-        model.sharedMaterials = new[] { outline };
-        Set(visuals, "visualObject", model.gameObject);
-        CharacterEffectsDefinition effects = ScriptableObject.CreateInstance<CharacterEffectsDefinition>();
-        ParticleSystem effect = Prefab<ParticleSystem>("Effect");
-        foreach (string field in new[] { "trailEffectPrefab", "jumpEffectPrefab", "jumpEffectSmallPrefab", "chargeParticlesPrefab", "playerSpeedTrailPrefab", "playerImpactEffect", "playerGreatJumpEffect", "deathEffect" })
-            Set(effects, field, effect);
-        effects.playerSwipeEffect = New<ParticleSystem>("Swipe", Prefab<Transform>("Swipe Root")).transform.parent.gameObject;
-        Set(fruit.GetDefinition().GetCharacterDefinition(), "effectsDefinition", effects);
-        PlayerCharacter.EquipNewFruit(fruit);
+        PlayerCharacter.EquipNewFruit(OwnedFruit());
         StartPlayer();
         Steps(1);
         CharacterCollisionHandler ball = Ball().GetComponent<CharacterCollisionHandler>();

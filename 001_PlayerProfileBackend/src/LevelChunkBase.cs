@@ -68,6 +68,9 @@ public abstract class LevelChunkBase : MonoBehaviour
     /// </summary>
     public void RunPopulationStart(BiomeDefinition biome)
     {
+        // A copy of a hidden template wakes here, as the start chunk does before this call, so the
+        // lookups below reach its children.
+        gameObject.SetActive(true);
         EvaluateSubSections();
         EvaluateMountSpawns(biome);
         m_Biome = biome;

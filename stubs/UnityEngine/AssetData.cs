@@ -10,6 +10,7 @@
 //     "localPosition": {"x":0,"y":0,"z":0}, "localEulerAngles": {...}, "localScale": {...},
 //     "components": [ { "type": "X", "enabled": true, "fields": { ... } } ], "children": [ <GameObject asset>, ... ] }   a prefab
 //   { "type": "AssetBundleManifest", "bundles": { "<bundle>": ["<direct dependency>", ...], ... } }
+//   { "type": "Material", "properties": { "<shader property>": <number or Color>, ... } }      a material
 // <value>: a JSON number / string / bool / null; an enum by name (or number); an array (for T[] or List<T>);
 //   {"r":..,"g":..,"b":..,"a":..} for Color (a defaults to 1); an object of field values for a struct
 //   (e.g. {"x":..,"y":..,"z":..} for a Vector3) or a [Serializable] class;
@@ -199,6 +200,7 @@ namespace UnityEngine
             Object o;
             if (type == typeof(GameObject)) o = BuildPrefab(e, name);
             else if (type == typeof(AssetBundleManifest)) o = BuildManifest(e);
+            else if (type == typeof(Material)) o = BuildMaterial(e);
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 var so = ScriptableObject.Construct(type);
@@ -228,6 +230,16 @@ namespace UnityEngine
                     if (p.Value.ValueKind == JsonValueKind.Array) foreach (JsonElement d in p.Value.EnumerateArray()) deps.Add(d.GetString());
                     m.direct[p.Name] = deps.ToArray();
                 }
+            return m;
+        }
+
+        Material BuildMaterial(JsonElement e)
+        {
+            var m = new Material((Shader)null);
+            if (e.TryGetProperty("properties", out var props))
+                foreach (JsonProperty p in props.EnumerateObject())
+                    if (p.Value.ValueKind == JsonValueKind.Number) m.SetFloat(p.Name, p.Value.GetSingle());
+                    else m.SetColor(p.Name, (Color)Value(p.Value, typeof(Color), 0));
             return m;
         }
 

@@ -26,6 +26,7 @@ namespace UnityEngine
     }
 
     // The stand-in's layer table: Unity's built-in layers and the project's named layers (its settings file is not shipped).
+    [System.Serializable]
     public struct LayerMask
     {
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
