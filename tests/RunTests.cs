@@ -448,6 +448,29 @@ public class RunTests : EngineTest
         Assert.Null(Ball());
     }
 
+    // The data's other kinds: a banana bunch rolls three together; a royal banana rolls alone, then breaks into a bunch.
+    [Fact]
+    public void GroupFruits_RollTogether()
+    {
+        new GameObject("Follow Camera", typeof(Camera)).AddComponent<FollowPlayerCamera>();
+        PlayerCharacter.EquipNewFruit(OwnedFruit("Banana"));
+        StartPlayer();
+        Steps(2);
+        Assert.Equal(3, Object.FindObjectsOfType<RollingMovement>().Length);
+        PlayerCharacter.KillCharacter();
+        Steps(2);
+        Assert.True(PlayerCharacter.IsPlayerDead());
+        Assert.Empty(Object.FindObjectsOfType<RollingMovement>());
+
+        PlayerCharacter.EquipNewFruit(OwnedFruit("Royal Banana"));
+        PlayerCharacter.SpawnCharacterAtPosition(Vector3.zero);
+        Steps(2);
+        Assert.Single(Object.FindObjectsOfType<RollingMovement>()).GetComponent<CharacterHealth>().Kill();
+        Steps(2);
+        Assert.NotEmpty(Object.FindObjectsOfType<RollingMovement>());
+        Assert.False(PlayerCharacter.IsPlayerDead());
+    }
+
     [Fact]
     public void WallHits_HurtOnlyHeadOnAndAreCapped()
     {
