@@ -9,7 +9,7 @@ using Xunit;
 // J25–J27: riding a mount, selling at the market, game over (sell or revive).
 public class RunOutcomeTests : RunOutcomeTest
 {
-    // The run's track from the shipped chunks: its first basic chunk holds a car and a glider, spawned from the equipped mounts.
+    // The run's track from the shipped chunks; each basic chunk's car and glider spawners spawn the equipped mounts.
     static T TrackMount<T>() where T : MountBase
     {
         new GameObject("Level Generator").AddComponent<LevelGenerator>();

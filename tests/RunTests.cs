@@ -8,8 +8,8 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// J19-J24: the run scene built as it holds the ball prefab, player start and level geometry. Physics is not
-/// simulated: a test moves the ball and calls the trigger/collision messages.
+/// J19-J24: the run scene built as it holds the player start and level geometry; the fruit's ball is the shipped one.
+/// Physics is not simulated: a test moves the ball and calls the trigger/collision messages.
 /// </summary>
 public class RunTests : EngineTest
 {
