@@ -168,6 +168,16 @@ public class PresentationMenuTests : EngineTest
         Assert.StartsWith("You have ", amount.text);
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Premium());
 
+        // The preview tester steps through its definitions with the arrow keys, wrapping at either end.
+        FruitPreviewTester previews = Make<FruitPreviewTester>();
+        Set(previews.gameObject.AddComponent<UI_3DFruitPreviewHandler>(), "fruitLocation", New<RectTransform>("Spot", previews));
+        Set(previews, "testDefinitions", new[] { AssetLoader.GetFruitDefinition("Red Apple"), AssetLoader.GetFruitDefinition("Banana") });
+        previews.gameObject.SetActive(true);
+        Input.SetKeyDown(KeyCode.LeftArrow);
+        Steps(2);
+        Assert.Equal(1, Get(previews, "currentFruitIndex"));
+        Assert.Single(Object.FindObjectsOfType<FruitPreviewCharacter>());
+
         // The save tester loads a biome, destroys it, then unloads the bundles, a step a time.
         SaveTestingComponent saveTest = Make<SaveTestingComponent>();
         Set(saveTest, "biomeReference", "Assets/Biomes/Meadow.asset").gameObject.SetActive(true);
