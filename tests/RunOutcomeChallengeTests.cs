@@ -97,6 +97,20 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
                         Assert.Equal(first, second);
                 }
         Assert.Equal(10, kinds.Count);
+
+        // Goal 100 with 53 stored: counts come back whole (53 + 10 = 63), trick points unrounded (53.5 + 4 = 57.5).
+        var scrap = ScriptableObject.CreateInstance<CumulativeScrapCollectedChallenge>();
+        var mounts = ScriptableObject.CreateInstance<CumulativeMountsUsedChallenge>();
+        var points = ScriptableObject.CreateInstance<CumulativeTrickPointsEarnedChallenge>();
+        scrap.SetScrapGoal(100);
+        mounts.SetMountsGoal(100);
+        points.SetPointsGoal(100);
+        RunScore(distance: 30, scrap: 10, mounts: 10);
+        Assert.Equal(0.63f, scrap.GetUpdatedProgress(0.53f), 4);
+        Assert.Equal(0.63f, mounts.GetUpdatedProgress(0.53f), 4);
+        Assert.Equal("53/100", scrap.GetProgressText(0.53f));
+        Assert.Equal("53/100", mounts.GetProgressText(0.53f));
+        Assert.Equal(0.575f, points.GetUpdatedProgress(0.535f), 4);
     }
 
     [Fact]
@@ -148,7 +162,8 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         var wait = Set(Make<TutorialStage_WaitAndContinue>("Wait", prefab.transform), "waitTime", 1f);
         var sell = Make<TutorialStage_WaitForFruitSell>("Sell", prefab.transform);
         New<UI_ObjectHilighter>("Hilighter", sell.transform);
-        Set(prefab, "Stages", new List<TutorialStage> { wait, sell });
+        var grow = Make<TutorialStage_WaitForInstaGrow>("Insta-Grow", prefab.transform);
+        Set(prefab, "Stages", new List<TutorialStage> { wait, sell, grow });
         Set(Resources.Load<TutorialSet>("Tutorial Set/DefaultTutorialSet"), "marketIntro", prefab);
 
         var trigger = Make<TutorialTrigger>();
@@ -167,6 +182,18 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         Steps(70); // the wait stage moves on after 1 s
         Assert.True(stages[1].gameObject.activeSelf);
         Assert.Equal(4, hilighter.transform.childCount); // four shadows around the health display
+
+        // The insta-grow stage, on the orchard's tree, tops premium up to the price when premium (not money) is short.
+        var orchard = Make<OrchardMenu>();
+        New<CanvasScaler>("Scaler", orchard.transform);
+        orchard.gameObject.SetActive(true);
+        var page = Make<TreeLayoutItem>();
+        Set(page, "m_FruitTree", FruitTree.CreateInstance(AssetLoader.GetTreeDefinition("Basic Apple Tree"), System.DateTime.UtcNow.ToString()));
+        Set(orchard, "layoutItems", new List<GameObject> { page.gameObject });
+        PlayerProfileHandler.ChangePlayerProfile_Premium(-PlayerProfileHandler.GetPlayerProfile_Premium());
+        Assert.True(PlayerProfileHandler.GetPlayerProfile_Money() >= 10);
+        stages[2].OpenStage();
+        Assert.Equal(10, PlayerProfileHandler.GetPlayerProfile_Premium());
 
         PlayerProfileHandler.ChangePlayerProfile_Scrap(5); // saving is restricted until the tutorial is done
         Assert.Equal(0, Saved().GetScrap());

@@ -56,6 +56,15 @@ public class RunOutcomeTests : RunOutcomeTest
         Assert.True(cart == null);
         Assert.Null(Get(ball, "currentMount"));
         Assert.NotNull(GameObject.Find("Break(Clone)"));
+
+        // The next cart, fuelled, breaks on a wall just ahead.
+        spawner.SpawnObject();
+        cart = spawner.GetComponentInChildren<LandMount>();
+        Call(cart, "OnTriggerEnter", ball.GetComponent<Collider>());
+        Solid("Wall", cart.transform.position + new Vector3(0, 0, 10000.3f), 10000f);
+        Steps(2);
+        Assert.True(cart == null);
+        Assert.Null(Get(ball, "currentMount"));
     }
 
     // A bailed-out glider is thrown aside, not broken, can't be boarded again and goes after 3 s.
@@ -120,6 +129,7 @@ public class RunOutcomeTests : RunOutcomeTest
         var menu = Market();
         var challenges = ChallengeMenu(out _, out _);
         var entry = Make<MarketEntryPoint>();
+        Set(entry, "marketBonusMultiplier", 2f);
         Set(entry, "mountainMusic", Set(ScriptableObject.CreateInstance<MusicReference>(), "eventName", "event:/Music/Mountain"));
         entry.gameObject.SetActive(true);
         entry.SetExitPoint(new Vector3(0, 0, 540));
@@ -132,13 +142,14 @@ public class RunOutcomeTests : RunOutcomeTest
         Assert.True(TimescaleManager.IsPaused());
         Assert.Equal(540, ball.transform.position.z);
         Steps(1);
-        // The exit point is 500 m on (1000 m in all): 100 + 100 × 1000 × 0.001 + 100 × 1000 × 0.0001 = 210, tripled by the premium boost.
+        // The exit point is 500 m on (1000 m in all): 100 + 100 × 1000 × 0.001 + 100 × 1000 × 0.0001 = 210, doubled by the market, tripled by the premium boost.
         menu.PremiumBoost();
-        Assert.Equal(money + 630, PlayerProfileHandler.GetPlayerProfile_Money(), 3);
+        Assert.Equal(StringUtilities.FormatMoneyOutput(1260), ((TextMeshProUGUI)Get(menu, "fruitValueDisplay")).text);
+        Assert.Equal(money + 1260, PlayerProfileHandler.GetPlayerProfile_Money(), 3);
         Assert.Equal(premium - FruitMarketMenu.PREMIUM_BOOST_COST, PlayerProfileHandler.GetPlayerProfile_Premium());
         Assert.Equal(7, PlayerProfileHandler.GetPlayerProfile_Scrap());
         Assert.DoesNotContain(fruit, PlayerProfileHandler.GetPlayerProfile_Fruit());
-        Assert.Equal(money + 630, Saved().GetMoney(), 3);
+        Assert.Equal(money + 1260, Saved().GetMoney(), 3);
 
         Steps(250); // the sale plays for 4 s, then the challenge update opens
         Assert.True(challenges.IsOpen());

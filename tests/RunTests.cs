@@ -108,6 +108,7 @@ public class RunTests : EngineTest
         float jumped = -1f;
         PlayerCharacter.PlayerJumpAction onJump = p => jumped = p;
         PlayerCharacter.OnPlayerJump += onJump;
+        FollowPlayerCamera followCamera = new GameObject("Follow Camera", typeof(Camera)).AddComponent<FollowPlayerCamera>();
         try
         {
             StartPlayer(new Vector3(0f, 0f, 10f));
@@ -124,6 +125,7 @@ public class RunTests : EngineTest
             Steps(2);
             Assert.True(ball.GetVelocity().x > 0f);
             Assert.True(ball.GetComponent<Rigidbody>().angularVelocity.z < 0f);
+            Assert.True(followCamera.transform.position.x < 0f); // sideways speed offsets the camera
             Release();
             Steps(1);
 
@@ -218,6 +220,7 @@ public class RunTests : EngineTest
             Assert.DoesNotContain(fruit, PlayerProfileHandler.GetPlayerProfile_Fruit());
             Steps(1);
             Assert.False(PlayerCharacter.IsThereAPlayer());
+            Assert.Equal(1, gameOvers); // a character dies once
         }
         finally { GameOverTracker.OnGameOver -= onGameOver; }
     }
@@ -248,6 +251,9 @@ public class RunTests : EngineTest
         TextMeshProUGUI distanceText = New<TextMeshProUGUI>("Distance", distance);
         Set(distance, "displayText", distanceText);
         distance.gameObject.SetActive(true);
+        // 26 m short of a million lifetime metres, counting the run's starting distance.
+        float lifetime = 999974f - PlayerProfileHandler.GetPersistantDistanceProfile().GetCurrentStartingDistance();
+        Set(PlayerProfileHandler.GetPlayerProfile_FruitStats(), "totalDistanceTravelled", lifetime);
 
         StartPlayer();
         RollingMovement ball = Ball();
@@ -263,7 +269,10 @@ public class RunTests : EngineTest
         Assert.Equal("+" + StringUtilities.FormatTrickPointsOutput(airPoints), points.text);
         Assert.Equal(StringUtilities.FormatDistanceOutput((int)PlayerScoreTracker.GetDistanceTravelled()), distanceText.text);
 
-        // Riding a wall with a held charge: wall-ride tricks continue the combo.
+        new GameObject("Achievements").AddComponent<AchievementHandler>();
+        SignIn();
+
+        // Riding a wall with a held charge: wall-ride tricks continue the combo, and the lifetime passes a million metres.
         var last = (PlayerTrickTypes.AirTime, 0f, 0);
         PlayerScoreTracker.TrickAction onTrick = (type, value, combo) => last = (type, value, combo);
         PlayerScoreTracker.OnPlayerPerformedTrick += onTrick;
@@ -273,20 +282,31 @@ public class RunTests : EngineTest
         Touch(TouchPhase.Stationary);
         RollOn(ball, 30, 0.2f);
         Assert.True(PlayerScoreTracker.GetDistanceWallRidden() > 1f);
-        PlayerScoreTracker.OnPlayerPerformedTrick -= onTrick;
+        Assert.True(PlayerProfileHandler.GetAchievementProfile().CheckAchievementStatus(AchievementTypes.OneMillionMeters));
         Assert.Equal("TrickTitles/WallRide", titleTerm.Term);
         // The last trick event: 0.2 m of wall ride at 10 points a metre, combo 2.
         Assert.Equal((PlayerTrickTypes.WallRide, 4f, 2), (last.Item1, (float)Math.Round(last.Item2, 3), last.Item3));
+        Assert.Equal("TrickTitles/WallRide x2", title.text);
 
-        // Scrap counts one per pickup; the HUD counter shows.
+        // Straight from one mount into another: the new mount raises the combo again.
+        PlayerScoreTracker tracker = Object.FindObjectOfType<PlayerScoreTracker>();
+        Call(tracker, "OnMountEntered");
+        RollOn(ball, 1, 0.2f);
+        Call(tracker, "OnMountExited");
+        Call(tracker, "OnMountEntered");
+        RollOn(ball, 1, 0.2f);
+        Assert.Equal((PlayerTrickTypes.MountCombo, 4), (last.Item1, last.Item3));
+        PlayerScoreTracker.OnPlayerPerformedTrick -= onTrick;
+
+        // Scrap counts each pickup's value; the HUD counter shows.
         PlayerScoreTracker.AddCoinValue(5);
-        Assert.Equal(1, PlayerScoreTracker.GetScrapCollected());
+        Assert.Equal(5, PlayerScoreTracker.GetScrapCollected());
         Assert.True(scrapRoot.activeSelf);
 
         float run = PlayerScoreTracker.GetDistanceTravelled();
         PlayerCharacter.SellAndCollectCurrentFruit();
-        Assert.Equal(run, PlayerProfileHandler.GetPlayerProfile_FruitStats().GetTotalDistanceTraveled(), 3);
-        Assert.Equal(1, PlayerProfileHandler.GetPlayerProfile_FruitStats().GetStats(FruitTypes.Apple).scrapCollected);
+        Assert.Equal(lifetime + run, PlayerProfileHandler.GetPlayerProfile_FruitStats().GetTotalDistanceTraveled(), 3);
+        Assert.Equal(5, PlayerProfileHandler.GetPlayerProfile_FruitStats().GetStats(FruitTypes.Apple).scrapCollected);
     }
 
     [Fact]
@@ -313,12 +333,22 @@ public class RunTests : EngineTest
         Set(superPrefab, "bigCoinVisualObject", New<Transform>("Big Coin", superPrefab).gameObject);
         Set(superPrefab, "smallCoinPrefab", Prefab<Transform>("Small Coin").gameObject);
         Set(superPrefab, "coinsToSpawn", 4);
+        Set(superPrefab.gameObject.AddComponent<PickUpAnimator>(), "bobMagnitude", 0f);
         PickUpSpawnConfig pickUpConfig = ScriptableObject.CreateInstance<PickUpSpawnConfig>();
         Set(pickUpConfig, "pickUpPrefab", superPrefab.gameObject);
+        Set(pickUpConfig, "poolSize", 1);
         PickUpSpawner spawner = Make<PickUpSpawner>();
         spawner.transform.position = new Vector3(0f, 1f, 80f);
         Set(spawner, "pickUpConfig", pickUpConfig);
         spawner.gameObject.SetActive(true);
+        // The HUD's scrap effect, emitting over each collected pickup.
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        Canvas hud = New<Canvas>("HUD");
+        GameObject vfx = Make<RectTransform>("Scrap VFX", hud.transform).gameObject;
+        Set(vfx.AddComponent<ParticleSystem>(), "m_SimulationSpace", ParticleSystemSimulationSpace.World);
+        vfx.AddComponent<ScrapParticle>().parentCanvas = hud;
+        vfx.SetActive(true);
+        Func<Vector3[]> emitted = () => { var p = new ParticleSystem.Particle[9]; return Array.ConvertAll(p[..vfx.GetComponent<ParticleSystem>().GetParticles(p)], e => e.position); };
 
         StartPlayer();
         RollingMovement ball = Ball();
@@ -329,6 +359,7 @@ public class RunTests : EngineTest
         Trigger(spawned[0], ball);
         Assert.Equal(1, PlayerScoreTracker.GetScrapCollected());
         Assert.False(spawned[0].gameObject.activeSelf);
+        Assert.Equal(new[] { (Vector3)hud.WorldToCanvas(spawned[0].transform.position) }, emitted());
 
         SuperCoin superCoin = Object.FindObjectOfType<SuperCoin>();
         Assert.Equal(new Vector3(0f, 1f, 80f), superCoin.transform.position);
@@ -336,6 +367,23 @@ public class RunTests : EngineTest
         EngineLoop.RunFor(2f);
         Assert.Equal(5, PlayerScoreTracker.GetScrapCollected());
         Assert.False(superCoin.gameObject.activeSelf);
+        // Each small coin's scrap shows where that coin was caught, not at the big coin.
+        Assert.Equal(5, emitted().Length);
+        Assert.DoesNotContain((Vector3)hud.WorldToCanvas(superCoin.transform.position), emitted());
+        // The pool's one super coin, taken again by a spawner further on, stays at its new place.
+        PickUpSpawner next = Make<PickUpSpawner>();
+        next.transform.position = new Vector3(0f, 1f, 90f);
+        Set(next, "pickUpConfig", pickUpConfig);
+        next.gameObject.SetActive(true);
+        Steps(2);
+        Assert.Equal(new Vector3(0f, 1f, 90f), superCoin.transform.position);
+        // An effect trigger spawns a fresh copy of its effect on each entry.
+        EffectTrigger effect = Make<EffectTrigger>();
+        Set(effect, "particleEffectToTrigger", Prefab<ParticleSystem>("Puff"));
+        effect.gameObject.SetActive(true);
+        Trigger(effect, ball);
+        Trigger(effect, ball);
+        Assert.Equal(2, Array.FindAll(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "Puff(Clone)").Length);
 
         ball.HardSetVelocity(Vector3.zero);
         Trigger(New<SpeedBoost>("Boost Pad"), ball);
@@ -359,6 +407,7 @@ public class RunTests : EngineTest
         LevelGenerator generator = Make<LevelGenerator>();
         Set(generator, "activePathLength", 5);
         generator.gameObject.SetActive(true);
+        RenderSettings.skybox.SetFloat("_Blend", 0f); // the scene's skybox blends between biomes
         StartPlayer();
         Assert.False(LevelGenerator.IsLevelLoaded());
         Assert.True(TimescaleManager.IsPaused());
@@ -379,11 +428,15 @@ public class RunTests : EngineTest
         // Rolling on: pieces behind are dropped, and past 500 m an ending chunk closes the meadow and ice follows.
         RollingMovement ball = Ball();
         bool ending = false;
-        for (int i = 0; i < 70; i++)
+        float blend = 0f;
+        for (int i = 0; i < 80; i++)
         {
             ball.transform.position += Vector3.forward * 10f;
             Steps(1);
             Assert.Equal(5, Track(generator).Length);
+            float b = RenderSettings.skybox.GetFloat("_Blend");
+            Assert.False(b > 0f && b < blend); // the lighting swap to ice runs once: its blend never starts over part-way
+            blend = b;
             ending |= Array.Exists(Track(generator), c => c.name.StartsWith("Ending"));
         }
         Assert.True(ending);
@@ -394,6 +447,23 @@ public class RunTests : EngineTest
 
         // Death reports the chunk the fruit is on.
         Assert.Contains("gp_onDeath chunkConfiguration=" + Track(generator)[1].name + Environment.NewLine, Output(() => PlayerCharacter.KillCharacter()));
+
+        // A spawn zone 10 x 10 with 2 m padding on ground: 5 columns by 6 rows (0..yUnits), each jittered within its cell.
+        SpawnZone zone = Make<SpawnZone>();
+        zone.transform.localScale = new Vector3(10f, 1f, 10f);
+        SpawnZoneConfigData zoneConfig = ScriptableObject.CreateInstance<SpawnZoneConfigData>();
+        zoneConfig.fallbackObject = Prefab<MeshFilter>("Rock").gameObject;
+        zoneConfig.groundCheckMask = LayerMask.GetMask("Ground");
+        (zoneConfig.poolSize, zoneConfig.objectPadding, zoneConfig.density) = (50, 2f, 1f);
+        Set(zone, "spawnConfig", zoneConfig);
+        Ground();
+        UnityEngine.Random.InitState(1);
+        zone.gameObject.SetActive(true);
+        Steps(1);
+        Vector3[] rocks = Array.ConvertAll(Array.FindAll(Object.FindObjectsOfType<MeshFilter>(), m => m.name == "Rock(Clone)"), m => m.transform.position);
+        Assert.Equal(30, rocks.Length);
+        Assert.All(rocks, p => Assert.InRange(p.x, -5f, 5f));
+        Assert.Contains(rocks, p => p.x > 3.5f);
     }
 
     // The chunks of the generator's path pieces, nearest first (new ones stay hidden until populated).

@@ -6,7 +6,7 @@ using UnityEngine;
 public class BiomeMusicPlayer : MonoBehaviour
 {
     /// <summary>
-    /// Index 0 Mountain, 1 IcyIncline, 2 TornadoTown; the array must have at least three entries
+    /// Index 0 MooMeadows, 1 IcyIncline, 2 TornadoTown; the array must have at least three entries
     /// for all types to play.
     /// </summary>
     [SerializeField]

@@ -23,6 +23,7 @@ public class CharacterHealth : MonoBehaviour
     const float hurtfulDotProductThreshold = .7f;
     
     float currentHealth;
+    bool isDead;
 
     CharacterCollisionHandler collisionHandler;
     RollingMovement movement;
@@ -72,8 +73,9 @@ public class CharacterHealth : MonoBehaviour
 
     void DeathCheck()
     {
-        if (currentHealth <= 0)
+        if (currentHealth <= 0 && !isDead)
         {
+            isDead = true;
             Death();
         }
     }
@@ -153,8 +155,7 @@ public class CharacterHealth : MonoBehaviour
             OnPlayerDeath();
         }
 
-        // The death event fires before destruction. A second DeathCheck in the same frame could
-        // fire it again.
+        // The death event fires before destruction; DeathCheck lets it fire only once.
         Destroy(gameObject);
     }
 

@@ -30,8 +30,8 @@ public class CumulativeMountsUsedChallenge : Challenge {
     /// <param name="progress"></param>
     /// <returns></returns>
     public override string GetProgressText(float progress) {
-        // Truncates, so with goal 3 and progress 0.99 this shows 2/3.
-        int countMountsProgress = (int)(progress * mountsToAcheive);
+        // Rounds, so with goal 3 and progress 0.6666 this shows 2/3.
+        int countMountsProgress = Mathf.RoundToInt(progress * mountsToAcheive);
         if (progress < 1) {
             return countMountsProgress.ToString() + "/" + mountsToAcheive.ToString();
         } else {
@@ -54,9 +54,9 @@ public class CumulativeMountsUsedChallenge : Challenge {
     public override float GetUpdatedProgress(float currentProgress) {
         FruitTypes equippedFruitType = PlayerCharacter.GetEquippedFruit().GetDefinition().GetFruitType();
 
-        // Rebuilding the count from a float fraction truncates; with goal 3, a stored 0.6666
-        // becomes 1, not 2, so a rounding error can lose a mount.
-        int currentMounts = (int)(currentProgress * mountsToAcheive);
+        // Rebuilding the count from a float fraction rounds; with goal 3, a stored 0.6666
+        // becomes 2.
+        int currentMounts = Mathf.RoundToInt(currentProgress * mountsToAcheive);
         currentMounts += PlayerScoreTracker.GetMountsEntered();
 
         // Integer goal is cast to float so the division is not integer division.

@@ -26,7 +26,7 @@ public class CumulativeScrapCollectedChallenge : Challenge {
     /// <param name="progress"></param>
     /// <returns></returns>
     public override string GetProgressText(float progress) {
-        int SCrapProgress = (int)(progress * scrapToCollect);
+        int SCrapProgress = Mathf.RoundToInt(progress * scrapToCollect);
         if (progress < 1) {
             return SCrapProgress.ToString() + "/" + scrapToCollect.ToString();
         } else {
@@ -47,9 +47,9 @@ public class CumulativeScrapCollectedChallenge : Challenge {
     /// </summary>
     /// <returns></returns>
     public override float GetUpdatedProgress(float currentProgress) {
-        // Converts the stored fraction back to a whole scrap count before adding this run's scrap;
-        // truncation can drop one.
-        int currentMounts = (int)(currentProgress * scrapToCollect);
+        // Converts the stored fraction back to a whole scrap count, rounded, before adding this
+        // run's scrap.
+        int currentMounts = Mathf.RoundToInt(currentProgress * scrapToCollect);
         currentMounts += PlayerScoreTracker.GetScrapCollected();
 
         // Goal 3 with 1 stored and 1 collected now gives 2/3, about 0.67.

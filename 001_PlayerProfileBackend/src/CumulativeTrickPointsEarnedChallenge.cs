@@ -46,8 +46,9 @@ public class CumulativeTrickPointsEarnedChallenge : Challenge {
     /// </summary>
     /// <returns></returns>
     public override float GetUpdatedProgress(float currentProgress) {
-        // The stored fraction is truncated to whole points before the run's points are added.
-        float currentPoints = (int)(currentProgress * pointsToEarn);
+        // The stored fraction is turned back into points, unrounded, before the run's points are
+        // added.
+        float currentPoints = currentProgress * pointsToEarn;
         currentPoints += PlayerScoreTracker.GetTrickPoints();
 
         // Goal 20 with 10 stored and 6 earned gives 16/20, or 0.8.

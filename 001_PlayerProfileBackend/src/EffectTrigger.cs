@@ -33,9 +33,7 @@ public class EffectTrigger : MonoBehaviour
 
             if (particleEffectToTrigger != null)
             {
-                // Replaces the prefab reference with the spawned copy, so later triggers clone
-                // that copy.
-                particleEffectToTrigger = Instantiate(particleEffectToTrigger, particlePosition, Quaternion.identity);
+                Instantiate(particleEffectToTrigger, particlePosition, Quaternion.identity);
             }
         }
     }

@@ -188,6 +188,8 @@ public class FollowPlayerCamera : MonoBehaviour
             - Vector3.forward * followBehindDistance;
 
         offsetFocus += Vector3.up * currentHeight;
+        float xSpeed = velocity.x / maxReferenceSpeed;
+        offsetFocus.x -= Mathf.Sign(velocity.x) * xSpeed * followHorizontalOffsetAmount;
 
         // Frame-rate dependent smoothing. At positionLerpSpeed 3 and 60 fps, each frame moves 5%
         // of the way.
@@ -212,11 +214,6 @@ public class FollowPlayerCamera : MonoBehaviour
             {
                 velocityLookRotation = Quaternion.LookRotation(normalVelocity);
             }
-            float xSpeed = velocity.x / maxReferenceSpeed;
-
-            // This changes offsetFocus after newPosition has already been worked out, so it has no
-            // effect this frame.
-            offsetFocus.x -= Mathf.Sign(velocity.x) * xSpeed * followHorizontalOffsetAmount;
         }
 
         // Blends half-way toward the velocity direction at the default influence of 0.5.

@@ -297,9 +297,9 @@ public class FruitMarketMenu : MonoBehaviour
         // Collect the player's money AFTER the visual update, so that way the money is collected AFTER the visual has played through 
         this.sellNotification.SetActive(true);
         choiceMenu.SetActive(false);
-        // The boost modifier is passed here so the collected money matches totalEarnedMoney. The
-        // market multiplier is not passed.
-        PlayerCharacter.SellAndCollectCurrentFruit(boostModifier);
+        // The boost modifier and the market multiplier are passed so the collected money matches
+        // totalEarnedMoney.
+        PlayerCharacter.SellAndCollectCurrentFruit(boostModifier * marketMultiplier);
 
 
         if (currentFruit != null)

@@ -163,6 +163,12 @@ public class LandMount : MountBase
         fuelPercentage -= ((1.0f / timeToRideCart) * Time.deltaTime);
         if (fuelPercentage > 0)
         {
+            CheckForBreak();
+            if (!currentPlayer)
+            {
+                return;
+            }
+
             Vector3 groundedRotation = Vector3.up;
             if (ground.grounded)
             {

@@ -149,7 +149,7 @@ public class LevelGenerator : MonoBehaviour
                 }
 
                 //swap the visuals to next biome visuals if on the second to last chunk
-                if (activePathPieces[2].GetBiome() == currentBiome && activePathPieces[0].GetBiome() != currentBiome)
+                if (activePathPieces[2].GetBiome() == currentBiome && activePathPieces[1].GetBiome() != currentBiome)
                 {
                     ApplyBiomeRenderSettings(currentBiome, LIGHTING_BLEND_TRANSITION_TIME);
                 }

@@ -40,6 +40,11 @@ public class PickUpSpawner : MonoBehaviour
         spawned = true;
         GameObject spawnedPickUp = pickUpPool.GetObject();
         spawnedPickUp.transform.position = transform.position;
+        PickUpAnimator animator = spawnedPickUp.GetComponent<PickUpAnimator>();
+        if (animator)
+        {
+            animator.SetNewPosition(transform.position);
+        }
     }
 
     /// <summary>

@@ -99,13 +99,13 @@ public class PlayerScoreTracker : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts one scrap per call whatever coinValue is, and does nothing without an instance.
+    /// Adds coinValue to the scrap collected, and does nothing without an instance.
     /// </summary>
     public static void AddCoinValue(int coinValue)
     {
         if (instance)
         {
-            instance.scrapCollected++;
+            instance.scrapCollected += coinValue;
 
             if (OnScrapCollected != null)
             {
@@ -166,12 +166,12 @@ public class PlayerScoreTracker : MonoBehaviour
 
     private void Start()
     {
-        // The run starts from the profile's starting distance, and the lifetime total includes it.
+        // The run starts from the profile's starting distance, which the run's distance includes.
         distanceTravelled = PlayerProfileHandler.GetPersistantDistanceProfile().GetCurrentStartingDistance();
-        beginningTotalDistanceTraveled = PlayerProfileHandler.GetPlayerProfile_FruitStats().GetTotalDistanceTraveled() + distanceTravelled;
+        beginningTotalDistanceTraveled = PlayerProfileHandler.GetPlayerProfile_FruitStats().GetTotalDistanceTraveled();
 
         // Checks at startup in case the lifetime total already passed the threshold.
-        CheckAchievement(0, 5f);
+        CheckAchievement(distanceTravelled, 5f);
     }
 
     private void Update()
@@ -187,14 +187,11 @@ public class PlayerScoreTracker : MonoBehaviour
             {
                 distanceDelta = currentPosition.z - previousPosition.z;
 
-                // The raw delta, including negative values, goes to the achievement check before
-                // clamping.
-                CheckAchievement(distanceDelta, 0.1f);
-
                 // Backward motion counts as zero distance and scores nothing.
                 if (distanceDelta > 0)
                 {
                     distanceTravelled += distanceDelta;
+                    CheckAchievement(distanceTravelled, 0.1f);
                 }
                 else
                 {
@@ -252,11 +249,12 @@ public class PlayerScoreTracker : MonoBehaviour
 
     private bool CheckForMountTrick(float distanceDelta)
     {
-        // The new-mount flag lasts one frame, letting the first mount trick increase the combo.
-        newMountEntered = false;
+        // The new-mount flag is cleared once the first mount trick has read it, letting that trick
+        // increase the combo.
         if (isInMount)
         {
             TrickPerformed(PlayerTrickTypes.MountCombo, distanceDelta * metersToMountPointRate);
+            newMountEntered = false;
             return true;
         }
         return false;
@@ -378,8 +376,8 @@ public class PlayerScoreTracker : MonoBehaviour
 
     private void CheckAchievement(float currentRollDistance, float waitTime)
     {
-        // Unlocks once per tracker. The threshold compares lifetime distance plus the current
-        // delta, not the accumulated run distance.
+        // Unlocks once per tracker. The threshold compares lifetime distance plus the run distance
+        // so far.
         if (beginningTotalDistanceTraveled + currentRollDistance >= 1000000 && checkForAchievement)
         {
             AchievementHandler.DelayAchievementUnlock(AchievementTypes.OneMillionMeters, waitTime);

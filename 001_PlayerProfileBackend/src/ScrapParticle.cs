@@ -31,10 +31,9 @@ public class ScrapParticle : MonoBehaviour {
         // Converts the world point to the canvas's anchored position so the particle appears over
         // the collected object.
         Vector2 canvasPosition = parentCanvas.WorldToCanvas(collectPosition);
-        // Emits before moving the transform; the new position is applied to the emitter
-        // afterwards.
-        pSystem.Emit(1);
+        // Moves the emitter first, so the particle is emitted at the new position.
         m_RectTransform.anchoredPosition = canvasPosition;
+        pSystem.Emit(1);
     }
 
 }

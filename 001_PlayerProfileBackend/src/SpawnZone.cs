@@ -120,14 +120,13 @@ public class SpawnZone : MonoBehaviour, IChunkPopulator
             return;
         }
 
-        // Normalised row position in 0..1. It reaches 1 at yIndex == yUnits; the row after that is
-        // also visited, and it maps past the far edge.
+        // Normalised row position in 0..1. It reaches 1 at yIndex == yUnits, the last row visited.
         float yPos = (float)yIndex / (float)yUnits;
 
         // Column position with jitter of up to one cell. Example: xUnits 5, xIndex 2, random 0.5
-        // gives (2 + 0.1) / 5 = 0.42.
+        // gives (2 + 0.5) / 5 = 0.5.
         float xPos = xIndex;
-        xPos += (Random.value / (float)xUnits);
+        xPos += Random.value;
         xPos /= (float)xUnits;
 
         if (Random.value <= spawnConfig.density)
@@ -140,13 +139,13 @@ public class SpawnZone : MonoBehaviour, IChunkPopulator
             SpawnObjectOnGround(randomOffset, spawnConfig.fallbackObject);
         }
 
-        // Indices run to xUnits + 1 and yUnits + 1 inclusive. With zero units every position
+        // Columns run 0..xUnits - 1 and rows 0..yUnits inclusive. With zero units every position
         // divides by zero.
-        if (xIndex > xUnits)
+        if (xIndex >= xUnits - 1 && yIndex >= yUnits)
         {
             isComplete = true;
         }
-        else if (yIndex > yUnits)
+        else if (yIndex >= yUnits)
         {
             xIndex += 1;
             yIndex = 0;

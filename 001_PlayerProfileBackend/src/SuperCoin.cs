@@ -104,7 +104,7 @@ public class SuperCoin : MonoBehaviour
                     if (lerpOffset >= 0.9f)
                     {
                         smallCoins[i].SetActive(false);
-                        CollectSmallCoin();
+                        CollectSmallCoin(smallCoins[i].transform.position);
                     }
                 }
             }
@@ -118,11 +118,10 @@ public class SuperCoin : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    private void CollectSmallCoin()
+    private void CollectSmallCoin(Vector3 coinPosition)
     {
         PlayerScoreTracker.AddCoinValue(1);
-        // The scrap effect spawns at the big coin's position, not at the collected coin.
-        ScrapParticle.SpawnScrapVFX(transform.position);
+        ScrapParticle.SpawnScrapVFX(coinPosition);
     }
 
     private void SpawnSmallCoins()

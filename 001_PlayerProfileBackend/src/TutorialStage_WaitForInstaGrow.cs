@@ -9,11 +9,11 @@ public class TutorialStage_WaitForInstaGrow : TutorialStage
     {
         base.OpenStage();
 
-        // Price in premium currency; topped up by its own amount when money is below it, so the
+        // Price in premium currency; topped up by its own amount when premium is below it, so the
         // insta-grow step can always be paid for.
         int instaGrowPrice = 10;
 
-        if (PlayerProfileHandler.GetPlayerProfile_Money() < instaGrowPrice)
+        if (PlayerProfileHandler.GetPlayerProfile_Premium() < instaGrowPrice)
         {
             PlayerProfileHandler.ChangePlayerProfile_Premium(instaGrowPrice);
         }

@@ -121,7 +121,7 @@ public class UI_PlayerTricksDisplay : MonoBehaviour
     }
 
     /// <summary>
-    /// comboString is built here but never put into the title.
+    /// comboString is added to the title after its term is set.
     /// </summary>
     void UpdateTitleText(PlayerTrickTypes newTrickType, int currentMultiplier)
     {
@@ -137,6 +137,7 @@ public class UI_PlayerTricksDisplay : MonoBehaviour
         // The title key is "TrickTitles/" followed by the enum name, so renaming an enum value
         // needs a matching localisation term.
         titleText.SetTerm("TrickTitles/" + newTrickType.ToString());
+        titleTextDisplay.text += comboString;
 
         switch (newTrickType)
         {
