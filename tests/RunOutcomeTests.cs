@@ -101,26 +101,25 @@ public class RunOutcomeTests : RunOutcomeTest
     public void J26_SellAtMarket()
     {
         var fruit = Equip("Red Apple", 100);
-        Player();
-        var tracker = RunScore(distance: 500, scrap: 7, mounts: 0);
+        new GameObject("Level Generator").AddComponent<LevelGenerator>();
+        Player(); // at 40 m
+        Steps(14); // the track loads: its market chunk (110-140 m) spawns its gate at 115 m, with the exit at 135 m
+        var tracker = RunScore(distance: 905, scrap: 7, mounts: 0);
         Set(tracker, "trickPoints", 1000f);
         var menu = Market();
         var challenges = ChallengeMenu(out _, out _);
-        var entry = Make<MarketEntryPoint>();
-        Set(entry, "marketBonusMultiplier", 2f);
-        Set(entry, "mountainMusic", Set(ScriptableObject.CreateInstance<MusicReference>(), "eventName", "event:/Music/Mountain"));
-        entry.gameObject.SetActive(true);
-        entry.SetExitPoint(new Vector3(0, 0, 540));
+        var entry = Object.FindObjectOfType<MarketEntryPoint>();
         var ball = Object.FindObjectOfType<RollingMovement>().GetComponent<Collider>();
         double money = PlayerProfileHandler.GetPlayerProfile_Money();
         int premium = PlayerProfileHandler.GetPlayerProfile_Premium();
 
+        ball.transform.position = entry.transform.position;
         Call(entry, "OnTriggerEnter", ball);
         Assert.True(((GameObject)Get(menu, "choiceMenu")).activeSelf);
         Assert.True(TimescaleManager.IsPaused());
-        Assert.Equal(540, ball.transform.position.z);
+        Assert.Equal(new Vector3(0, 2, 135), ball.transform.position);
         Steps(1);
-        // The exit point is 500 m on (1000 m in all): 100 + 100 × 1000 × 0.001 + 100 × 1000 × 0.0001 = 210, doubled by the market, tripled by the premium boost.
+        // 95 m on to the exit (1000 m in all): 100 + 100 × 1000 × 0.001 + 100 × 1000 × 0.0001 = 210, doubled by the market, tripled by the premium boost.
         menu.PremiumBoost();
         Assert.Equal(StringUtilities.FormatMoneyOutput(1260), ((TextMeshProUGUI)Get(menu, "fruitValueDisplay")).text);
         Assert.Equal(money + 1260, PlayerProfileHandler.GetPlayerProfile_Money(), 3);

@@ -311,34 +311,7 @@ public class RunTests : EngineTest
     public void J24_CollectPickups()
     {
         PlayerCharacter.EquipNewFruit(OwnedFruit());
-        // A coin line 10 m long at half a coin per metre.
-        Coin coinPrefab = Prefab<Coin>("Scrap Coin");
-        coinPrefab.gameObject.AddComponent<SphereCollider>();
-        Set(coinPrefab, "collectEffectPrefab", Prefab<ParticleSystem>("Sparkle"));
-        CoinSpawnConfig coinConfig = ScriptableObject.CreateInstance<CoinSpawnConfig>();
-        coinConfig.coinPrefab = coinPrefab.gameObject;
-        coinConfig.spawnDensity = 0.5f;
-        coinConfig.poolSize = 8;
-        CoinSpawner coins = Make<CoinSpawner>();
-        coins.transform.position = new Vector3(0f, 1f, 50f);
-        Set(coins, "spawnConfig", coinConfig);
-        Set(coins, "waypoints", new System.Collections.Generic.List<Waypoint> {
-            new Waypoint(new Vector3(0f, 1f, 50f), coins.transform), new Waypoint(new Vector3(0f, 1f, 60f), coins.transform) });
-        coins.gameObject.SetActive(true);
-        // A super coin placed by a pick-up spawner.
-        SuperCoin superPrefab = Prefab<SuperCoin>("Super Coin");
-        superPrefab.gameObject.AddComponent<SphereCollider>();
-        Set(superPrefab, "bigCoinVisualObject", New<Transform>("Big Coin", superPrefab).gameObject);
-        Set(superPrefab, "smallCoinPrefab", Prefab<Transform>("Small Coin").gameObject);
-        Set(superPrefab, "coinsToSpawn", 4);
-        Set(superPrefab.gameObject.AddComponent<PickUpAnimator>(), "bobMagnitude", 0f);
-        PickUpSpawnConfig pickUpConfig = ScriptableObject.CreateInstance<PickUpSpawnConfig>();
-        Set(pickUpConfig, "pickUpPrefab", superPrefab.gameObject);
-        Set(pickUpConfig, "poolSize", 1);
-        PickUpSpawner spawner = Make<PickUpSpawner>();
-        spawner.transform.position = new Vector3(0f, 1f, 80f);
-        Set(spawner, "pickUpConfig", pickUpConfig);
-        spawner.gameObject.SetActive(true);
+        new GameObject("Level Generator").AddComponent<LevelGenerator>();
         // The HUD's scrap effect, emitting over each collected pickup.
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         Canvas hud = New<Canvas>("HUD");
@@ -346,35 +319,32 @@ public class RunTests : EngineTest
         Set(vfx.AddComponent<ParticleSystem>(), "m_SimulationSpace", ParticleSystemSimulationSpace.World);
         vfx.AddComponent<ScrapParticle>().parentCanvas = hud;
         vfx.SetActive(true);
-        Func<Vector3[]> emitted = () => { var p = new ParticleSystem.Particle[9]; return Array.ConvertAll(p[..vfx.GetComponent<ParticleSystem>().GetParticles(p)], e => e.position); };
+        Func<Vector3[]> emitted = () => { var p = new ParticleSystem.Particle[16]; return Array.ConvertAll(p[..vfx.GetComponent<ParticleSystem>().GetParticles(p)], e => e.position); };
 
         StartPlayer();
+        Steps(14); // the track loads
         RollingMovement ball = Ball();
+        ball.transform.position = new Vector3(0f, 0.5f, 10f); // the connecting chunk's pickups (100-110 m) are within 100 m
         Steps(2);
+        // Its coin line: 10 m long at half a coin per metre.
         Coin[] spawned = Object.FindObjectsOfType<Coin>();
         Assert.Equal(5, spawned.Length);
-        Assert.Contains(spawned, c => c.transform.position == new Vector3(0f, 1f, 58f));
+        Assert.Contains(spawned, c => c.transform.position == new Vector3(0f, 1f, 108f));
         Trigger(spawned[0], ball);
         Assert.Equal(1, PlayerScoreTracker.GetScrapCollected());
         Assert.False(spawned[0].gameObject.activeSelf);
         Assert.Equal(new[] { (Vector3)hud.WorldToCanvas(spawned[0].transform.position) }, emitted());
 
+        // Its super coin, bobbing at the pick-up spawner, bursts into ten small coins.
         SuperCoin superCoin = Object.FindObjectOfType<SuperCoin>();
-        Assert.Equal(new Vector3(0f, 1f, 80f), superCoin.transform.position);
+        Assert.Equal((3f, 105f), (superCoin.transform.position.x, superCoin.transform.position.z));
         Trigger(superCoin, ball);
         EngineLoop.RunFor(2f);
-        Assert.Equal(5, PlayerScoreTracker.GetScrapCollected());
+        Assert.Equal(11, PlayerScoreTracker.GetScrapCollected());
         Assert.False(superCoin.gameObject.activeSelf);
         // Each small coin's scrap shows where that coin was caught, not at the big coin.
-        Assert.Equal(5, emitted().Length);
+        Assert.Equal(11, emitted().Length);
         Assert.DoesNotContain((Vector3)hud.WorldToCanvas(superCoin.transform.position), emitted());
-        // The pool's one super coin, taken again by a spawner further on, stays at its new place.
-        PickUpSpawner next = Make<PickUpSpawner>();
-        next.transform.position = new Vector3(0f, 1f, 90f);
-        Set(next, "pickUpConfig", pickUpConfig);
-        next.gameObject.SetActive(true);
-        Steps(2);
-        Assert.Equal(new Vector3(0f, 1f, 90f), superCoin.transform.position);
         // An effect trigger spawns a fresh copy of its effect on each entry.
         EffectTrigger effect = Make<EffectTrigger>();
         Set(effect, "particleEffectToTrigger", Prefab<ParticleSystem>("Puff"));
@@ -383,26 +353,32 @@ public class RunTests : EngineTest
         Trigger(effect, ball);
         Assert.Equal(2, Array.FindAll(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "Puff(Clone)").Length);
 
+        // The basic chunk's boost pad, the connecting chunk's launch pad and its wind, from the right of its centre.
         ball.HardSetVelocity(Vector3.zero);
-        Trigger(New<SpeedBoost>("Boost Pad"), ball);
+        Trigger(Object.FindObjectOfType<SpeedBoost>(), ball);
         Assert.Equal(new Vector3(0f, 0f, 20f), ball.GetVelocity());
         ball.HardSetVelocity(new Vector3(0f, -4f, 0f));
         Steps(10);
         ball.HardSetVelocity(new Vector3(0f, -4f, 0f));
-        Trigger(New<LaunchPad>("Launch Pad"), ball);
+        Trigger(Object.FindObjectOfType<LaunchPad>(), ball);
         Assert.Equal(new Vector3(0f, 20f, 5f), ball.GetVelocity());
-        WindTrigger wind = New<WindTrigger>("Wind");
-        wind.transform.position = ball.transform.position + Vector3.left;
-        Trigger(wind, ball);
+        ball.transform.position = new Vector3(1f, 0.5f, 105f);
+        Trigger(Object.FindObjectOfType<WindTrigger>(), ball);
         Steps(40);
         Assert.Equal(30f, ball.GetVelocity().x, 1);
+
+        // Rolling on to the third connecting chunk (260 m): its spawner takes the pool's first super coin again, and it stays at its new place.
+        RollOn(ball, 20, 10f);
+        Assert.True(superCoin.gameObject.activeSelf);
+        Assert.Equal((3f, 265f), (superCoin.transform.position.x, superCoin.transform.position.z));
+        Assert.InRange(superCoin.transform.position.y, 0.75f, 1.25f);
     }
 
     [Fact]
     public void J20_GenerateTheEndlessTrack()
     {
         PlayerCharacter.EquipNewFruit(OwnedFruit());
-        Ground();
+        UnityEngine.Random.InitState(1);
         LevelGenerator generator = Make<LevelGenerator>();
         Set(generator, "activePathLength", 5);
         generator.gameObject.SetActive(true);
@@ -418,20 +394,31 @@ public class RunTests : EngineTest
         LevelChunkBase[] track = Track(generator);
         Assert.Equal(new[] { "Start", "Basic", "Basic", "Connecting", "Market" }, Array.ConvertAll(track, c => c.name.Split(' ')[0]));
         Assert.Equal(new[] { 0f, 20f, 60f, 100f, 110f }, Array.ConvertAll(track, c => c.GetStartPosition().z));
-        // The start chunk keeps one variant of its sub-section; the nearest pieces get their boost pads and mounts.
+        // Each chunk's spline track is baked into its ground: the meadow's material, a collider the fruit rolls on, no spline left.
         Steps(1);
+        Assert.All(track, c => Assert.Equal("Meadow Ground", c.GetComponentInChildren<MeshRenderer>().sharedMaterial.name));
+        Assert.Empty(Object.FindObjectsOfType<Dreamteck.Splines.SplineUser>());
+        RollingMovement ball = Ball();
+        ball.transform.position = new Vector3(0f, 0.5f, 30f);
+        Steps(1);
+        Assert.True(PlayerCharacter.GetPlayerGroundStatus().grounded);
+        // The start chunk keeps one variant of its sub-section; the nearest pieces get their boost pads and mounts.
         Assert.Equal(1, track[0].GetComponentInChildren<LevelChunkSubSection>().transform.childCount);
         Assert.Single(track[0].GetChunkInfo().subSectionIndexes);
         Assert.All(new[] { track[1], track[2] }, c => Assert.NotNull(c.GetComponentInChildren<SpeedBoost>()));
         Assert.NotNull(track[2].GetComponentInChildren<LandMount>());
         Assert.NotNull(track[2].GetComponentInChildren<GlidingMount>());
-        // Every basic chunk is populated: the biome's rocks on the ground of its spawn zone, its beam swapped for the meadow's.
-        Assert.Contains(Object.FindObjectsOfType<Obstacle>(), rock => rock.transform.position.z > 78f && rock.transform.position.z < 82f);
+        // Every basic chunk is populated: its beam swapped for the meadow's, and the biome's rocks on the track under its
+        // 4 x 4 spawn zone with 2 m padding: 2 columns by 3 rows (0..yUnits), each jittered within its cell.
         Assert.Null(track[2].GetComponentInChildren<BiomeSwapObject>());
         Assert.Contains(track[2].GetComponentsInChildren<Transform>(), t => t.name == "Meadow Beam(Clone)");
+        Vector3[] rocks = Array.ConvertAll(Array.FindAll(Object.FindObjectsOfType<Obstacle>(), r => r.transform.position.z > 77f && r.transform.position.z < 83f), r => r.transform.position);
+        Assert.Equal(6, rocks.Length);
+        Assert.All(rocks, p => { Assert.InRange(p.x, -2f, 2f); Assert.Equal(0f, p.y); });
+        Assert.Contains(rocks, p => p.x > 1f);
 
-        // Rolling on: pieces behind are dropped, and past 500 m an ending chunk closes the meadow and ice follows, where paths split.
-        RollingMovement ball = Ball();
+        // Rolling on: pieces behind are dropped, and past 500 m an ending chunk closes the meadow and ice follows, where
+        // paths split; beside a split, each chunk loses the decorations that face the other.
         bool ending = false, split = false;
         float blend = 0f;
         for (int i = 0; i < 80; i++)
@@ -443,7 +430,16 @@ public class RunTests : EngineTest
             Assert.False(b > 0f && b < blend); // the lighting swap to ice runs once: its blend never starts over part-way
             blend = b;
             ending |= Array.Exists(Track(generator), c => c.name.StartsWith("Ending"));
-            split |= Array.Exists(Track(generator), c => c is LevelChunkSplit);
+            foreach (PathPiece piece in Pieces(generator))
+            {
+                var pair = (LevelChunkBase[])Get(piece, "chunks");
+                if (pair.Length == 2 && pair[0].name.StartsWith("Basic"))
+                {
+                    split = true;
+                    Assert.Null(pair[0].GetComponentInChildren<OuterChunkDecoration>(true));
+                    Assert.NotNull(pair[1].GetComponentInChildren<OuterChunkDecoration>(true));
+                }
+            }
         }
         Assert.True(ending && split);
         Assert.True(Track(generator)[0].GetStartPosition().z > 500f);
@@ -453,23 +449,6 @@ public class RunTests : EngineTest
 
         // Death reports the chunk the fruit is on.
         Assert.Contains("gp_onDeath chunkConfiguration=" + Track(generator)[1].name + Environment.NewLine, Output(() => PlayerCharacter.KillCharacter()));
-
-        // A spawn zone 10 x 10 with 2 m padding on ground: 5 columns by 6 rows (0..yUnits), each jittered within its cell.
-        SpawnZone zone = Make<SpawnZone>();
-        zone.transform.localScale = new Vector3(10f, 1f, 10f);
-        SpawnZoneConfigData zoneConfig = ScriptableObject.CreateInstance<SpawnZoneConfigData>();
-        zoneConfig.fallbackObject = Prefab<MeshFilter>("Rock").gameObject;
-        zoneConfig.groundCheckMask = LayerMask.GetMask("Ground");
-        (zoneConfig.poolSize, zoneConfig.objectPadding, zoneConfig.density) = (50, 2f, 1f);
-        Set(zone, "spawnConfig", zoneConfig);
-        Ground();
-        UnityEngine.Random.InitState(1);
-        zone.gameObject.SetActive(true);
-        Steps(1);
-        Vector3[] rocks = Array.ConvertAll(Array.FindAll(Object.FindObjectsOfType<MeshFilter>(), m => m.name == "Rock(Clone)"), m => m.transform.position);
-        Assert.Equal(30, rocks.Length);
-        Assert.All(rocks, p => Assert.InRange(p.x, -5f, 5f));
-        Assert.Contains(rocks, p => p.x > 3.5f);
     }
 
     static System.Collections.Generic.List<PathPiece> Pieces(LevelGenerator generator) =>

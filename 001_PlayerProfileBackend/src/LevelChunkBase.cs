@@ -41,7 +41,7 @@ public abstract class LevelChunkBase : MonoBehaviour
 
     public void EvaluateOuterDecorations(PathPiece.ChunkPositionType chunkPositionType)
     {
-        OuterChunkDecoration[] decorations = GetComponentsInChildren<OuterChunkDecoration>();
+        OuterChunkDecoration[] decorations = GetComponentsInChildren<OuterChunkDecoration>(true);
         if(decorations != null && decorations.Length > 0)
         {
             for(int i = 0; i < decorations.Length; i++)

@@ -1,4 +1,5 @@
-// Stand-in for the Dreamteck Splines library (Dreamteck.Splines): spline components that keep their mesh channels; rebuilding generates nothing.
+// Stand-in for the Dreamteck Splines library (Dreamteck.Splines): a spline computer keeps its points; a mesh generator's rebuild lays a
+// flat strip over them, which UpdateCollider hands to the object's MeshCollider; a spline mesh keeps its mesh channels.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,6 +7,11 @@ namespace Dreamteck.Splines
 {
     public class SplineComputer : MonoBehaviour
     {
+        // The control points, in this object's local space.
+        [SerializeField] private Vector3[] points = new Vector3[0];
+
+        internal Vector3[] GetPoints() => points;
+
         public void RebuildImmediate()
         {
         }
@@ -13,16 +19,34 @@ namespace Dreamteck.Splines
 
     public class SplineUser : MonoBehaviour
     {
-        public void RebuildImmediate(bool sampleComputer)
+        public virtual void RebuildImmediate(bool sampleComputer)
         {
         }
     }
 
-    // A user that owns a generated mesh; physics is not simulated, so its collider has nothing to take up.
+    // A user that generates a mesh along the spline computer on its object: a strip size wide across x through the points.
     public class MeshGenerator : SplineUser
     {
+        [SerializeField] private float size = 1f;
+        private Mesh mesh;
+
+        public override void RebuildImmediate(bool sampleComputer)
+        {
+            SplineComputer spline = GetComponent<SplineComputer>();
+            var vertices = new List<Vector3>();
+            if (spline != null)
+                foreach (Vector3 point in spline.GetPoints())
+                {
+                    vertices.Add(point + Vector3.left * (size / 2f));
+                    vertices.Add(point + Vector3.right * (size / 2f));
+                }
+            mesh = new Mesh { vertices = vertices.ToArray() };
+        }
+
         public void UpdateCollider()
         {
+            MeshCollider meshCollider = GetComponent<MeshCollider>();
+            if (meshCollider != null) meshCollider.sharedMesh = mesh;
         }
     }
 

@@ -1,4 +1,7 @@
-// Stand-in for Unity's physics types (engine host, not rebuilt): physics is not simulated; bodies and colliders keep what is set, raycasts hit only the spheres of SphereColliders; tests build Collision values themselves.
+// Stand-in for Unity's physics types (engine host, not rebuilt): physics is not simulated; bodies and colliders keep what is set, raycasts hit the spheres of SphereColliders and the top face of a MeshCollider's mesh; tests build Collision values themselves.
+using System;
+using System.Linq;
+
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
@@ -57,7 +60,10 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider { }
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+    }
 
     public class Rigidbody : Component
     {
@@ -118,7 +124,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
             => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
 
-        // Only the spheres of active SphereColliders on the mask's layers are hit (the nearest one); a ray that
+        // Active SphereColliders and MeshColliders on the mask's layers are hit (the nearest one); a ray that
         // starts inside a sphere does not hit it, as in Unity.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5)
         {
@@ -138,6 +144,19 @@ namespace UnityEngine
                 found = true;
                 Vector3 point = origin + d * t;
                 hitInfo = new RaycastHit { point = point, normal = (point - centre).normalized, collider = sphere };
+            }
+            // A MeshCollider stands for a plain surface: the top of the box around its mesh's world vertices, hit from above.
+            foreach (Object o in EngineLoop.FindObjects(typeof(MeshCollider), false))
+            {
+                var surface = (MeshCollider)o;
+                if (surface.sharedMesh == null || surface.sharedMesh.vertexCount == 0 || d.y >= 0f || (layerMask & (1 << surface.gameObject.layer)) == 0) continue;
+                Vector3[] v = Array.ConvertAll(surface.sharedMesh.vertices, surface.transform.TransformPoint);
+                float top = v.Max(p => p.y), t = (top - origin.y) / d.y;
+                Vector3 point = origin + d * t;
+                if (t <= 0f || t > maxDistance || point.x < v.Min(p => p.x) || point.x > v.Max(p => p.x) || point.z < v.Min(p => p.z) || point.z > v.Max(p => p.z)) continue;
+                maxDistance = t;
+                found = true;
+                hitInfo = new RaycastHit { point = point, normal = Vector3.up, collider = surface };
             }
             return found;
         }
