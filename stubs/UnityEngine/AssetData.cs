@@ -15,9 +15,11 @@
 //   {"r":..,"g":..,"b":..,"a":..} for Color (a defaults to 1); an object of field values for a struct
 //   (e.g. {"x":..,"y":..,"z":..} for a Vector3) or a [Serializable] class;
 //   {"ref": "<Other Asset Name>"} for a reference to another asset of the same bundle (Resources: its path),
-//   {"ref": "<name>", "bundle": "<other bundle file>"} for one in another bundle of the same folder;
+//   {"ref": "<name>", "bundle": "<other bundle file>"} for one in another bundle of the same folder (from Resources: of StreamingAssets);
 //   {"child": "<name>"} inside a prefab for the object of that name in the same prefab (or its component of the field's type);
 //   an inline <asset> (an object with "type") for an Object-typed field.
+// A UnityEvent field (an inspector event) holds its saved calls, each a target's public method without arguments:
+//   {"m_PersistentCalls": [{"m_Target": {"child": "<name>"}, "m_MethodName": "<method>"}, ...]}
 // Fields filled are the ones Unity saves: public or [SerializeField] (base-class private ones too), not [NonSerialized].
 // Assets are built once per bundle (references are shared); ScriptableObjects get Awake/OnEnable after their fields are set.
 using System;
@@ -359,7 +361,7 @@ namespace UnityEngine
             if (bundleFile == null) return Get(name);
             foreach (AssetBundle b in AssetBundle.loaded)
                 if (Path.GetFileName(b.source.file) == bundleFile) return b.source.Get(name);
-            string path = Path.Combine(Path.GetDirectoryName(file ?? resourcesRoot), bundleFile);
+            string path = Path.Combine(file != null ? Path.GetDirectoryName(file) : Application.streamingAssetsPath, bundleFile);
             if (!File.Exists(path)) { Debug.LogError("Asset data: no bundle file '" + bundleFile + "' for reference '" + name + "'"); return null; }
             if (!others.TryGetValue(path, out AssetSource src)) others[path] = src = OpenBundle(path);
             return src.Get(name);
