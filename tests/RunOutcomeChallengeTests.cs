@@ -146,72 +146,129 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         Assert.Equal("0/1", text.text);
     }
 
+    // The tree-picking tutorial from the shipped set, started by the orchard's trigger and led on by its stages' saved events.
     [Fact]
     public void J30_PlayTutorial()
     {
-        Equip("Red Apple", 100);
-        var hud = Hud();
-        var hidden = new GameObject("Boost Button");
+        var hidden = new GameObject("Tree Store Button");
         var hider = Make<OnboardingObjectHider>();
-        Set(hider, "tutorialToComplete", TutorialTypes.MarketIntro);
+        Set(hider, "tutorialToComplete", TutorialTypes.TreePicking);
         Set(hider, "objectsToHideIfNotComplete", new[] { hidden });
         hider.gameObject.SetActive(true);
         Assert.False(hidden.activeSelf);
 
-        // The tutorial prefab: a wait stage then a wait-for-sale stage with a highlighter.
-        var prefab = Prefab<Tutorial>("Market Intro Tutorial");
-        Set(prefab, "tutorialType", TutorialTypes.MarketIntro);
-        Set(prefab, "raycastBlocker", New<Transform>("Blocker", prefab.transform).gameObject);
-        prefab.gameObject.AddComponent<Canvas>();
-        var wait = Set(Make<TutorialStage_WaitAndContinue>("Wait", prefab.transform), "waitTime", 1f);
-        var sell = Make<TutorialStage_WaitForFruitSell>("Sell", prefab.transform);
-        New<UI_ObjectHilighter>("Hilighter", sell.transform);
-        var grow = Make<TutorialStage_WaitForInstaGrow>("Insta-Grow", prefab.transform);
-        Set(prefab, "Stages", new List<TutorialStage> { wait, sell, grow });
-        Set(Resources.Load<TutorialSet>("Tutorial Set/DefaultTutorialSet"), "marketIntro", prefab);
-
-        var trigger = Make<TutorialTrigger>();
-        Set(trigger, "tutorialType", TutorialTypes.MarketIntro);
-        trigger.gameObject.SetActive(true);
-        Steps(1);
-        Assert.True(TutorialHandler.IsInTutorial());
-        // The clone's inspector events, as the prefab wires them.
-        var tutorial = Object.FindObjectOfType<Tutorial>();
-        var stages = tutorial.GetComponentsInChildren<TutorialStage>(true);
-        var hilighter = tutorial.GetComponentInChildren<UI_ObjectHilighter>(true);
-        On(stages[0], "onWaitFinised", () => { stages[0].CloseStage(); stages[1].OpenStage(); });
-        On(hilighter, "OnStart", hilighter.HilightHealthDisplay);
-        On(stages[1], "OnFruitSold", () => { stages[1].CloseStage(); tutorial.TutorialComplete(); });
-
-        Steps(70); // the wait stage moves on after 1 s
-        Assert.True(stages[1].gameObject.activeSelf);
-        Assert.Equal(4, hilighter.transform.childCount); // four shadows around the health display
-
-        // The insta-grow stage, on the orchard's tree, tops premium up to the price when premium (not money) is short.
-        var orchard = Make<OrchardMenu>();
-        New<CanvasScaler>("Scaler", orchard.transform);
-        orchard.gameObject.SetActive(true);
-        var page = Make<TreeLayoutItem>();
-        Set(page, "m_FruitTree", FruitTree.CreateInstance(AssetLoader.GetTreeDefinition("Basic Apple Tree"), System.DateTime.UtcNow.ToString()));
+        // The orchard on the menu canvas: its trees frame, swipe handler and the page of the starter tree with its buttons.
+        var orchard = Make<OrchardMenu>("Orchard", New<Canvas>("Menu Canvas").transform);
+        New<CanvasScaler>("Scaler", orchard);
+        Set(orchard, "treesFrame", New<RectTransform>("Trees Frame", orchard).gameObject);
+        var swipe = New<UI_SwipeHandler>("Swipe", orchard);
+        var page = Make<TreeLayoutItem>("Tree Page", orchard.transform); // its display is J11's
+        foreach (string button in new[] { "upgradeButton", "instaGrowButton" })
+            Set(page, button, New<Button>(button, page));
+        Set(page, "upgradeButtonCost", New<TextMeshProUGUI>("Cost", page));
         Set(orchard, "layoutItems", new List<GameObject> { page.gameObject });
+        var trigger = Make<TutorialTrigger>("Tutorial Trigger", orchard.transform);
+        Set(trigger, "tutorialType", TutorialTypes.TreePicking);
+        trigger.gameObject.SetActive(true);
+        orchard.gameObject.SetActive(true);
+        FruitTree tree = PlayerProfileHandler.GetPlayerProfile_TreeSlots()[0];
+        Set(page, "m_FruitTree", tree);
+        Steps(2);
+        Assert.True(TutorialHandler.IsInTutorial());
+        Assert.False((bool)Get(swipe, "canSwipe"));
+        var stages = Object.FindObjectOfType<TutorialTreePicking>().GetComponentsInChildren<TutorialStage>(true);
+        Assert.Equal(4, stages[0].GetComponentInChildren<UI_ObjectHilighter>().transform.childCount); // four shadows around the trees frame
+
+        Steps(120); // the first stage moves on after 2 s, to the upgrade
+        Assert.True(stages[1].gameObject.activeSelf);
+        // The insta-grow stage tops premium up to the price when premium (not money) is short.
         PlayerProfileHandler.ChangePlayerProfile_Premium(-PlayerProfileHandler.GetPlayerProfile_Premium());
-        Assert.True(PlayerProfileHandler.GetPlayerProfile_Money() >= 10);
-        stages[2].OpenStage();
+        page.UpgradeButtonPressed();
+        Assert.True(stages[2].gameObject.activeSelf);
         Assert.Equal(10, PlayerProfileHandler.GetPlayerProfile_Premium());
 
         PlayerProfileHandler.ChangePlayerProfile_Scrap(5); // saving is restricted until the tutorial is done
         Assert.Equal(0, Saved().GetScrap());
-        PlayerCharacter.SellAndCollectCurrentFruit();
+        page.InstaGrowButtonPressed();
+        Assert.True(stages[3].gameObject.activeSelf);
+        orchard.SetChosenFruitTree(tree);
+        orchard.PickFruit(); // picking completes it
         Steps(1);
         Assert.False(TutorialHandler.IsInTutorial());
+        Assert.True((bool)Get(swipe, "canSwipe"));
         var saved = Saved();
-        Assert.True(saved.GetTutorialCompletionProfile().IsTutorialComplete(TutorialTypes.MarketIntro));
+        Assert.True(saved.GetTutorialCompletionProfile().IsTutorialComplete(TutorialTypes.TreePicking));
         Assert.Equal(PlayerProfileHandler.GetPlayerProfile_Money(), saved.GetMoney());
+        Assert.Equal(5, saved.GetScrap());
 
         hider.gameObject.SetActive(false);
         hider.gameObject.SetActive(true);
         Assert.True(hidden.activeSelf);
         trigger.TriggerTutorial(); // a completed tutorial does not start again
         Assert.False(TutorialHandler.IsInTutorial());
+    }
+
+    static void Touch(TouchPhase phase, int frames)
+    {
+        Input.SetTouches(new Touch { fingerId = 1, phase = phase, position = new Vector2(500f, 500f) });
+        Steps(frames);
+    }
+
+    // The introduction from the main menu's trigger: its Roll button gives the fruit and loads the tutorial level, whose
+    // stage opens on the scene change with markets held back until the jump; entering the market completes it, and the
+    // market's own tutorial follows there, done on the sale.
+    [Fact]
+    public void IntroductionLeadsThroughTheTutorialLevelToTheMarket()
+    {
+        var trigger = Make<TutorialTrigger>();
+        Set(trigger, "tutorialType", TutorialTypes.Introduction);
+        trigger.gameObject.SetActive(true);
+        Steps(130); // the welcome stage moves on after 2 s
+        var stages = Object.FindObjectOfType<TutorialIntroduction>().GetComponentsInChildren<TutorialStage>(true);
+        Assert.True(stages[1].gameObject.activeSelf);
+        // The tutorial level's objects, awake as it becomes active: the generator of the tutorial biome and the player.
+        UnityEngine.SceneManagement.SceneManager.sceneUnloaded += _ =>
+        {
+            var generator = Make<LevelGenerator>();
+            Set(generator, "useTutorialBiome", true).gameObject.SetActive(true);
+            Player();
+        };
+        stages[1].GetComponentInChildren<Button>().OnPointerClick(null);
+        Assert.Equal("Red Apple", PlayerCharacter.GetEquippedFruit().GetDefinition().name);
+        Steps(70);
+        Assert.Equal(SceneHandler.Scenes.TUTORIAL, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.False(LevelGenerator.CanSpawnMarkets());
+        Steps(60);
+        Assert.True(stages[3].gameObject.activeSelf); // the level has loaded: swipe to roll
+        Touch(TouchPhase.Began, 2);
+        Touch(TouchPhase.Ended, 1);
+        Input.SetTouches();
+        Assert.True(stages[4].gameObject.activeSelf);
+        Assert.Equal(4, stages[4].GetComponentInChildren<UI_ObjectHilighter>().transform.childCount); // the health display hilighted
+        Object.FindObjectOfType<RollingMovement>().GetComponent<Rigidbody>().velocity = Vector3.forward * 25f;
+        Steps(2);
+        Assert.True(stages[5].gameObject.activeSelf); // up to speed: jump
+        Touch(TouchPhase.Began, 1);
+        Touch(TouchPhase.Stationary, 120);
+        Touch(TouchPhase.Ended, 1);
+        Input.SetTouches();
+        Assert.True(LevelGenerator.CanSpawnMarkets());
+
+        // The market (J26's), on a canvas, its choice menu holding the market intro's trigger.
+        var market = (FruitMarketMenu)typeof(RunOutcomeTests).GetMethod("Market", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+        market.gameObject.AddComponent<Canvas>();
+        var marketTrigger = Make<TutorialTrigger>("Tutorial Trigger", ((GameObject)Get(market, "choiceMenu")).transform);
+        Set(marketTrigger, "tutorialType", TutorialTypes.MarketIntro).gameObject.SetActive(true);
+        FruitMarketMenu.StartMarketMenu();
+        Assert.True(Saved().GetTutorialCompletionProfile().IsTutorialComplete(TutorialTypes.Introduction));
+        Steps(2); // the market intro starts as the menu shows, on the stats
+        stages = Object.FindObjectOfType<Tutorial>().GetComponentsInChildren<TutorialStage>(true);
+        Assert.Equal(4, stages[0].GetComponentInChildren<UI_ObjectHilighter>().transform.childCount);
+        stages[0].GetComponentInChildren<Button>().OnPointerClick(null); // continue: sell
+        Assert.True(stages[1].gameObject.activeSelf);
+        market.Sell();
+        Steps(1);
+        Assert.False(TutorialHandler.IsInTutorial());
+        Assert.True(Saved().GetTutorialCompletionProfile().IsTutorialComplete(TutorialTypes.MarketIntro));
     }
 }
