@@ -164,7 +164,7 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         var swipe = New<UI_SwipeHandler>("Swipe", orchard);
         var page = Make<TreeLayoutItem>("Tree Page", orchard.transform); // its display is J11's
         foreach (string button in new[] { "upgradeButton", "instaGrowButton" })
-            Set(page, button, New<Button>(button, page));
+            Set(page, button, New<RectTransform>(button, page).gameObject.AddComponent<Button>());
         Set(page, "upgradeButtonCost", New<TextMeshProUGUI>("Cost", page));
         Set(orchard, "layoutItems", new List<GameObject> { page.gameObject });
         var trigger = Make<TutorialTrigger>("Tutorial Trigger", orchard.transform);
@@ -179,17 +179,19 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         var stages = Object.FindObjectOfType<TutorialTreePicking>().GetComponentsInChildren<TutorialStage>(true);
         Assert.Equal(4, stages[0].GetComponentInChildren<UI_ObjectHilighter>().transform.childCount); // four shadows around the trees frame
 
-        Steps(120); // the first stage moves on after 2 s, to the upgrade
+        Steps(121); // the first stage moves on after 2 s, to the upgrade, its button hilighted
         Assert.True(stages[1].gameObject.activeSelf);
         // The insta-grow stage tops premium up to the price when premium (not money) is short.
         PlayerProfileHandler.ChangePlayerProfile_Premium(-PlayerProfileHandler.GetPlayerProfile_Premium());
         page.UpgradeButtonPressed();
+        Steps(1);
         Assert.True(stages[2].gameObject.activeSelf);
         Assert.Equal(10, PlayerProfileHandler.GetPlayerProfile_Premium());
 
         PlayerProfileHandler.ChangePlayerProfile_Scrap(5); // saving is restricted until the tutorial is done
         Assert.Equal(0, Saved().GetScrap());
         page.InstaGrowButtonPressed();
+        Steps(1);
         Assert.True(stages[3].gameObject.activeSelf);
         orchard.SetChosenFruitTree(tree);
         orchard.PickFruit(); // picking completes it
@@ -257,6 +259,7 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         // The market (J26's), on a canvas, its choice menu holding the market intro's trigger.
         var market = (FruitMarketMenu)typeof(RunOutcomeTests).GetMethod("Market", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
         market.gameObject.AddComponent<Canvas>();
+        FruitMarketMenu.GetCurrentSellButton().gameObject.AddComponent<RectTransform>(); // as a UI button is
         var marketTrigger = Make<TutorialTrigger>("Tutorial Trigger", ((GameObject)Get(market, "choiceMenu")).transform);
         Set(marketTrigger, "tutorialType", TutorialTypes.MarketIntro).gameObject.SetActive(true);
         FruitMarketMenu.StartMarketMenu();
@@ -265,6 +268,7 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         stages = Object.FindObjectOfType<Tutorial>().GetComponentsInChildren<TutorialStage>(true);
         Assert.Equal(4, stages[0].GetComponentInChildren<UI_ObjectHilighter>().transform.childCount);
         stages[0].GetComponentInChildren<Button>().OnPointerClick(null); // continue: sell
+        Steps(1);
         Assert.True(stages[1].gameObject.activeSelf);
         market.Sell();
         Steps(1);
