@@ -257,9 +257,8 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         Assert.True(LevelGenerator.CanSpawnMarkets());
 
         // The market (J26's), on a canvas, its choice menu holding the market intro's trigger.
-        var market = (FruitMarketMenu)typeof(RunOutcomeTests).GetMethod("Market", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+        var market = Market();
         market.gameObject.AddComponent<Canvas>();
-        FruitMarketMenu.GetCurrentSellButton().gameObject.AddComponent<RectTransform>(); // as a UI button is
         var marketTrigger = Make<TutorialTrigger>("Tutorial Trigger", ((GameObject)Get(market, "choiceMenu")).transform);
         Set(marketTrigger, "tutorialType", TutorialTypes.MarketIntro).gameObject.SetActive(true);
         FruitMarketMenu.StartMarketMenu();

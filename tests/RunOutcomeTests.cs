@@ -70,33 +70,6 @@ public class RunOutcomeTests : RunOutcomeTest
         Assert.True(glider == null);
     }
 
-    // The market menu with its buttons and texts.
-    static FruitMarketMenu Market()
-    {
-        var menu = Make<FruitMarketMenu>("Market");
-        New<Camera>("Preview Camera", menu.transform);
-        Set(menu, "choiceMenu", New<Transform>("Choice", menu.transform).gameObject);
-        Set(menu, "sellNotification", New<Transform>("Sold", menu.transform).gameObject);
-        Set(menu, "statsFrame", New<RectTransform>("Stats", menu.transform));
-        Set(menu, "fruitTitle", New<Localize>("Title", menu.transform));
-        var preview = New<UI_3DFruitPreviewHandler>("Preview", menu.transform);
-        Set(preview, "fruitLocation", New<RectTransform>("Spot", menu.transform));
-        Set(menu, "fruitPreviewer", preview);
-        foreach (string text in new[] { "fruitSubTitle", "totalTrickPoints", "trickPointsPayout", "totalDistance", "totalDistancePayout",
-            "scrapCollected", "sellButtonText", "premiumBoostTitle", "premiumBoostText", "adBoostTitle", "fruitValueDisplay" })
-            Set(menu, text, New<TextMeshProUGUI>(text, menu.transform));
-        foreach (string button in new[] { "sellButton", "premiumBoostButton", "adBoostButton" })
-            Set(menu, button, New<Button>(button, menu.transform));
-        var money = Make<ParticleSystem>("Money", menu.transform);
-        money.gameObject.AddComponent<ParticleAttractTimed>().MagnetPoint = Camera.main.transform;
-        Set(menu, "moneyPS", money);
-        var moneyDisplay = New<UI_PlayerMoneyDisplay>("Money Display", menu.transform);
-        Set(moneyDisplay, "displayText", New<TextMeshProUGUI>("Text", moneyDisplay.transform));
-        Set(menu, "moneyDisplay", moneyDisplay);
-        menu.gameObject.SetActive(true);
-        return menu;
-    }
-
     [Fact]
     public void J26_SellAtMarket()
     {
@@ -294,12 +267,31 @@ public abstract class RunOutcomeTest : EngineTest
         return tracker;
     }
 
-    // An inspector-wired listener on a serialized UnityEvent.
-    protected static void On(Component target, string field, UnityAction call)
+    // The market menu with its buttons and texts.
+    protected static FruitMarketMenu Market()
     {
-        if (Get(target, field) == null)
-            Set(target, field, new UnityEvent());
-        ((UnityEvent)Get(target, field)).AddListener(call);
+        var menu = Make<FruitMarketMenu>("Market");
+        New<Camera>("Preview Camera", menu.transform);
+        Set(menu, "choiceMenu", New<Transform>("Choice", menu.transform).gameObject);
+        Set(menu, "sellNotification", New<Transform>("Sold", menu.transform).gameObject);
+        Set(menu, "statsFrame", New<RectTransform>("Stats", menu.transform));
+        Set(menu, "fruitTitle", New<Localize>("Title", menu.transform));
+        var preview = New<UI_3DFruitPreviewHandler>("Preview", menu.transform);
+        Set(preview, "fruitLocation", New<RectTransform>("Spot", menu.transform));
+        Set(menu, "fruitPreviewer", preview);
+        foreach (string text in new[] { "fruitSubTitle", "totalTrickPoints", "trickPointsPayout", "totalDistance", "totalDistancePayout",
+            "scrapCollected", "sellButtonText", "premiumBoostTitle", "premiumBoostText", "adBoostTitle", "fruitValueDisplay" })
+            Set(menu, text, New<TextMeshProUGUI>(text, menu.transform));
+        foreach (string button in new[] { "sellButton", "premiumBoostButton", "adBoostButton" })
+            Set(menu, button, New<RectTransform>(button, menu.transform).gameObject.AddComponent<Button>());
+        var money = Make<ParticleSystem>("Money", menu.transform);
+        money.gameObject.AddComponent<ParticleAttractTimed>().MagnetPoint = Camera.main.transform;
+        Set(menu, "moneyPS", money);
+        var moneyDisplay = New<UI_PlayerMoneyDisplay>("Money Display", menu.transform);
+        Set(moneyDisplay, "displayText", New<TextMeshProUGUI>("Text", moneyDisplay.transform));
+        Set(menu, "moneyDisplay", moneyDisplay);
+        menu.gameObject.SetActive(true);
+        return menu;
     }
 
     // The HUD canvas with the health display.
