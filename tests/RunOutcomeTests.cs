@@ -31,8 +31,10 @@ public class RunOutcomeTests : RunOutcomeTest
         Assert.Null(cart.transform.parent); // leaves the chunk once ridden
         Assert.Same(cart, Get(ball, "currentMount"));
         Assert.Equal(1, PlayerScoreTracker.GetMountsEntered());
+        Steps(10); // on the track, the cart drives the fruit along its forward
+        Assert.True(Vector3.Dot(cart.GetComponent<Rigidbody>().velocity, cart.transform.forward) > 1f);
 
-        Steps(300); // 10 s of fuel, shown on the fuel wheel
+        Steps(290); // 10 s of fuel, shown on the fuel wheel
         Assert.InRange(cart.fuelPercentage, 0.4f, 0.6f);
         Assert.Equal(cart.fuelPercentage, ((Image)Get(Object.FindObjectOfType<FillBarDisplay>(), "fillImage")).fillAmount, 2);
         Steps(310); // fuel runs out: the cart breaks and drops the fruit

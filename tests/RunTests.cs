@@ -355,6 +355,7 @@ public class RunTests : EngineTest
 
         // The basic chunk's boost pad, the connecting chunk's launch pad and its wind, from the right of its centre.
         ball.HardSetVelocity(Vector3.zero);
+        Assert.NotNull(Object.FindObjectOfType<SpeedBoost>().GetComponent<Collider>()); // the pad's trigger
         Trigger(Object.FindObjectOfType<SpeedBoost>(), ball);
         Assert.Equal(new Vector3(0f, 0f, 20f), ball.GetVelocity());
         ball.HardSetVelocity(new Vector3(0f, -4f, 0f));
@@ -440,6 +441,11 @@ public class RunTests : EngineTest
                     Assert.NotNull(pair[1].GetComponentInChildren<OuterChunkDecoration>(true));
                 }
             }
+            // Each filled zone ahead still holds its six rocks where it laid them: the pool hands out none still in use.
+            foreach (SpawnZone zone in Object.FindObjectsOfType<SpawnZone>())
+                if ((bool)Get(zone, "isComplete") && zone.transform.position.z > ball.transform.position.z)
+                    Assert.All(Assert.IsType<System.Collections.Generic.List<GameObject>>(Get(zone, "objectsSpawned")), r =>
+                        Assert.True(r.activeSelf && Vector3.Distance(r.transform.position, zone.transform.position) < 4f));
         }
         Assert.True(ending && split);
         Assert.True(Track(generator)[0].GetStartPosition().z > 500f);
