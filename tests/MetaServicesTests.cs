@@ -148,6 +148,21 @@ public class MetaServicesTests : MetaTest
         Assert.Equal(1f, Volume("vca:/Music"));
         Assert.Equal(0f, Volume("vca:/Sound Effects"));
 
+        // No ad loads: after the 10 s time-out its caller hears false once, audio returns and the next ad pays
+        // only its own caller.
+        Advertising.NoFillForTest = true;
+        List<bool> unfilled = new List<bool>();
+        AdsHandler.ShowRewardedAd(unfilled.Add);
+        Steps(11 * 60);
+        Assert.Equal(new List<bool> { false }, unfilled);
+        Assert.Equal(1f, Volume("vca:/Music"));
+        Advertising.NoFillForTest = false;
+        List<bool> filled = new List<bool>();
+        AdsHandler.ShowRewardedAd(filled.Add);
+        Steps(3);
+        Assert.Equal(new List<bool> { false }, unfilled);
+        Assert.Equal(new List<bool> { true }, filled);
+
         // No connection: no ad is offered.
         Application.internetReachability = NetworkReachability.NotReachable;
         Assert.False(AdsHandler.CanShowRewardedAd());
@@ -190,6 +205,7 @@ public class MetaServicesTests : MetaTest
     [Fact]
     public void J39_Leaderboards()
     {
+        LeaderboardHandler.GetLeaderboards(); // no handler yet: nothing is loaded
         LeaderboardHandler handler = new GameObject("Leaderboards").AddComponent<LeaderboardHandler>();
         Steps(1);
         SignIn();
@@ -207,6 +223,14 @@ public class MetaServicesTests : MetaTest
         LeaderboardEntryData rival = Assert.Single(LeaderboardHandler.GetRivalLeaderboardEntries());
         Assert.Equal((1, GameServices.LocalUserId, 1234f), (rival.rank, rival.userID, rival.value));
         Assert.Single(LeaderboardHandler.GetTop20LeaderboardEntries());
+
+        // Reloaded after a better run: the score read before becomes the previous entry.
+        handler.ReportScore(2000, "Distance");
+        LeaderboardHandler.GetLeaderboards();
+        handler.LoadPlayerScore("Distance");
+        Steps(2);
+        Assert.Equal(2000f, LeaderboardHandler.GetPlayerLeaderboardEntry().value);
+        Assert.Equal(1234f, LeaderboardHandler.GetPreviousLeaderboardEntry().value);
 
         // The stage as its menu holds it: the rank-up graphic (already started), the loading fruit, both lists,
         // the entry and divider prefabs.

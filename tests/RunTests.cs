@@ -1,5 +1,6 @@
 using PlayerProfileBackend;
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -335,9 +336,12 @@ public class RunTests : EngineTest
         Assert.False(spawned[0].gameObject.activeSelf);
         Assert.Equal(new[] { (Vector3)hud.WorldToCanvas(spawned[0].transform.position) }, emitted());
 
-        // Its super coin, bobbing at the pick-up spawner, bursts into ten small coins.
+        // Its super coin, bobbing at the pick-up spawner, bursts into ten small coins, once though the fruit
+        // enters it again during the burst.
         SuperCoin superCoin = Object.FindObjectOfType<SuperCoin>();
         Assert.Equal((3f, 105f), (superCoin.transform.position.x, superCoin.transform.position.z));
+        Trigger(superCoin, ball);
+        Steps(60);
         Trigger(superCoin, ball);
         EngineLoop.RunFor(2f);
         Assert.Equal(11, PlayerScoreTracker.GetScrapCollected());
@@ -367,6 +371,11 @@ public class RunTests : EngineTest
         Trigger(Object.FindObjectOfType<WindTrigger>(), ball);
         Steps(40);
         Assert.Equal(30f, ball.GetVelocity().x, 1);
+
+        // A path's end is its last waypoint, though its segments' shares of the length add up to just under 1.
+        WaypointPath path = New<WaypointPath>();
+        Set(path, "waypoints", new List<Waypoint>(Array.ConvertAll(new[] { 0f, 1f, 11f, 12f }, z => new Waypoint(new Vector3(0f, 0f, z), path.transform))));
+        Assert.Equal(new Vector3(0f, 0f, 12f), path.GetPointAtPathPercentage(1f));
 
         // Rolling on to the third connecting chunk (260 m): its spawner takes the pool's first super coin again, and it stays at its new place.
         RollOn(ball, 20, 10f);
@@ -524,6 +533,14 @@ public class RunTests : EngineTest
         Steps(2);
         Assert.Equal(3, Object.FindObjectsOfType<RollingMovement>().Length); // breaks up once
         Assert.False(PlayerCharacter.IsPlayerDead());
+
+        // Killed outright before it breaks up: the run ends and the character still answers queries.
+        PlayerCharacter.SpawnCharacterAtPosition(Vector3.zero);
+        Steps(2);
+        PlayerCharacter.KillCharacter();
+        Steps(2);
+        Assert.True(PlayerCharacter.IsPlayerDead());
+        Assert.False(PlayerCharacter.GetPlayerGroundStatus().grounded);
     }
 
     [Fact]
@@ -558,6 +575,16 @@ public class RunTests : EngineTest
     [Fact]
     public void RunStart_WithoutItsSceneObjects_IsRefused()
     {
+        // No player character: no health config; one whose Start has not yet made its character gives neutral answers.
+        Assert.Null(PlayerCharacter.GetCharacterHealthConfig());
+        Make<PlayerCharacter>().gameObject.SetActive(true);
+        Assert.False(PlayerCharacter.IsThereAPlayer());
+        Assert.Equal(0f, PlayerCharacter.GetCharacterHealthInfo().currentHealth);
+        Assert.Equal(Vector3.zero, PlayerCharacter.GetPlayerPosition());
+        Assert.False(PlayerCharacter.GetPlayerGroundStatus().grounded);
+        Assert.False(PlayerCharacter.GetPlayerWallStickStatus().isWallRiding);
+        Assert.False(PlayerCharacter.IsAtSpeedLinesSpeed());
+
         // No roll starter in the scene: nothing is equipped and no scene load begins.
         Fruit fruit = OwnedFruit();
         string log = Output(() => RollStarter.RollFruit(fruit));

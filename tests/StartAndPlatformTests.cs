@@ -330,6 +330,14 @@ public class StartAndPlatformTests : EngineTest
             Assert.True(profile.GetFruitStats().HasDiscoveredFruit(FruitTypes.Apple, "Golden Apple"));
             Assert.True(profile.GetDogBonusProfile().IsDogBonusActive());
         }
+
+        // Saved names (a string array) come back as written: accented text, and the names after one too long
+        // for its length byte (that one is cut to 255 bytes).
+        SaveChunk names = new SaveChunk();
+        names.UpdateData("names", new[] { "Pêche d'été", new string('x', 300), "Kiwi" });
+        string[] read = null;
+        Assert.True(FileHandler.GetChunkFromBytes(FileHandler.GetBytesFromSaveChunk(names)).GetData("names", ref read));
+        Assert.Equal(new[] { "Pêche d'été", new string('x', 255), "Kiwi" }, read);
     }
 
     [Fact]
@@ -389,6 +397,14 @@ public class StartAndPlatformTests : EngineTest
         Assert.False(File.Exists(CloudFile));
         Assert.Equal(50, PlayerProfileHandler.GetPlayerProfile_Money());
         Assert.Null(OpenPrompt());
+
+        // Signed out before the cloud copy opens: the open fails and the local save is still deleted.
+        PlayerProfileHandler.ChangePlayerProfile_Money(5);
+        Steps(5);
+        PlayerProfileHandler.DeletePlayerProfile();
+        GameServices.SignOut();
+        Steps(5);
+        Assert.False(File.Exists(FileHandler.GetGameSaveFilePath()));
     }
 
     [Fact]
@@ -502,6 +518,13 @@ public class StartAndPlatformTests : EngineTest
         Assert.Equal(SceneHandler.Scenes.MAINMENU, SceneManager.GetActiveScene().name);
         Assert.True(oldSceneObject == null);
         Assert.False(SceneHandler.IsGameplayScene());
+
+        // A new request while a load is held back at 0.9 lets that load through, then completes its own.
+        SceneHandler.LoadScene(SceneHandler.Scenes.INITIALIZATION);
+        Steps(11, 0.1f);
+        SceneHandler.LoadScene(SceneHandler.Scenes.MAINMENU);
+        StepUntil(() => completed == 2);
+        Assert.Equal(SceneHandler.Scenes.MAINMENU, SceneManager.GetActiveScene().name);
     }
 
     static void Escape()

@@ -158,8 +158,8 @@ public class AdsHandler : MonoBehaviour
     /// <returns></returns>
     private IEnumerator ShowRewardedAd_Coroutine(RewardedAdCompleted completedCallback)
     {
-        //1. Wait until rewarded ad is available
-        yield return new WaitUntil(IsRewardedAdReady);
+        //1. Wait until the ad runtime is initialized
+        yield return new WaitUntil(IsReady);
 
         float timer = 0f;
         if (IsRewardedAdReady())
@@ -187,10 +187,15 @@ public class AdsHandler : MonoBehaviour
             }
         }
 
-        // On timeout the caller hears false, but the subscription, muted audio and showAdCoroutine
-        // are left as they are.
+        // On timeout the caller hears false, and audio and the listeners are restored as after a
+        // skip.
         if (OnRewardedAdCompleted != null)
             OnRewardedAdCompleted(false);
+
+        RestoreGameAudio();
+
+        OnRewardedAdCompleted = null;
+        OnRewardedAdCompleted += AdsHandler_onRewardedAdCompleted;
 
         yield break;
     }

@@ -487,6 +487,7 @@ public class AudioManager : MonoBehaviour {
     }
 
     private void OnDestroy() {
+        SceneManager.activeSceneChanged -= OnSceneChange;
         StopAllSoundEffects_Local();
     }
 }

@@ -33,7 +33,7 @@ public class BuyTreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
 		if (moveLayout)
         {
             rt.anchoredPosition = Vector2.Lerp(rt.anchoredPosition, moveTarget, speed * Time.unscaledDeltaTime);
-            if (Mathf.Abs(moveTarget.magnitude - rt.anchoredPosition.magnitude) < 0.01f)
+            if (Vector2.Distance(moveTarget, rt.anchoredPosition) < 0.01f)
             {
                 rt.anchoredPosition = moveTarget;
                 moveLayout = false;

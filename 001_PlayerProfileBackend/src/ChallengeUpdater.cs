@@ -132,8 +132,8 @@ public class ChallengeUpdater : MonoBehaviour
         if (!rewardLeftToCollect)
         {
             EnableContinueButton();
-            // A listener is added each time this routine runs and is never removed, so later runs
-            // would call ContinueButtonPressed more than once per click.
+            // Removed first, so a later run does not call ContinueButtonPressed twice per click.
+            continueButton.onClick.RemoveListener(ContinueButtonPressed);
             continueButton.onClick.AddListener(ContinueButtonPressed);
             yield return new WaitUntil(() => continueButtonPressed);
             // Reset the flag so the next run waits for a fresh press.

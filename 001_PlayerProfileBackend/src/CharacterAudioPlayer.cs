@@ -65,8 +65,8 @@ public class CharacterAudioPlayer : MonoBehaviour
         targetPlayer = GetComponent<RollingMovement>();
         targetPlayer.OnJumped += OnJump;
 
-        // Market subscription is made only when a player exists at enable time, and removed under
-        // the same check.
+        // Market subscription is made only when a player exists at enable time; it is always
+        // removed on disable.
         if (PlayerCharacter.IsThereAPlayer())
         {
             PlayerCharacter.OnPlayerEnteredMarket += OnEnterMarket;
@@ -89,10 +89,7 @@ public class CharacterAudioPlayer : MonoBehaviour
             targetPlayer.OnJumped -= OnJump;
         }
 
-        if (PlayerCharacter.IsThereAPlayer())
-        {
-            PlayerCharacter.OnPlayerEnteredMarket -= OnEnterMarket;
-        }
+        PlayerCharacter.OnPlayerEnteredMarket -= OnEnterMarket;
 
         health.OnPlayerDeath -= PlayDeathSound;
         health.OnPlayerDamaged -= OnPlayerImpact;
@@ -254,9 +251,8 @@ public class CharacterAudioPlayer : MonoBehaviour
         AudioManager.StopSound(audioDefinition.lowHealthAlert, gameObject.transform);
         AudioManager.StopSound(audioDefinition.roll, gameObject.transform);
 
-        // Toggles the latch rather than setting it, so its value after death depends on whether
-        // the alert had already played.
-        isLowHealthActive = !isLowHealthActive;
+        // Latched, so the low-health alert is not played again after death.
+        isLowHealthActive = true;
 
         AudioManager.PlaySound(audioDefinition.death);
 

@@ -30,9 +30,9 @@ public static class DateTimeUtilities
             Debug.LogError("Did not recognize dateTime2 string as a DateTime format." + Environment.NewLine + "dateTime2 = " + dateTime2);
             return 0;
         }
-        // The fraction of a second is dropped. If the second time is earlier, the negative double
-        // is cast to ulong, and that result is not defined as a usable count.
-        return (ulong)(secondTime.Subtract(firstTime)).TotalSeconds;
+        // The fraction of a second is dropped. If the second time is earlier (the clock was set
+        // back), the result is 0.
+        return (ulong)Math.Max(0d, (secondTime.Subtract(firstTime)).TotalSeconds);
     }
 
     #endregion // STATIC_METHODS

@@ -241,7 +241,8 @@ public class FruitMarketMenu : MonoBehaviour
     {
         /// Update the current fruit visual
         Fruit currentFruit = PlayerCharacter.GetEquippedFruit(); 
-        UpdateRarityColors(currentFruit.GetDefinition());
+        if (currentFruit != null)
+            UpdateRarityColors(currentFruit.GetDefinition());
 
 
         /// Collect the player's money 

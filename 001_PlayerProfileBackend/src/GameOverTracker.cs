@@ -12,11 +12,11 @@ public class GameOverTracker : MonoBehaviour
 
     public static void StartTracking()
     {
-        // Only logs on a second call; a new tracker is still created and replaces the stored
-        // instance.
+        // A second call only logs; the existing tracker stays the only one.
         if (instance)
         {
             Debug.LogError("Already Tracking");
+            return;
         }
 
         GameObject inst = new GameObject("Game Over Tracker (instance)");

@@ -56,7 +56,7 @@ public class Garage3DPreview : MonoBehaviour {
 
             // One copy of the first renderer's material is shared by every renderer, with
             // _ShinePower zeroed where the shader has it.
-            previewMaterial = new Material(mRenderers[0].material);
+            previewMaterial = new Material(mRenderers[0].sharedMaterial);
 
             if (previewMaterial.HasProperty("_ShinePower"))
             {

@@ -206,18 +206,20 @@ public class InputHandler : MonoBehaviour
         if (IsTouching() || IsLastTouch())
         {
             Vector2 total = Vector2.zero;
+            int framesTouching = 0;
             for (int i = 0; i < FRAMES_TO_SMOOTH_OVER; i++)
             {
                 if (recordedMovement[i].isTouching)
                 {
                     total += recordedMovement[i].movementDelta;
+                    framesTouching++;
                 }
             }
             if (total == Vector2.zero)
             {
                 return GetTouchMovement();
             }
-            return total / FRAMES_TO_SMOOTH_OVER;
+            return total / framesTouching;
         }
         return Vector2.zero;
     }

@@ -68,12 +68,19 @@ public class LeaderboardHandler : MonoBehaviour
 
     /// <summary>
     /// Clears the cached scores only after a complete set has been read, which sets
-    /// haveOldLeaderboardData. Partial data is kept until then.
+    /// haveOldLeaderboardData. Partial data is kept until then; the cleared player score becomes
+    /// the previous one.
     /// </summary>
     public static void GetLeaderboards()
     {
+        if (!CheckInstance())
+        {
+            return;
+        }
+
         if (haveOldLeaderboardData)
         {
+            previousPlayerScore = playerScore;
             playerScore = null;
             rivalScores = null;
             top20Scores = null;
@@ -133,14 +140,15 @@ public class LeaderboardHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Null results are ignored, so the earlier cache stays. The current score moves to previous
+    /// Null results are ignored, so the earlier cache stays. A current score moves to previous
     /// before it is replaced.
     /// </summary>
     private void OnPlayerScoreLoaded(string leaderboardName, IScore userScore)
     {
         if (userScore != null)
         {
-            previousPlayerScore = playerScore;
+            if (playerScore != null)
+                previousPlayerScore = playerScore;
             playerScore = userScore;
         }
     }

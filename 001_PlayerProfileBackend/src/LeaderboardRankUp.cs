@@ -111,8 +111,8 @@ public class LeaderboardRankUp : MonoBehaviour
 
         rankText.text = StringUtilities.FormatRankOutput(previousRank);
 
-        // Sets the new colours if rank is Top 20
-        if (previousRank <= 20.0d)
+        // Sets the new colours if the new rank is Top 20
+        if (currentRank <= 20.0d)
         {
             rankMessageText.text = "You're on a roll!";
             SetRankBGColor(rankBG_NewForegroundColour, rankBG_NewBackgroundColour);

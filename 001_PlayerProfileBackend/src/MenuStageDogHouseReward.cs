@@ -237,10 +237,9 @@ public class MenuStageDogHouseReward : MenuStage
         
         while (percentage < 1f)
         {
-            double currentReward = MathUtilities.LerpDouble(startReward, finalReward, percentage);
-            // Percentage advances after the lerp, so the last frame shown is just under 1; the
-            // final value is not always drawn exactly.
+            // Percentage advances before the lerp, so the last frame shown draws the final value.
             percentage += Time.unscaledDeltaTime / BONUS_LERP_TIME;
+            double currentReward = MathUtilities.LerpDouble(startReward, finalReward, percentage);
 
             string display = StringUtilities.FormatMoneyOutput(currentReward);
             currencySpeechBubbleText.text = display;
@@ -261,9 +260,9 @@ public class MenuStageDogHouseReward : MenuStage
         while (percentage < 1f)
         {
             // The float lerp is truncated, so, for example, going from 10 to 15 at 0.5 shows 12,
-            // not 13.
-            int currentReward = (int) Mathf.Lerp(startReward, finalReward, percentage);
+            // not 13; the last frame, at 1 or more, shows the final value.
             percentage += Time.unscaledDeltaTime / BONUS_LERP_TIME;
+            int currentReward = (int) Mathf.Lerp(startReward, finalReward, percentage);
 
             // Stays empty for any type other than premium or scrap.
             string display = "";

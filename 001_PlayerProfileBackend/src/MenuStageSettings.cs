@@ -139,7 +139,7 @@ public class MenuStageSettings : MenuStage
 	void CompostConfirmCallback() {
 		// Destroys the game over menu if the player is dead
 		GameOverMenu gameOverMenu = FindObjectOfType<GameOverMenu>();
-		if(gameOverMenu != null) Destroy(gameOverMenu);
+		if(gameOverMenu != null) Destroy(gameOverMenu.gameObject);
 
 		// Removes the old health display 
 		HealthDisplay healthDisplay = HealthDisplay.GetCurrentDisplay();

@@ -38,6 +38,7 @@ public class MeshDeformer : MonoBehaviour
         for (int i = 0; i < originalVertices.Length; i++) 
         {
             displacedVertices[i] = originalVertices[i];
+            targetDisp[i] = originalVertices[i];
         }
 
         vertexVelocities = new Vector3[originalVertices.Length];
@@ -92,7 +93,7 @@ public class MeshDeformer : MonoBehaviour
         offsetDir = Vector3.Lerp(offsetDir, finalDir, Time.deltaTime * 12f);
         foreach (Material m in rend.materials) 
         {
-            if (m.HasProperty("_SquishOffset") == true) { m.SetVector("_SquishOffset", finalDir); }
+            if (m.HasProperty("_SquishOffset") == true) { m.SetVector("_SquishOffset", offsetDir); }
         }
         for (int i = 0; i < displacedVertices.Length; i++) 
         {
@@ -100,7 +101,7 @@ public class MeshDeformer : MonoBehaviour
             targetDisp[i] = Vector3.Lerp(targetDisp[i], displacedVertices[i], Time.deltaTime * lerpSpeed);
         }
 
-        deformingMesh.vertices = displacedVertices;
+        deformingMesh.vertices = targetDisp;
         finalDir = Vector3.zero;
     }
 

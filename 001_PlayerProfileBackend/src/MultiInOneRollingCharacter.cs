@@ -62,9 +62,11 @@ public class MultiInOneRollingCharacter : Character
   private void SpawnMultipleCharacters(Vector3 startPosition)
   {
     // A forced kill also destroys the single roller and fires its death event; this check keeps
-    // that from spawning the group and ends the game instead.
+    // that from spawning the group and ends the game instead. The group is left with no rollers,
+    // so later queries get the defaults.
     if(this.wasKilled)
     {
+      multiRollingCharacters = new RollingMovement[definition.GetNumberOfCharactersOnBreak()];
       PlayerDied();
       return;
     }

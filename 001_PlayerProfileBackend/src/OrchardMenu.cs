@@ -294,8 +294,9 @@ public class OrchardMenu : Menu
     {
         this.GivePlayerTestDefaultsIfTheyDontHaveThem();
         FruitTree[] playerProfile_TreeSlots = PlayerProfileHandler.GetPlayerProfile_TreeSlots();
-        // An index past the list end means state went stale, so everything is rebuilt from page 0.
-        if (this.layoutItemsIndex > this.layoutItems.Count)
+        // An index at or past the list end means state went stale, so everything is rebuilt from
+        // page 0.
+        if (this.layoutItemsIndex >= this.layoutItems.Count)
         {
             this.layoutItemsIndex = 0;
             this.DestroyLayoutItems();

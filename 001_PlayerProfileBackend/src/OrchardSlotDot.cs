@@ -120,5 +120,6 @@ public class OrchardSlotDot : MonoBehaviour
             layoutElement.minWidth = Mathf.Lerp(layoutElement.minWidth, targetWidth, lerpSpeed * Time.unscaledDeltaTime);
             yield return null;
         }
+        coroutine = null;
     }
 }

@@ -58,7 +58,7 @@ public class PlayerCharacter : MonoBehaviour
 
     public static bool IsThereAPlayer()
     {
-        if(instance)
+        if(instance && instance.characterInstance)
             return instance.characterInstance.IsThereACharacter();
 
         return false;
@@ -117,12 +117,12 @@ public class PlayerCharacter : MonoBehaviour
     }
 
     /// <summary>
-    /// The default health info stands in when no instance exists; it does not describe the live
+    /// The default health info stands in when no character exists; it does not describe the live
     /// character.
     /// </summary>
     public static CharacterHealthInfo GetCharacterHealthInfo()
     {
-        if(instance)
+        if(instance && instance.characterInstance)
             return instance.characterInstance.GetCharacterHealthInfo();
 
         return new CharacterHealthInfo(1f, 0.0f, true);
@@ -151,15 +151,11 @@ public class PlayerCharacter : MonoBehaviour
         return Vector3.zero;
     }
 
-    /// <summary>
-    /// The else-if dereferences instance, so this branch still expects a PlayerCharacter to be
-    /// present.
-    /// </summary>
     public static CharacterHealthConfig GetCharacterHealthConfig()
     {
         if(instance && currentEquippedFruit != null)
             return currentEquippedFruit.GetDefinition().GetCharacterHealthConfig();
-        else if(instance.fallbackFruitDefinition)
+        else if(instance && instance.fallbackFruitDefinition)
             return instance.fallbackFruitDefinition.GetCharacterHealthConfig();
 
         Debug.LogError("No FruitDefintion to pull health from!!");
@@ -196,7 +192,7 @@ public class PlayerCharacter : MonoBehaviour
 
     public static Vector3 GetPlayerPosition()
     {
-        if(instance)
+        if(instance && instance.characterInstance)
             return instance.characterInstance.GetPlayerPosition();
 
         return Vector3.zero;
@@ -204,7 +200,7 @@ public class PlayerCharacter : MonoBehaviour
 
     public static GroundStatus GetPlayerGroundStatus()
     {
-        if(instance)
+        if(instance && instance.characterInstance)
             return instance.characterInstance.GetPlayerGroundStatus();
 
         return new GroundStatus();
@@ -212,7 +208,7 @@ public class PlayerCharacter : MonoBehaviour
 
     public static WallStickStatus GetPlayerWallStickStatus()
     {
-        if(instance)
+        if(instance && instance.characterInstance)
             return instance.characterInstance.GetPlayerWallStickStatus();
 
         return new WallStickStatus();
@@ -220,7 +216,7 @@ public class PlayerCharacter : MonoBehaviour
 
     public static bool IsAtSpeedLinesSpeed()
     {
-        if(instance)
+        if(instance && instance.characterInstance)
             return instance.characterInstance.IsAtSpeedLinesSpeed();
 
         return false;

@@ -69,19 +69,17 @@ public static class SaveDataConverter
         List<byte> bytesList = new List<byte>();
         for(int i = 0; i < values.Length; i ++)
         {
-            // Encoded as ASCII here but decoded as UTF-8, so only ASCII text comes back as it went
-            // in.
-            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(values[i]);
-            // The cast keeps only the low byte, so a 300-byte string records length 44 and the
-            // stream no longer lines up on read; the error is logged but the data is still
-            // written.
-            bytesList.Add((byte)bytes.Length);
+            // Encoded as UTF-8, as it is decoded.
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(values[i]);
+            // The length must fit its one byte, so a longer string is logged and only its first
+            // 255 bytes are written; the stream still lines up on read.
+            bytesList.Add((byte)Math.Min(bytes.Length, 255));
             if(bytes.Length > 255)
             {
                 Debug.LogError("String is too Long to Save!!!");
                 Debug.Log(values[i]);
             }
-            for(int j = 0; j < bytes.Length; j++)
+            for(int j = 0; j < bytes.Length && j < 255; j++)
             {
                 bytesList.Add(bytes[j]);
             }

@@ -10,6 +10,7 @@ public class SceneHandler : MonoBehaviour
 {
     private static SceneHandler instance;
     private Coroutine loadingCo;
+    private AsyncOperation loadingOperation;
 
     public static System.Action beginningSceneLoad;
     public static System.Action completedSceneLoad;
@@ -49,10 +50,12 @@ public class SceneHandler : MonoBehaviour
         Init();
 
         // A new request cancels any load still running, so completedSceneLoad may never fire for
-        // the cancelled one.
+        // the cancelled one. Its scene is let through, since a load held back blocks later loads.
         if(instance.loadingCo != null)
         {
             instance.StopCoroutine(instance.loadingCo);
+            if(instance.loadingOperation != null)
+                instance.loadingOperation.allowSceneActivation = true;
         }
 
         instance.loadingCo = instance.StartCoroutine(instance.LoadScene_Local(sceneName));
@@ -68,7 +71,7 @@ public class SceneHandler : MonoBehaviour
         // The fixed 1 s delay uses real time, so it still runs when Time.timeScale is 0.
         yield return new WaitForSecondsRealtime(1.0f);
 
-        AsyncOperation progress = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        AsyncOperation progress = loadingOperation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Single);
         progress.allowSceneActivation = false;
         // Async loads stop at 0.9 progress while activation is held back, so waiting for 1 would
         // never finish.

@@ -37,9 +37,12 @@ public class SuperCoin : MonoBehaviour
         bigCoinVisualObject.SetActive(true);
     }
 
+    /// <summary>
+    /// Breaks only while the big coin shows, so entering again during the burst does nothing.
+    /// </summary>
     private void OnTriggerEnter(Collider other)
     {
-        if (BinaryUtility.IsLayerOn(playerMask, other.gameObject.layer))
+        if (BinaryUtility.IsLayerOn(playerMask, other.gameObject.layer) && bigCoinVisualObject.activeSelf)
         {
             BreakSuperCoin();
         }

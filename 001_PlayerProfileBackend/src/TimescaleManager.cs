@@ -24,6 +24,7 @@ public class TimescaleManager : MonoBehaviour
         {
             instance = this;
             Time.timeScale = timeScale;
+            lastTimeOfUpdate = Time.realtimeSinceStartup;
         }
         else
         {

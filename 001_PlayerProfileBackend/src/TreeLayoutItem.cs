@@ -99,9 +99,8 @@ public class TreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
         // the button below 10 premium.
         m_FruitTree.InstaGrow();
 
-        // This reads the balance before the deduction, so analytics receives that balance rather
-        // than the 10 spent.
-        int premiumCurrencySpent = PlayerProfileHandler.GetPlayerProfile_Premium();
+        // Analytics receives the 10 premium spent.
+        int premiumCurrencySpent = 10;
         PlayerProfileHandler.ChangePlayerProfile_Premium(-10);
         if (!TutorialHandler.IsInTutorial())
             AnalyticsHandler.Orchard_Instagrow(premiumCurrencySpent);
@@ -194,7 +193,7 @@ public class TreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
 
             // This compares vector lengths, not the distance between points; once they differ by
             // less than 0.01 the card snaps to the exact target and stops.
-            if (Mathf.Abs(moveTarget.magnitude - rt.anchoredPosition.magnitude) < 0.01f)
+            if (Vector2.Distance(moveTarget, rt.anchoredPosition) < 0.01f)
             {
                 rt.anchoredPosition = moveTarget;
                 moveLayout = false;

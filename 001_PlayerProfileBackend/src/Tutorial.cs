@@ -44,13 +44,13 @@ public class Tutorial : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This calls TutorialComplete first and then also applies the debug completion flag before
+	/// This applies the debug completion flag first, so TutorialComplete saves it, before
 	/// returning to MainMenu.
 	/// </summary>
 	public virtual void DebugTutorialComplete()
 	{
-		TutorialComplete();
 		PlayerProfileHandler.GetTutorialCompletionProfile().DebugMakeTutorialComplete(tutorialType);
+		TutorialComplete();
 		SceneHandler.LoadScene("MainMenu");
 	}
 

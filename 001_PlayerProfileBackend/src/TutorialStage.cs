@@ -80,6 +80,7 @@ public class TutorialStage : MonoBehaviour
 			else
 			{
 				Debug.LogError("Recieved an invalid index!  Aborting OpenStage().", base.gameObject);
+				return;
 			}
 			if ((bool)m_Animator && !playIntroAnim)
 			{

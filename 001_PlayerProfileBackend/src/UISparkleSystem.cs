@@ -45,6 +45,8 @@ public class UISparkleSystem : MonoBehaviour
 
     IEnumerator SpawnSparkles()
     {
+        // Without a sparkle prefab there is nothing to place.
+        if (UISparkleSystemHandler.GetSparklePrefab() == null) yield break;
         MakeUpperLeft();
         yield return new WaitForSecondsRealtime(1f);
         MakeBottomRight();

@@ -96,12 +96,12 @@ public class UI_PlayerTricksDisplay : MonoBehaviour
     }
 
     /// <summary>
-    /// Subscribed while enabled. Points restart when the trick type changes or the pop-up was
-    /// already hidden; otherwise they keep adding up.
+    /// Subscribed while enabled. Points restart when the trick type changes or the pop-up's time
+    /// since the last trick has run out; otherwise they keep adding up.
     /// </summary>
     void TrickPerformed(PlayerTrickTypes trickType, float valueGained, int currentCombo)
     {
-        if (trickType != workingTrickType || !displayVisible)
+        if (trickType != workingTrickType || Time.time - timeofLastTrick > minimumDisplayTime)
         {
             workingPointsPool = 0;
         }

@@ -49,7 +49,7 @@ public class UI_ScrapDisplay : MonoBehaviour
     {
         CancelInvoke();
         displayRoot.SetActive(true);
-        iTween.Stop(gameObject);
+        iTween.Stop(scrapDisplay.gameObject);
         scrapDisplay.transform.localScale = Vector3.one;
         iTween.PunchScale(scrapDisplay.gameObject, Vector3.one * 0.5f, 0.2f);
 

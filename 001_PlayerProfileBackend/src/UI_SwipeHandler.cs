@@ -101,6 +101,7 @@ public class UI_SwipeHandler : MonoBehaviour
     void StartSwiping()
     {
         swipeStartPosition = InputHandler.GetTouchPosition();
+        lastTouchPosition = swipeStartPosition;
         isSwiping = true;
     }
 

@@ -170,13 +170,13 @@ public class WaypointPath : MonoBehaviour
                 {
                     float distanceToNextWaypoint = Vector3.Distance(waypoints[i].position, waypoints[i + 1].position);
                     // Each segment's share of total length. Coincident points give a zero share
-                    // and divide by zero below.
+                    // and are passed over.
                     float sectionPercentage = distanceToNextWaypoint / totalLength;
                     
                     float sectionStartPercentage = currentPathDistance;
                     currentPathDistance += sectionPercentage;
 
-                    if(currentPathDistance >= t)
+                    if(currentPathDistance >= t && sectionPercentage > 0)
                     {
                         float distanceIntoCurrentSection = t - sectionStartPercentage;
                         float sectionPercentageIntoSection = distanceIntoCurrentSection / sectionPercentage;
@@ -187,6 +187,8 @@ public class WaypointPath : MonoBehaviour
                         return waypoints[i].position + directionFromPoint1ToPoint2 * sectionPercentageIntoSection * distanceToNextWaypoint;
                     }
                 }
+                // The shares can add up to just under 1, so t at the end gives the last point.
+                return waypoints[waypoints.Count - 1].position;
             }
             else
             {
@@ -194,7 +196,7 @@ public class WaypointPath : MonoBehaviour
             }
         }
 
-        // Returned for an empty path, or when t is beyond the accumulated fraction.
+        // Returned for an empty path.
         return Vector3.zero;
     }
 

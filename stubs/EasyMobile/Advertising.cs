@@ -1,6 +1,7 @@
 // Stand-in for the EasyMobile plugin (advertising): a rewarded ad is ready once the runtime is initialized; shown, it reports completed on the next frame.
 // The ads data-privacy consent is stored in PlayerPrefs ("EM_AdsDataPrivacyConsent").
-// Test-facing: Advertising.SkipNextRewardedAdForTest (the next shown ad reports skipped instead), Advertising.DataPrivacyConsent.
+// Test-facing: Advertising.SkipNextRewardedAdForTest (the next shown ad reports skipped instead), Advertising.NoFillForTest
+// (no ad loads while it is set), Advertising.DataPrivacyConsent.
 using System;
 using UnityEngine;
 using EasyMobile.Internal;
@@ -33,6 +34,7 @@ namespace EasyMobile
         private const RewardedAdNetwork Network = RewardedAdNetwork.IronSource;
 
         public static bool SkipNextRewardedAdForTest;
+        public static bool NoFillForTest;
 
         private static bool isShowingAd;
 
@@ -42,6 +44,7 @@ namespace EasyMobile
         internal static void ResetState()
         {
             SkipNextRewardedAdForTest = false;
+            NoFillForTest = false;
             isShowingAd = false;
             RewardedAdCompleted = null;
             RewardedAdSkipped = null;
@@ -59,15 +62,15 @@ namespace EasyMobile
             Debug.Log("EasyMobile: ads data privacy consent granted");
         }
 
-        /// <summary>Loaded whenever the runtime is initialized and no ad is on screen.</summary>
+        /// <summary>Loaded whenever the runtime is initialized, no ad is on screen and a test has not withheld ads.</summary>
         public static bool IsRewardedAdReady()
         {
-            return RuntimeManager.IsInitialized() && !isShowingAd;
+            return RuntimeManager.IsInitialized() && !isShowingAd && !NoFillForTest;
         }
 
         public static void LoadRewardedAd()
         {
-            Debug.Log("EasyMobile: rewarded ad " + (IsRewardedAdReady() ? "already loaded" : "cannot load: runtime not initialized"));
+            Debug.Log("EasyMobile: rewarded ad " + (IsRewardedAdReady() ? "already loaded" : "none available"));
         }
 
         public static void ShowRewardedAd()

@@ -271,6 +271,12 @@ namespace PlayerProfileBackend
                 Debug.LogWarning("CLOUD SAVE WARNING: " + errorMessage);
             }
 
+            // A failed open gives no saved game, so there is nothing to delete.
+            if (savedGame == null)
+            {
+                return;
+            }
+
             // A save that is not open is reopened, retrying with no limit.
             if (!savedGame.IsOpen)
             {

@@ -33,6 +33,7 @@ namespace UnityEngine.Events
         List<Delegate> listeners => runtimeListeners ??= new List<Delegate>();
 
         internal void Add(Delegate d) { if (d != null) listeners.Add(d); }
+        internal void Remove(Delegate d) => listeners.RemoveAll(l => l.Equals(d));
         public void RemoveAllListeners() => listeners.Clear();
 
         // Makes the saved calls, then calls each listener in the order added (a snapshot, so listeners may change the list).
@@ -47,6 +48,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() => Raise(d => ((UnityAction)d)());
     }
 
