@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -26,7 +27,12 @@ public class LibraryTests : EngineTest
         Assert.Contains("SHEET 2", log);
         Assert.Contains("Total , 42 , ", log);
 
-        ExcelSheet sheet = ExcelWorkbook.LoadFromPath(Path.Combine(Application.streamingAssetsPath, "OddExcelExample", "Test.xlsx")).workSheets[0];
+        // Read the same on a machine whose numbers use a decimal comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        ExcelSheet sheet;
+        try { sheet = ExcelWorkbook.LoadFromPath(Path.Combine(Application.streamingAssetsPath, "OddExcelExample", "Test.xlsx")).workSheets[0]; }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal(3, sheet.sizeX);
         Assert.Equal(3, sheet.sizeY);
         Assert.Equal(ExcelDataType.Text, sheet.GetDataFromCoordinate(0, 1).dataType);
@@ -37,20 +43,25 @@ public class LibraryTests : EngineTest
     }
 
     [Fact]
-    public void BadSharedStringIndexAndUnheldCellTypesReadAsNull()
+    public void BadSharedStringIndexRichTextAndUnheldCellTypes()
     {
         string path = Path.Combine(dataPath, "Broken.xlsx");
         Directory.CreateDirectory(dataPath);
         using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
         {
-            Write(zip, "xl/sharedStrings.xml", "<sst uniqueCount=\"1\"><si><t>Only</t></si></sst>");
-            Write(zip, "xl/worksheets/sheet1.xml", "<worksheet><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>4</v></c><c r=\"C1\"/></row>" +
-                "<row r=\"2\"><c r=\"A2\" t=\"str\"><f>B2</f><v>x</v></c><c r=\"B2\"><v>3</v></c><c r=\"C2\" t=\"e\"><v>#N/A</v></c></row></sheetData></worksheet>");
+            // An item of two formatted runs, and one with a phonetic reading, are one string each.
+            Write(zip, "xl/sharedStrings.xml", "<sst uniqueCount=\"3\"><si><r><t>Ri</t></r><r><rPr><b/></rPr><t>ch</t></r></si>" +
+                "<si><t>Kanji</t><rPh sb=\"0\" eb=\"5\"><t>kana</t></rPh></si><si><t>Last</t></si></sst>");
+            Write(zip, "xl/worksheets/sheet1.xml", "<worksheet><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>4</v></c><c r=\"B1\" t=\"s\"><v>2</v></c><c r=\"C1\"/></row>" +
+                "<row r=\"2\"><c r=\"A2\" t=\"str\"><f>B2</f><v>x</v></c><c r=\"B2\"><v>3</v></c><c r=\"C2\" t=\"e\"><v>#N/A</v></c></row>" +
+                "<row r=\"3\"><c r=\"A3\" t=\"s\"><v>0</v></c></row></sheetData></worksheet>");
             Write(zip, "xl/worksheets/sheet2.xml", "<worksheet><sheetData/></worksheet>");
         }
         ExcelWorkbook workbook = ExcelWorkbook.LoadFromPath(path);
 
         Assert.Null(workbook.workSheets[0].GetDataFromCoordinate(0, 0).GetString());
+        Assert.Equal("Last", workbook.workSheets[0].GetDataFromCoordinate(1, 0).GetString());
+        Assert.Equal("Rich", workbook.workSheets[0].GetDataFromCoordinate(0, 2).GetString());
         // Formula text and error cells read as empty; the empty C1 and C2 widen nothing.
         Assert.Null(workbook.workSheets[0].GetDataFromCoordinate(0, 1));
         Assert.Equal(3, workbook.workSheets[0].GetDataFromCoordinate(1, 1).GetInt());

@@ -246,6 +246,13 @@ public class OrchardTests : EngineTest
         // A second opening keeps the one tree: the starter is only given to a player without one.
         orchard.GivePlayerTestDefaultsIfTheyDontHaveThem();
         Assert.Single(PlayerProfileHandler.GetPlayerProfile_Trees());
+
+        // A dot the scene holds shows its slot's colour before the menu has set it.
+        GameObject placed = new GameObject("Placed Dot", typeof(Image), typeof(LayoutElement));
+        placed.transform.SetParent(new GameObject("Dots").transform);
+        Set(placed.AddComponent<OrchardSlotDot>(), "normalColor", Color.green);
+        Steps(1);
+        Assert.Equal(Color.green, placed.GetComponent<Image>().color);
     }
 
     [Fact]
@@ -499,6 +506,7 @@ public class OrchardTests : EngineTest
     [Fact]
     public void J16_PickFruitDiscoverThenKeep()
     {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         OrchardMenu orchard = OrchardWithRipeFruit(out FruitTree tree);
         MenuStageFruitDiscovery discovery = orchard.GetComponentInChildren<MenuStageFruitDiscovery>(true);
         MenuStageKeepCompostFruitFromTree keep = orchard.GetComponentInChildren<MenuStageKeepCompostFruitFromTree>(true);
@@ -521,6 +529,15 @@ public class OrchardTests : EngineTest
         Assert.Same(fruit, Assert.Single(PlayerProfileHandler.GetPlayerProfile_Fruit()));
         Assert.Equal(1, tree.GetNumberOfFruitOnTree());
         Assert.Equal(10, Assert.Single(Saved().GetFruitList()).GetValue());
+
+        // The dragged fruit leaves the tree before the drag ends, so its slot grows again: the drag still ends.
+        Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(540f, 1000f), phase = TouchPhase.Began });
+        Steps(1);
+        Widget(0).OnBeginDrag(new PointerEventData(null));
+        tree.RemoveFruitFromTree();
+        Steps(1);
+        Widget(0).OnEndDrag(new PointerEventData(null));
+        Assert.False(Widget(0).GetIsInDrag());
     }
 
     [Fact]
@@ -666,5 +683,10 @@ public class OrchardTests : EngineTest
         Assert.Equal(3, shown.Length);
         Assert.Equal(StringUtilities.FormatDistanceOutput(1234f), Text(shown[0], "statDisplay"));
         Assert.Equal("3", Text(shown[2], "statDisplay"));
+
+        // A selection stage without its counter still opens.
+        Set(selection, "totalCountTextParams", null);
+        selection.OpenMenuStage();
+        Assert.True(selection.IsOpen());
     }
 }

@@ -49,6 +49,13 @@ public class RunOutcomeTests : RunOutcomeTest
         Steps(30); // slow motion from the first break still holds
         Assert.True(cart == null);
         Assert.Null(Get(ball, "currentMount"));
+        // Boarded and dropped in the air, the fruit's air loop plays again.
+        Steps(2);
+        Assert.Contains(FMODUnity.RuntimeManager.GetLiveInstances(), i =>
+        {
+            i.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+            return i.Path == "event:/Fruit/In Air" && state == FMOD.Studio.PLAYBACK_STATE.PLAYING;
+        });
     }
 
     // A bailed-out glider is thrown aside, not broken, can't be boarded again and goes after 3 s.

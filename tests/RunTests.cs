@@ -575,16 +575,6 @@ public class RunTests : EngineTest
     [Fact]
     public void RunStart_WithoutItsSceneObjects_IsRefused()
     {
-        // No player character: no health config; one whose Start has not yet made its character gives neutral answers.
-        Assert.Null(PlayerCharacter.GetCharacterHealthConfig());
-        Make<PlayerCharacter>().gameObject.SetActive(true);
-        Assert.False(PlayerCharacter.IsThereAPlayer());
-        Assert.Equal(0f, PlayerCharacter.GetCharacterHealthInfo().currentHealth);
-        Assert.Equal(Vector3.zero, PlayerCharacter.GetPlayerPosition());
-        Assert.False(PlayerCharacter.GetPlayerGroundStatus().grounded);
-        Assert.False(PlayerCharacter.GetPlayerWallStickStatus().isWallRiding);
-        Assert.False(PlayerCharacter.IsAtSpeedLinesSpeed());
-
         // No roll starter in the scene: nothing is equipped and no scene load begins.
         Fruit fruit = OwnedFruit();
         string log = Output(() => RollStarter.RollFruit(fruit));
@@ -596,5 +586,21 @@ public class RunTests : EngineTest
         log = Output(() => chunk = LevelChunkSpawner.GetBasicChunk(meadow));
         Assert.Null(chunk);
         Assert.Contains("Meadow not loaded", log);
+        // Asked for twice at once, the biome loads without error and the latest callback hears of each load.
+        int loaded = 0;
+        LevelChunkSpawner.LoadBiomes(new[] { meadow }, () => loaded++);
+        LevelChunkSpawner.LoadBiomes(new[] { meadow }, () => loaded++);
+        Steps(8);
+        Assert.Equal(2, loaded);
+        Assert.NotNull(LevelChunkSpawner.GetBasicChunk(meadow));
+        // No player character: no health config; one whose Start has not yet made its character gives neutral answers.
+        Assert.Null(PlayerCharacter.GetCharacterHealthConfig());
+        Make<PlayerCharacter>().gameObject.SetActive(true);
+        Assert.False(PlayerCharacter.IsThereAPlayer());
+        Assert.Equal(0f, PlayerCharacter.GetCharacterHealthInfo().currentHealth);
+        Assert.Equal(Vector3.zero, PlayerCharacter.GetPlayerPosition());
+        Assert.False(PlayerCharacter.GetPlayerGroundStatus().grounded);
+        Assert.False(PlayerCharacter.GetPlayerWallStickStatus().isWallRiding);
+        Assert.False(PlayerCharacter.IsAtSpeedLinesSpeed());
     }
 }

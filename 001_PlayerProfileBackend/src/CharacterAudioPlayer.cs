@@ -130,7 +130,7 @@ public class CharacterAudioPlayer : MonoBehaviour
     private void GroundedUpdate()
     {
         // While a vehicle is referenced all movement loops are stopped each frame and the
-        // grounded/air flags are left unchanged.
+        // grounded/air flags are cleared, so the right loop starts again after the ride.
         if (!targetPlayer.HasVehicleReference())
         {
             // The isRolling and inAir flags make each branch fire only on the frame the ground
@@ -160,6 +160,8 @@ public class CharacterAudioPlayer : MonoBehaviour
             AudioManager.StopSound(audioDefinition.inAir, gameObject.transform);
             AudioManager.StopSound(audioDefinition.roll, gameObject.transform);
             AudioManager.StopSound(audioDefinition.wallRide);
+            inAir = false;
+            isRolling = false;
 
             CheckIfFruitExcited();
         }

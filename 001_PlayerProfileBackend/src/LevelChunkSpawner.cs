@@ -62,8 +62,9 @@ public class LevelChunkSpawner : MonoBehaviour
                 PrepareChunksForSpawning<LevelChunk>(biome, biome.GetEndingChunks(), ref biomeSet.endingChunks);
                 yield return null;
                 // The set is stored only after every category is ready, so IsBiomeLoaded never
-                // reports a half-prepared biome.
-                loadedSets.Add(biome, biomeSet);
+                // reports a half-prepared biome. A load running beside this one may have stored
+                // the biome meanwhile; this set then takes its place.
+                loadedSets[biome] = biomeSet;
             }
         }
         biomesLoadedCallback();

@@ -104,8 +104,8 @@ public class MenuStage_FruitGroupSelection : MenuStage
         // Update the fruit discovery counter
         if (totalCountTextParams)
         {
-            // The counter is set only if the params component is assigned.
-            // UpdateDiscoveredStatuses writes to it without that check.
+            // The counter is set only if the params component is assigned, here and in
+            // UpdateDiscoveredStatuses.
             totalCountTextParams.SetParameterValue("NUM", this.totalDiscoveredFruit.ToString() + " / " + this.totalNumberOfFruit.ToString(), false);
         }
 
@@ -121,7 +121,7 @@ public class MenuStage_FruitGroupSelection : MenuStage
         }
 
         // Update the fruit discovery counter
-        if (this.menuBuilt == true)
+        if (this.menuBuilt == true && totalCountTextParams)
         {
             // The total is recounted from the profile on each open. The total number of fruit is
             // fixed at build time.

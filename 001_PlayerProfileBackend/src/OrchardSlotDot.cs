@@ -28,8 +28,8 @@ public class OrchardSlotDot : MonoBehaviour
     [SerializeField] private Color fullTreeColor;
 
     /// <summary>
-    /// Runs lazily from the first Set call, so the base sizes are read from the LayoutElement
-    /// before any enlargement is applied.
+    /// Runs lazily from the first Set call or Update, so the base sizes are read from the
+    /// LayoutElement before any enlargement is applied.
     /// </summary>
     private void Init()
     {
@@ -63,6 +63,10 @@ public class OrchardSlotDot : MonoBehaviour
 
     private void Update()
     {
+        if (!init)
+        {
+            Init();
+        }
         UpdateColor();
     }
 

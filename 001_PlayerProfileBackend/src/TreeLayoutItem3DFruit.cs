@@ -56,8 +56,8 @@ public class TreeLayoutItem3DFruit : MonoBehaviour, IDragHandler, IEndDragHandle
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        // Growing or charging fruit cannot be dragged; the same guard on end-drag keeps the begin
-        // and end handling paired.
+        // Growing or charging fruit cannot be dragged; end-drag runs only for a drag begun here, so
+        // the begin and end handling stay paired.
         if (IsGrowing() || inInstaGrow)
         {
             return;
@@ -92,7 +92,7 @@ public class TreeLayoutItem3DFruit : MonoBehaviour, IDragHandler, IEndDragHandle
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (IsGrowing() || inInstaGrow)
+        if (!inDrag)
         {
             return;
         }

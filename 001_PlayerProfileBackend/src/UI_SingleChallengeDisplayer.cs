@@ -114,7 +114,7 @@ public class UI_SingleChallengeDisplayer : MonoBehaviour
     {
         Challenge challenge = challengeInfo.levelDefinition.GetChallenge(challengeIndex);
 
-        if (rewardDisplays != null && rewardDisplays.Length > 0)
+        if (rewardDisplays != null && rewardDisplays.Length > 0 && challenge != null)
         {
             foreach (TextMeshProUGUI display in rewardDisplays)
             {

@@ -19,10 +19,11 @@ namespace OddExcel
             dataType = _dataType;
 
             // Text input must parse as an int, the shared string index, and anything else must
-            // parse as a double. int.Parse and double.Parse throw on other input.
+            // parse as a double in the file's invariant form, whatever the machine's culture.
+            // int.Parse and double.Parse throw on other input.
             if (dataType == ExcelDataType.Text)
                 data = BitConverter.GetBytes(int.Parse(_data));
-            else data = BitConverter.GetBytes(double.Parse(_data));
+            else data = BitConverter.GetBytes(double.Parse(_data, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public string GetString()

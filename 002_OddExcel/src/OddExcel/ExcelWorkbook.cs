@@ -80,9 +80,9 @@ namespace OddExcel
         }
 
         /// <summary>
-        /// The uniqueCount attribute sizes the table, and the i-th &lt;t&gt; element in document
-        /// order becomes entry i. A count of 0 leaves sharedStrings null. A missing attribute makes
-        /// int.Parse throw.
+        /// The uniqueCount attribute sizes the table, and the i-th &lt;si&gt; item in document
+        /// order becomes entry i: the text of its runs in turn, phonetic runs (&lt;rPh&gt;) left
+        /// out. A count of 0 leaves sharedStrings null. A missing attribute makes int.Parse throw.
         /// </summary>
         private void ReadSharedStringsXML(string text)
         {
@@ -96,11 +96,25 @@ namespace OddExcel
                     sharedStrings = new string[unique];
                     for(int i = 0; i < unique; i++)
                     {
-                        // If fewer <t> elements exist than uniqueCount, the remaining entries stay
+                        // If fewer <si> items exist than uniqueCount, the remaining entries stay
                         // null.
-                        if (reader.ReadToFollowing("t"))
+                        if (reader.ReadToFollowing("si"))
                         {
-                            sharedStrings[i] = reader.ReadElementContentAsString();
+                            using (XmlReader item = reader.ReadSubtree())
+                            {
+                                StringBuilder itemText = new StringBuilder();
+                                item.Read();
+                                while (!item.EOF)
+                                {
+                                    if (item.NodeType == XmlNodeType.Element && item.LocalName == "rPh")
+                                        item.Skip();
+                                    else if (item.NodeType == XmlNodeType.Element && item.LocalName == "t")
+                                        itemText.Append(item.ReadElementContentAsString());
+                                    else
+                                        item.Read();
+                                }
+                                sharedStrings[i] = itemText.ToString();
+                            }
                         }
                     }
                 }
