@@ -73,13 +73,14 @@ public static class SaveDataConverter
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(values[i]);
             // The length must fit its one byte, so a longer string is logged and only its first
             // 255 bytes are written; the stream still lines up on read.
-            bytesList.Add((byte)Math.Min(bytes.Length, 255));
+            int length = Math.Min(bytes.Length, 255);
+            bytesList.Add((byte)length);
             if(bytes.Length > 255)
             {
                 Debug.LogError("String is too Long to Save!!!");
                 Debug.Log(values[i]);
             }
-            for(int j = 0; j < bytes.Length && j < 255; j++)
+            for(int j = 0; j < length; j++)
             {
                 bytesList.Add(bytes[j]);
             }
