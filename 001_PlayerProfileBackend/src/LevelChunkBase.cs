@@ -268,6 +268,9 @@ public abstract class LevelChunkBase : MonoBehaviour
                     // keeps every mount and 0 removes nearly all.
                     if(UnityEngine.Random.value > carMountChance)
                     {
+                        // Deactivated at once, since Destroy only takes effect at the end of the
+                        // frame; the populator lookup and SpawnGameplayObjects skip inactive objects.
+                        mountSpawner.gameObject.SetActive(false);
                         UnityEngine.Object.Destroy(mountSpawner.gameObject);
                     }
                 }
@@ -275,6 +278,7 @@ public abstract class LevelChunkBase : MonoBehaviour
                 {
                     if(UnityEngine.Random.value > gliderMountChance)
                     {
+                        mountSpawner.gameObject.SetActive(false);
                         UnityEngine.Object.Destroy(mountSpawner.gameObject);
                     }
                 }
