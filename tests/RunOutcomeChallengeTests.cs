@@ -183,6 +183,7 @@ public class RunOutcomeChallengeTests : RunOutcomeTest
         Assert.True(stages[1].gameObject.activeSelf);
         // The insta-grow stage tops premium up to the price when premium (not money) is short.
         PlayerProfileHandler.ChangePlayerProfile_Premium(-PlayerProfileHandler.GetPlayerProfile_Premium());
+        PlayerProfileHandler.ChangePlayerProfile_Money(1000);
         page.UpgradeButtonPressed();
         Steps(1);
         Assert.True(stages[2].gameObject.activeSelf);
