@@ -10,8 +10,8 @@ public class OddExcelExample : MonoBehaviour
     {
         // Start reads StreamingAssets/OddExcelExample/Test.xlsx, while DebugXML reads Test.xlsx
         // directly under StreamingAssets.
-        string path0 = Path.Combine(Path.Combine(Application.streamingAssetsPath,"OddExcelExample"), fileName);
-		ExcelWorkbook workbook = ExcelWorkbook.LoadFromPath(path0);
+        string path = Path.Combine(Path.Combine(Application.streamingAssetsPath,"OddExcelExample"), fileName);
+		ExcelWorkbook workbook = ExcelWorkbook.LoadFromPath(path);
 
         //Get every sheet in the excel file
         for(int sheet = 0; sheet < workbook.workSheets.Length; sheet++)

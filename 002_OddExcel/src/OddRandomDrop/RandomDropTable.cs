@@ -73,8 +73,7 @@ namespace OddRandomDrop
         ///</summary>
         public List<Object> GetDropObjects()
         {
-            // This local list shadows the field, and this.objectList refers to the field.
-            List<Object> objectList = new List<Object>();
+            List<Object> dropObjects = new List<Object>();
 
             //Collect every entry that has an object assigned
             for (int i = 0; i < this.objectList.Count; i++)
@@ -83,11 +82,11 @@ namespace OddRandomDrop
                 // GetCount().
                 if (this.objectList[i].dropObject != null)
                 {
-                    objectList.Add(this.objectList[i].dropObject);
+                    dropObjects.Add(this.objectList[i].dropObject);
                 }
             }
 
-            return objectList;
+            return dropObjects;
         }
 
         ///<summary>

@@ -62,7 +62,7 @@ namespace OddUI
             if (newValue == true)
             {
                 // Computed before activeToggleIndex is overwritten.
-                bool isDifferent = index != activeToggleIndex ? true : false;
+                bool isDifferent = index != activeToggleIndex;
 
                 //Set the active index to the new selected toggle
                 activeToggleIndex = index;
