@@ -432,13 +432,13 @@ namespace PlayerProfileBackend
         public List<FruitTree> GetTreesList()
         {
             // Null slots are skipped, but slots whose tree has no definition are still included.
-            List<FruitTree> TreesList = new List<FruitTree>();
+            List<FruitTree> treesList = new List<FruitTree>();
             for (int i = 0; i < m_TreeSlots.Length; i++)
             {
                 if (m_TreeSlots[i] != null)
-                    TreesList.Add(m_TreeSlots[i]);
+                    treesList.Add(m_TreeSlots[i]);
             }
-            return TreesList;
+            return treesList;
         }
 
         /// <summary>
@@ -719,11 +719,11 @@ namespace PlayerProfileBackend
                 tutorialCompletionProfile.LoadFromChunk(tutorialCompletionChunk);
             }
 
-            SaveChunk distanceRewardsProfile = null;
-            if (saveChunk.GetData("persistantDistanceProfile", ref distanceRewardsProfile))
+            SaveChunk persistantDistanceChunk = null;
+            if (saveChunk.GetData("persistantDistanceProfile", ref persistantDistanceChunk))
             {
                 persistantDistanceProfile = new PersistantDistanceProfile();
-                persistantDistanceProfile.LoadFromChunk(distanceRewardsProfile);
+                persistantDistanceProfile.LoadFromChunk(persistantDistanceChunk);
             }
 
             SaveChunk mountUnlockChunk = null;
@@ -733,18 +733,18 @@ namespace PlayerProfileBackend
                 mountUnlockProfile.LoadFromChunk(mountUnlockChunk);
             }
 
-            SaveChunk dailyChallengeChunk = null;
-            if (saveChunk.GetData("limitedTimeOfferProfile", ref dailyChallengeChunk))
+            SaveChunk limitedTimeOfferChunk = null;
+            if (saveChunk.GetData("limitedTimeOfferProfile", ref limitedTimeOfferChunk))
             {
                 limitedTimeOfferProfile = new LimitedTimeOfferProfile();
-                limitedTimeOfferProfile.LoadFromChunk(dailyChallengeChunk);
+                limitedTimeOfferProfile.LoadFromChunk(limitedTimeOfferChunk);
             }
 
-            SaveChunk dogBonusKChunk = null;
-            if (saveChunk.GetData("dogBonusProfile", ref dogBonusKChunk))
+            SaveChunk dogBonusChunk = null;
+            if (saveChunk.GetData("dogBonusProfile", ref dogBonusChunk))
             {
                 dogBonusProfile = new DogBonusProfile();
-                dogBonusProfile.LoadFromChunk(dogBonusKChunk);
+                dogBonusProfile.LoadFromChunk(dogBonusChunk);
             }
 
             SaveChunk ratingChunk = null;
