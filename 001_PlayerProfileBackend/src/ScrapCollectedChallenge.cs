@@ -25,9 +25,9 @@ public class ScrapCollectedChallenge : Challenge {
     /// <returns></returns>
     public override string GetProgressText(float progress) {
         // With goal 20 and progress 0.37 this shows 7/20.
-        int SCrapProgress = (int)(progress * scrapToCollect);
+        int scrapProgress = (int)(progress * scrapToCollect);
         if (progress < 1) {
-            return SCrapProgress.ToString() + "/" + scrapToCollect.ToString();
+            return scrapProgress.ToString() + "/" + scrapToCollect.ToString();
         } else {
             return LocalizationManager.GetTranslation("ChallengeDescriptions/Complete");
         }
@@ -47,7 +47,7 @@ public class ScrapCollectedChallenge : Challenge {
     /// <returns></returns>
     public override float GetUpdatedProgress(float currentProgress) {
         // Collecting 5 with goal 20 gives 0.25; it replaces stored progress only if higher.
-        float updatedProgress = Mathf.Clamp01((float)PlayerScoreTracker.GetScrapCollected() / (float)scrapToCollect);
+        float updatedProgress = Mathf.Clamp01((float)PlayerScoreTracker.GetScrapCollected() / scrapToCollect);
         if (updatedProgress > currentProgress) {
             return updatedProgress;
         }
