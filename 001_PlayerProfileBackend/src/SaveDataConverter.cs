@@ -141,16 +141,16 @@ public static class SaveDataConverter
     /// <summary>Parses a byte array to return an string array </summary>
     public static string[] StringArrayFromBytes(byte[] data)
     {
-        List<string> list = new List<string>();
+        List<string> strings = new List<string>();
         int index = 0;
         // Walks the length-prefixed records; a length that runs past the end makes GetString
         // throw.
         while(index < data.Length)
         {
-            int stringLength = (int)data[index];
-            list.Add(System.Text.Encoding.UTF8.GetString(data, index + 1, stringLength));
+            int stringLength = data[index];
+            strings.Add(System.Text.Encoding.UTF8.GetString(data, index + 1, stringLength));
             index += stringLength + 1;
         }
-        return list.ToArray();
+        return strings.ToArray();
     }
 }
