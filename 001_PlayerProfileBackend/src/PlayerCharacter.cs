@@ -377,7 +377,7 @@ public class PlayerCharacter : MonoBehaviour
         movement.x /= Screen.width;
         movement.y /= Screen.height;
 
-        movement.x *= (float)Screen.width/(float)Screen.height;
+        movement.x *= (float)Screen.width/Screen.height;
 
         // A zero deltaTime can produce NaN here, which is why NaN is zeroed before the swipe is
         // fed on.
@@ -388,7 +388,7 @@ public class PlayerCharacter : MonoBehaviour
         smoothMovement.x /= Screen.width;
         smoothMovement.y /= Screen.height;
 
-        smoothMovement.x *= (float)Screen.width/(float)Screen.height;
+        smoothMovement.x *= (float)Screen.width/Screen.height;
 
         smoothMovement /= Time.deltaTime;
         smoothMovement *= GameSettings.GetSwipeSensativityMultiplier();

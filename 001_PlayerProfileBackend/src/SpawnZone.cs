@@ -121,13 +121,13 @@ public class SpawnZone : MonoBehaviour, IChunkPopulator
         }
 
         // Normalised row position in 0..1. It reaches 1 at yIndex == yUnits, the last row visited.
-        float yPos = (float)yIndex / (float)yUnits;
+        float yPos = (float)yIndex / yUnits;
 
         // Column position with jitter of up to one cell. Example: xUnits 5, xIndex 2, random 0.5
         // gives (2 + 0.5) / 5 = 0.5.
         float xPos = xIndex;
         xPos += Random.value;
-        xPos /= (float)xUnits;
+        xPos /= xUnits;
 
         if (Random.value <= spawnConfig.density)
         {
