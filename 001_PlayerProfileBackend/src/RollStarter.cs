@@ -32,9 +32,9 @@ public class RollStarter : MonoBehaviour
         OrchardMenu.CloseSceneOrchardMenu();
 
         //activate objects first, before the cannon animation starts.
-        foreach (GameObject gameObject in objectsToActivate)
+        foreach (GameObject objectToActivate in objectsToActivate)
         {
-            gameObject.SetActive(true);
+            objectToActivate.SetActive(true);
         }
 
         PlayerCharacter.EquipNewFruit(fruit);

@@ -31,10 +31,10 @@ public class SceneHandler : MonoBehaviour
     {
         if(instance == null)
         {
-            GameObject gameObject = new GameObject();
-            gameObject.name = "Scene Handler";
-            gameObject.AddComponent<DontDestroyOnLoad>();
-            instance = gameObject.AddComponent<SceneHandler>();
+            GameObject handlerObject = new GameObject();
+            handlerObject.name = "Scene Handler";
+            handlerObject.AddComponent<DontDestroyOnLoad>();
+            instance = handlerObject.AddComponent<SceneHandler>();
         }
 
         return instance != null;
