@@ -14,12 +14,12 @@ public class LeaderboardRankUp : MonoBehaviour
     /// <summary>
     /// Set to true once the rank text has finished lerping to the new rank.
     /// </summary>
-    private static bool isLerpingRank = false;
+    private static bool rankLerpFinished = false;
 
     /// <summary>
     /// The amount of time in seconds that will be spent incrementing the rank.
     /// </summary>
-    private const float BONUS_LERP_TIME = 1.0f;
+    private const float RANK_LERP_TIME = 1.0f;
 
     [SerializeField]
     private GameObject root;
@@ -47,9 +47,8 @@ public class LeaderboardRankUp : MonoBehaviour
     /// Static legacy function to determine if the RankUpScreen is currently open.
     /// </summary>
     /// <returns></returns>
-    public static bool IsLoadingScreenShowing()
+    public static bool IsRankUpScreenShowing()
     {
-        // Reports the rank-up flag despite the method's name.
         return rankUpScreenShowing;
     }
 
@@ -125,7 +124,7 @@ public class LeaderboardRankUp : MonoBehaviour
         rankUpScreenShowing = true;
 
         // Real time is used so the delay still runs when the game is paused through time scale.
-        yield return new WaitForSecondsRealtime(BONUS_LERP_TIME);
+        yield return new WaitForSecondsRealtime(RANK_LERP_TIME);
 
         // Lerp
         StartCoroutine(LerpRank(previousRank, currentRank));
@@ -153,10 +152,10 @@ public class LeaderboardRankUp : MonoBehaviour
     public bool HasLoopedToRank()
     {
         // Reading the flag clears it, so only the first caller after a finished count sees true.
-        bool returnValue = isLerpingRank;
-        if (isLerpingRank)
+        bool returnValue = rankLerpFinished;
+        if (rankLerpFinished)
         {
-            isLerpingRank = false;
+            rankLerpFinished = false;
         }
         return returnValue;
     }
@@ -228,12 +227,12 @@ public class LeaderboardRankUp : MonoBehaviour
 
     /// <summary>
     /// Uses a linear interpolation to step the text until it reaches the new, higher rank.
-    /// Takes BONUS_LERP_TIME to complete.
+    /// Takes RANK_LERP_TIME to complete.
     /// </summary>
     private IEnumerator LerpRank(double oldRank, double newRank)
     {
         // Cleared at the start so a stale finish from an earlier run is not reported.
-        isLerpingRank = false;
+        rankLerpFinished = false;
 
         float percentage = 0f;
         double currentValue = 0;
@@ -247,7 +246,7 @@ public class LeaderboardRankUp : MonoBehaviour
                 currentValue = MathUtilities.LerpDouble(oldRank, newRank, percentage);
 
                 // Increment lerp
-                percentage += Time.unscaledDeltaTime / BONUS_LERP_TIME;
+                percentage += Time.unscaledDeltaTime / RANK_LERP_TIME;
 
                 // Set text
                 rankText.text = StringUtilities.FormatRankOutput(currentValue);
@@ -255,7 +254,7 @@ public class LeaderboardRankUp : MonoBehaviour
             else
             {
                 // Increment lerp
-                percentage += Time.unscaledDeltaTime / BONUS_LERP_TIME;
+                percentage += Time.unscaledDeltaTime / RANK_LERP_TIME;
 
                 // Just set the new value
                 rankText.text = StringUtilities.FormatRankOutput(newRank);
@@ -268,6 +267,6 @@ public class LeaderboardRankUp : MonoBehaviour
         rankText.text = StringUtilities.FormatRankOutput(newRank);
 
         // Set Event
-        isLerpingRank = true;
+        rankLerpFinished = true;
     }
 }
