@@ -23,7 +23,7 @@ public static class FruitValueCalculator
     public static double GetValueOfCurrentFruitDistance()
     {
         // Default to a fallback fruit value just in case we didn't find an equipped fruit for some reason.
-        double fruitValue = 10.0f;
+        double fruitValue = fallbackFruitValue;
         Fruit equippedFruit = PlayerCharacter.GetEquippedFruit();
         if (equippedFruit != null)
         {
@@ -40,7 +40,7 @@ public static class FruitValueCalculator
     public static double GetValueOfCurrentFruitTrickPoints()
     {
         // Default to a fallback fruit value just in case we didn't find an equipped fruit for some reason.
-        double fruitValue = 10.0f;
+        double fruitValue = fallbackFruitValue;
         Fruit equippedFruit = PlayerCharacter.GetEquippedFruit();
         if (equippedFruit != null)
         {
@@ -65,7 +65,7 @@ public static class FruitValueCalculator
         double currencyEarned = 0.0f;
 
         // Default to a fallback fruit value just in case we didn't find an equipped fruit for some reason.
-        double fruitValue = 10.0f;
+        double fruitValue = fallbackFruitValue;
 
         Fruit equippedFruit = PlayerCharacter.GetEquippedFruit();
         if (equippedFruit != null)
