@@ -127,7 +127,7 @@ public class FruitGroupDisplayMenu : MenuStage
 
 
             // Display each challenge for the group 
-            for(int i = 0; i < 3; i++)
+            for(int i = 0; i < ChallengeLevel.CHALLENGES_PER_LEVEL; i++)
             {
                 ChallengeLevelInfo challengeInfo = ChallengeHandler.GetChallengeInfo(fruitGroup.GetFruitType()); 
                 challengeDisplayers[i].UpdateData(challengeInfo, i);
