@@ -169,19 +169,19 @@ public class LandMount : MountBase
                 return;
             }
 
-            Vector3 groundedRotation = Vector3.up;
+            Vector3 groundUp = Vector3.up;
             if (ground.grounded)
             {
-                groundedRotation = ground.groundNormal;
+                groundUp = ground.groundNormal;
             }
 
             Vector3 newForward = transform.forward;
 
             // Share of movement that is sideways relative to the cart; 1 means sliding fully
             // sideways and gives the most tire drag.
-            float percentMovingForward = Mathf.Abs(Vector3.Dot(physics.velocity.normalized, transform.right));
+            float percentMovingSideways = Mathf.Abs(Vector3.Dot(physics.velocity.normalized, transform.right));
 
-            Vector3 tireResistanceForce = -physics.velocity.normalized * percentMovingForward * tireResistance;
+            Vector3 tireResistanceForce = -physics.velocity.normalized * percentMovingSideways * tireResistance;
 
             Debug.DrawRay(transform.position, tireResistanceForce, Color.green);
             Debug.DrawRay(transform.position, physics.velocity, Color.cyan);
@@ -193,21 +193,21 @@ public class LandMount : MountBase
 
             Vector3 newRight = Vector3.Cross(newForward, Vector3.up);
             // Steering direction projected onto the ground normal so the cart turns along slopes.
-            newForward = Vector3.Cross(groundedRotation, newRight);
+            newForward = Vector3.Cross(groundUp, newRight);
 
             if (ground.grounded)
             {
                 // Drive force applies only on the ground; the small downward push along the cart's
                 // up axis keeps it pressed to the surface.
-                physics.AddForce(transform.forward * acceleration - physics.velocity * airResistance + transform.up * -1f + tireResistanceForce + transform.forward * acceleration * percentMovingForward);
+                physics.AddForce(transform.forward * acceleration - physics.velocity * airResistance + transform.up * -1f + tireResistanceForce + transform.forward * acceleration * percentMovingSideways);
             }
 
             if (playerInput.sqrMagnitude > 0)
             {
                 // Steering is clamped to ±0.5 sideways and never points backward; turn speed
                 // scales with input strength.
-                Vector3 rotationEuler = new Vector3(Mathf.Clamp(playerInput.x, -0.5f, 0.5f), 0, Mathf.Clamp01(playerInput.y));
-                Quaternion newQuat = Quaternion.LookRotation(rotationEuler, transform.up);
+                Vector3 steerDirection = new Vector3(Mathf.Clamp(playerInput.x, -0.5f, 0.5f), 0, Mathf.Clamp01(playerInput.y));
+                Quaternion newQuat = Quaternion.LookRotation(steerDirection, transform.up);
                 Quaternion newLerpQuat = Quaternion.Lerp(transform.rotation, newQuat, turnSpeed * Time.fixedDeltaTime * playerInput.magnitude);
 
                 physics.MoveRotation(newLerpQuat);
