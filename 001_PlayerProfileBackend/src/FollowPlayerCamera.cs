@@ -273,27 +273,27 @@ public class FollowPlayerCamera : MonoBehaviour
 
     Vector3 AddShakeToPosition(Vector3 position)
     {
-        float val = Time.time * SHAKE_FREQUENCY;
+        float shakePhase = Time.time * SHAKE_FREQUENCY;
 
-        float x = Mathf.Sin(val);
-        float y = Mathf.Sin(val + 10);
-        float z = Mathf.Sin(val + 20);
+        float x = Mathf.Sin(shakePhase);
+        float y = Mathf.Sin(shakePhase + 10);
+        float z = Mathf.Sin(shakePhase + 20);
 
-        Vector3 shakeDirection = new Vector3(Mathf.PerlinNoise(val, val) * x, Mathf.PerlinNoise(val + 2, val + 2) * y, Mathf.PerlinNoise(val + 4, val + 4) * z) * SHAKE_AMPLITUDE;
+        Vector3 shakeDirection = new Vector3(Mathf.PerlinNoise(shakePhase, shakePhase) * x, Mathf.PerlinNoise(shakePhase + 2, shakePhase + 2) * y, Mathf.PerlinNoise(shakePhase + 4, shakePhase + 4) * z) * SHAKE_AMPLITUDE;
 
         return position + (shakeDirection * currentShakeAmount);
     }
 
     Quaternion AddShakeToRotation(Quaternion rotation)
     {
-        float val = Time.time * SHAKE_FREQUENCY;
+        float shakePhase = Time.time * SHAKE_FREQUENCY;
 
-        float x = Mathf.Sin(val);
-        float y = Mathf.Sin(val + 10);
-        float z = Mathf.Sin(val + 20);
+        float x = Mathf.Sin(shakePhase);
+        float y = Mathf.Sin(shakePhase + 10);
+        float z = Mathf.Sin(shakePhase + 20);
 
-        Vector3 shakeDirection = new Vector3(Mathf.PerlinNoise(val, val) * x, Mathf.PerlinNoise(val + 10, val + 10) *
-            y, Mathf.PerlinNoise(val + 20, val + 20) * z) * SHAKE_AMPLITUDE;
+        Vector3 shakeDirection = new Vector3(Mathf.PerlinNoise(shakePhase, shakePhase) * x, Mathf.PerlinNoise(shakePhase + 10, shakePhase + 10) *
+            y, Mathf.PerlinNoise(shakePhase + 20, shakePhase + 20) * z) * SHAKE_AMPLITUDE;
 
         return rotation * Quaternion.Euler(shakeDirection * currentShakeAmount);
     }

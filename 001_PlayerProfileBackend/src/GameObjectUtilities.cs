@@ -26,10 +26,10 @@ public static class GameObjectUtilities
     /// <summary> Returns true if the target gameobject is in the window. </summary>
     public static bool IsObjectInViewport(GameObject target, Camera view)
     {
-        Vector3 holder = view.WorldToViewportPoint(target.transform.position);
+        Vector3 viewportPoint = view.WorldToViewportPoint(target.transform.position);
         // The bounds are strict, so objects exactly on the edge count as outside. Depth is not
         // checked, so a point behind the camera can still pass.
-        if (holder.x < 1 && holder.x > 0 && holder.y < 1 && holder.y > 0)
+        if (viewportPoint.x < 1 && viewportPoint.x > 0 && viewportPoint.y < 1 && viewportPoint.y > 0)
         {
             return true;
         }

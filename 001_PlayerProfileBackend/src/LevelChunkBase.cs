@@ -310,10 +310,10 @@ public abstract class LevelChunkBase : MonoBehaviour
         // The edit-mode rebuild lets a designer preview the swapped splines outside play mode.
         if(UnityEngine.Application.isEditor && !UnityEngine.Application.isPlaying)
         {
-            SplineComputer[] meshes0 = GetComponentsInChildren<SplineComputer>();
-            foreach(SplineComputer mesh0 in meshes0)
+            SplineComputer[] splines = GetComponentsInChildren<SplineComputer>();
+            foreach(SplineComputer spline in splines)
             {
-                mesh0.RebuildImmediate();
+                spline.RebuildImmediate();
             }
         }
     }
