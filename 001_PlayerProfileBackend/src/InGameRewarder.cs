@@ -426,8 +426,6 @@ public class InGameRewarder : MonoBehaviour
                     break;
                 }
 
-                Fruit foundFruit = (Fruit)reward;
-
                 break;
         }
 
