@@ -1,7 +1,6 @@
 using System.Collections;
 using EasyMobile;
 using UnityEngine;
-using EasyMobile;
 
 /// <summary>
 /// Startup sequence: identity check, consent, optional sign-in, profile load, settings, spawned
