@@ -86,8 +86,7 @@ public class OrchardMenu : Menu
         this.stages[0].CloseMenuStage();
         // Discovery is checked by fruit type plus definition name, so two definitions sharing a
         // name count as one.
-        bool flag = PlayerProfileHandler.GetPlayerProfile_FruitStats().HasDiscoveredFruit(fruit.GetDefinition().GetFruitType(), fruit.GetDefinition().name);
-        if (!flag)
+        if (!PlayerProfileHandler.GetPlayerProfile_FruitStats().HasDiscoveredFruit(fruit.GetDefinition().GetFruitType(), fruit.GetDefinition().name))
         {
             PlayerProfileHandler.GetPlayerProfile_FruitStats().UpdateFruitDiscovery(fruit.GetDefinition());
             if (fruit.GetDefinition().GetFruitRarity() == FruitRarity.Legendary)
@@ -170,7 +169,7 @@ public class OrchardMenu : Menu
     /// </summary>
     private List<int> CheckWhichLayoutItemsNeedUpdating()
     {
-        List<int> list = new List<int>();
+        List<int> indexesToUpdate = new List<int>();
         FruitTree[] playerProfile_TreeSlots = PlayerProfileHandler.GetPlayerProfile_TreeSlots();
         if (this.layoutItems != null && this.layoutItems.Count > 0)
         {
@@ -180,31 +179,31 @@ public class OrchardMenu : Menu
                 {
                     if (playerProfile_TreeSlots[i] != null)
                     {
-                        TreeLayoutItem component = this.layoutItems[i].GetComponent<TreeLayoutItem>();
-                        if (component == null || component.GetFruitTree() != playerProfile_TreeSlots[i])
+                        TreeLayoutItem treeLayoutItem = this.layoutItems[i].GetComponent<TreeLayoutItem>();
+                        if (treeLayoutItem == null || treeLayoutItem.GetFruitTree() != playerProfile_TreeSlots[i])
                         {
-                            list.Add(i);
+                            indexesToUpdate.Add(i);
                         }
                     }
                     else if (!this.layoutItems[i].GetComponent<BuyTreeLayoutItem>())
                     {
-                        list.Add(i);
+                        indexesToUpdate.Add(i);
                     }
                 }
                 else if (i == playerProfile_TreeSlots.Length && !this.layoutItems[i].GetComponent<BuySlotLayoutItem>())
                 {
-                    list.Add(i);
+                    indexesToUpdate.Add(i);
                 }
             }
             // Adds the buy-slot index when capacity remains but the page count isn't slots+1, e.g.
             // right after a slot was bought.
             if (playerProfile_TreeSlots.Length < PlayerProfileHandler.GetPlayerProfile_Mountain().GetTreeSlotCapacity() && this.layoutItems.Count - 1 != playerProfile_TreeSlots.Length)
             {
-                list.Add(playerProfile_TreeSlots.Length);
+                indexesToUpdate.Add(playerProfile_TreeSlots.Length);
             }
-            return list;
+            return indexesToUpdate;
         }
-        return list;
+        return indexesToUpdate;
     }
     public Fruit PickFruit()
     {
@@ -220,7 +219,7 @@ public class OrchardMenu : Menu
     {
         // Offset from the centred page, so new pages appear in place even while the player is
         // scrolled away from page 0.
-        int num = i - this.layoutItemsIndex;
+        int pageOffset = i - this.layoutItemsIndex;
         // Index equal to the slot count is the buy-slot page; none is made once capacity is
         // reached.
         if (i == slots.Length)
@@ -233,7 +232,7 @@ public class OrchardMenu : Menu
             BuySlotLayoutItem buySlotLayoutItem = UnityEngine.Object.Instantiate<BuySlotLayoutItem>(this.buySlotLayoutItemPrefab, this.layoutItemGroup.transform, false);
             RectTransform rectTransform = (RectTransform)buySlotLayoutItem.transform;
             buySlotLayoutItem.SetCost(playerProfile_Mountain.GetTreeSlotPriceAtIndex(i), i);
-            rectTransform.anchoredPosition += new Vector2(this.layoutItemOffset * (float)num, 0f);
+            rectTransform.anchoredPosition += new Vector2(this.layoutItemOffset * pageOffset, 0f);
             // Insert rather than Add keeps the list aligned with slot indexes when a single page
             // is rebuilt.
             this.layoutItems.Insert(i, buySlotLayoutItem.gameObject);
@@ -244,8 +243,8 @@ public class OrchardMenu : Menu
         else if (slots[i] != null && slots[i].GetDefinition() != null)
         {
             TreeLayoutItem treeLayoutItem = UnityEngine.Object.Instantiate<TreeLayoutItem>(this.treeLayoutItemPrefab, this.layoutItemGroup.transform, false);
-            RectTransform rectTransform2 = (RectTransform)treeLayoutItem.transform;
-            rectTransform2.anchoredPosition += new Vector2(this.layoutItemOffset * (float)num, 0f);
+            RectTransform rectTransform = (RectTransform)treeLayoutItem.transform;
+            rectTransform.anchoredPosition += new Vector2(this.layoutItemOffset * pageOffset, 0f);
             // The 3D root is created lazily on the first tree page and handed to the swipe handler
             // so previews scroll with the UI.
             if (this.sceneMenuRoot == null)
@@ -258,36 +257,36 @@ public class OrchardMenu : Menu
                     this.swipeHandler.SetSceneObjectToFollowSwipe(this.sceneMenuRoot.gameObject);
                 }
             }
-            TreeLayoutItem3D treeLayoutItem3D = UnityEngine.Object.Instantiate<TreeLayoutItem3D>(this.treeLayoutItem3DPrefab, new Vector3(this.treeLayoutItem3DOffset * (float)num, 300f, 0f), this.treeLayoutItem3DPrefab.transform.rotation, this.sceneMenuRoot);
+            TreeLayoutItem3D treeLayoutItem3D = UnityEngine.Object.Instantiate<TreeLayoutItem3D>(this.treeLayoutItem3DPrefab, new Vector3(this.treeLayoutItem3DOffset * pageOffset, 300f, 0f), this.treeLayoutItem3DPrefab.transform.rotation, this.sceneMenuRoot);
             treeLayoutItem3D.SetTree(slots[i]);
             treeLayoutItem.SetLayoutItem3D(treeLayoutItem3D);
             this.layoutItems.Insert(i, treeLayoutItem.gameObject);
             treeLayoutItem.SetFruitTree(slots[i]);
             treeLayoutItem.SetTreeSlotIndex(i);
-            OrchardSlotDot orchardSlotDot2 = UnityEngine.Object.Instantiate<OrchardSlotDot>(this.orchardSlotDotPrefab, this.orchardSlotDotsLayoutGroup, false);
-            this.orchardSlotDots.Insert(i, orchardSlotDot2);
+            OrchardSlotDot orchardSlotDot = UnityEngine.Object.Instantiate<OrchardSlotDot>(this.orchardSlotDotPrefab, this.orchardSlotDotsLayoutGroup, false);
+            this.orchardSlotDots.Insert(i, orchardSlotDot);
             if (i == this.layoutItemsIndex)
-                orchardSlotDot2.SetFilled();
+                orchardSlotDot.SetFilled();
             else
-                orchardSlotDot2.SetHollow();
+                orchardSlotDot.SetHollow();
         }
         else
         {
             BuyTreeLayoutItem buyTreeLayoutItem = UnityEngine.Object.Instantiate<BuyTreeLayoutItem>(this.buyTreeLayoutItemPrefab, this.layoutItemGroup.transform, false);
-            RectTransform rectTransform3 = (RectTransform)buyTreeLayoutItem.transform;
-            rectTransform3.anchoredPosition += new Vector2(this.layoutItemOffset * (float)num, 0f);
+            RectTransform rectTransform = (RectTransform)buyTreeLayoutItem.transform;
+            rectTransform.anchoredPosition += new Vector2(this.layoutItemOffset * pageOffset, 0f);
             buyTreeLayoutItem.SetTreeSlotIndex(i);
             this.layoutItems.Insert(i, buyTreeLayoutItem.gameObject);
             // Parented to sceneMenuRoot, which is only created by a tree page.
-            TreeLayoutItem3D treeLayoutItem3D2 = UnityEngine.Object.Instantiate<TreeLayoutItem3D>(this.treeLayoutItem3DPrefab, new Vector3(this.treeLayoutItem3DOffset * (float)num, 300f, 0f), this.treeLayoutItem3DPrefab.transform.rotation, this.sceneMenuRoot);
-            treeLayoutItem3D2.SetOutline();
-            buyTreeLayoutItem.SetLayoutItem3D(treeLayoutItem3D2);
-            OrchardSlotDot orchardSlotDot3 = UnityEngine.Object.Instantiate<OrchardSlotDot>(this.orchardSlotDotPrefab, this.orchardSlotDotsLayoutGroup, false);
-            this.orchardSlotDots.Insert(i, orchardSlotDot3);
+            TreeLayoutItem3D treeLayoutItem3D = UnityEngine.Object.Instantiate<TreeLayoutItem3D>(this.treeLayoutItem3DPrefab, new Vector3(this.treeLayoutItem3DOffset * pageOffset, 300f, 0f), this.treeLayoutItem3DPrefab.transform.rotation, this.sceneMenuRoot);
+            treeLayoutItem3D.SetOutline();
+            buyTreeLayoutItem.SetLayoutItem3D(treeLayoutItem3D);
+            OrchardSlotDot orchardSlotDot = UnityEngine.Object.Instantiate<OrchardSlotDot>(this.orchardSlotDotPrefab, this.orchardSlotDotsLayoutGroup, false);
+            this.orchardSlotDots.Insert(i, orchardSlotDot);
             if (i == this.layoutItemsIndex)
-                orchardSlotDot3.SetFilled();
+                orchardSlotDot.SetFilled();
             else
-                orchardSlotDot3.SetHollow();
+                orchardSlotDot.SetHollow();
         }
     }
     private void CreateLayoutItems(List<int> indexesToUpdate)
@@ -311,19 +310,19 @@ public class OrchardMenu : Menu
         {
             // Each index is destroyed then recreated in place, so indexes stay valid as long as
             // the list length is unchanged per step.
-            foreach (int num in indexesToUpdate)
+            foreach (int index in indexesToUpdate)
             {
-                if (num < this.layoutItems.Count)
+                if (index < this.layoutItems.Count)
                 {
-                    UnityEngine.Object.Destroy(this.layoutItems[num]);
-                    this.layoutItems.RemoveAt(num);
+                    UnityEngine.Object.Destroy(this.layoutItems[index]);
+                    this.layoutItems.RemoveAt(index);
                 }
-                if (num < this.orchardSlotDots.Count)
+                if (index < this.orchardSlotDots.Count)
                 {
-                    UnityEngine.Object.Destroy(this.orchardSlotDots[num].gameObject);
-                    this.orchardSlotDots.RemoveAt(num);
+                    UnityEngine.Object.Destroy(this.orchardSlotDots[index].gameObject);
+                    this.orchardSlotDots.RemoveAt(index);
                 }
-                this.CreateLayoutItem(num, playerProfile_TreeSlots);
+                this.CreateLayoutItem(index, playerProfile_TreeSlots);
             }
         }
         else if (this.layoutItems == null || this.layoutItems.Count == 0)
@@ -336,10 +335,10 @@ public class OrchardMenu : Menu
         // Dots were inserted out of order, so sibling order is reset to match the list index.
         this.SortOrchardDots();
         // Throws if layoutItems is empty or shorter than layoutItemsIndex.
-        TreeLayoutItem component = this.layoutItems[this.layoutItemsIndex].GetComponent<TreeLayoutItem>();
-        if (component != null)
+        TreeLayoutItem treeLayoutItem = this.layoutItems[this.layoutItemsIndex].GetComponent<TreeLayoutItem>();
+        if (treeLayoutItem != null)
         {
-            this.SetChosenFruitTree(component.GetFruitTree());
+            this.SetChosenFruitTree(treeLayoutItem.GetFruitTree());
         }
     }
     private void SortOrchardDots()
@@ -351,9 +350,9 @@ public class OrchardMenu : Menu
     }
     public void DestroyLayoutItems()
     {
-        foreach (GameObject gameObject in this.layoutItems)
+        foreach (GameObject layoutItem in this.layoutItems)
         {
-            UnityEngine.Object.Destroy(gameObject.gameObject);
+            UnityEngine.Object.Destroy(layoutItem.gameObject);
         }
         this.layoutItems = new List<GameObject>();
         foreach (OrchardSlotDot orchardSlotDot in this.orchardSlotDots)
@@ -374,11 +373,11 @@ public class OrchardMenu : Menu
             FruitTree[] playerProfile_TreeSlots = PlayerProfileHandler.GetPlayerProfile_TreeSlots();
             if (playerProfile_TreeSlots.Length > 0 && playerProfile_TreeSlots[0] == null)
             {
-                PlayerProfileHandler.GivePlayerProfile_TreeAtSlot(FruitTree.CreateInstance(AssetLoader.GetTreeDefinition("Basic Apple Tree"), DateTimeUtilities.GetDateTime()), 0);
+                PlayerProfileHandler.GivePlayerProfile_TreeAtSlot(FruitTree.CreateInstance(AssetLoader.GetTreeDefinition(STARTING_TREE_DEFINITION_NAME), DateTimeUtilities.GetDateTime()), 0);
             }
             else
             {
-                PlayerProfileHandler.GivePlayerProfile_SlotAndTree(FruitTree.CreateInstance(AssetLoader.GetTreeDefinition("Basic Apple Tree"), DateTimeUtilities.GetDateTime()));
+                PlayerProfileHandler.GivePlayerProfile_SlotAndTree(FruitTree.CreateInstance(AssetLoader.GetTreeDefinition(STARTING_TREE_DEFINITION_NAME), DateTimeUtilities.GetDateTime()));
             }
         }
     }
@@ -394,10 +393,10 @@ public class OrchardMenu : Menu
             this.MoveLayouts(-1, 1);
             this.layoutItemsIndex++;
             this.UpdateDots();
-            TreeLayoutItem component = this.layoutItems[this.layoutItemsIndex].GetComponent<TreeLayoutItem>();
-            if (component != null)
+            TreeLayoutItem treeLayoutItem = this.layoutItems[this.layoutItemsIndex].GetComponent<TreeLayoutItem>();
+            if (treeLayoutItem != null)
             {
-                this.SetChosenFruitTree(component.GetFruitTree());
+                this.SetChosenFruitTree(treeLayoutItem.GetFruitTree());
                 return;
             }
             this.SetChosenFruitTree(null);
@@ -414,10 +413,10 @@ public class OrchardMenu : Menu
             this.MoveLayouts(1, 1);
             this.layoutItemsIndex--;
             this.UpdateDots();
-            TreeLayoutItem component = this.layoutItems[this.layoutItemsIndex].GetComponent<TreeLayoutItem>();
-            if (component != null)
+            TreeLayoutItem treeLayoutItem = this.layoutItems[this.layoutItemsIndex].GetComponent<TreeLayoutItem>();
+            if (treeLayoutItem != null)
             {
-                this.SetChosenFruitTree(component.GetFruitTree());
+                this.SetChosenFruitTree(treeLayoutItem.GetFruitTree());
                 return;
             }
             this.SetChosenFruitTree(null);
@@ -442,12 +441,12 @@ public class OrchardMenu : Menu
     /// </summary>
     private void UpdateDots()
     {
-        int num = -1;
+        int buySlotIndex = -1;
         for (int i = 0; i < this.layoutItems.Count; i++)
         {
             if (this.layoutItems[i].GetComponent<BuySlotLayoutItem>())
             {
-                num = i;
+                buySlotIndex = i;
                 break;
             }
         }
@@ -455,7 +454,7 @@ public class OrchardMenu : Menu
         {
             if (j == this.layoutItemsIndex)
                 this.orchardSlotDots[j].SetFilled();
-            else if (j == num)
+            else if (j == buySlotIndex)
                 this.orchardSlotDots[j].SetPlus();
             else
                 this.orchardSlotDots[j].SetHollow();
