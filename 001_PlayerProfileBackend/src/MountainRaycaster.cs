@@ -34,10 +34,10 @@ public class MountainRaycaster : MonoBehaviour
             Debug.DrawRay(ray.origin, ray.direction * this.rayDistance, Color.green, 5f);
             if (raycastHit.collider != null)
             {
-                InspectorEventCaller component = raycastHit.collider.GetComponent<InspectorEventCaller>();
-                if (component != null)
+                InspectorEventCaller button = raycastHit.collider.GetComponent<InspectorEventCaller>();
+                if (button != null)
                 {
-                    this.SetTouchedObject(component, touchPosition);
+                    this.SetTouchedObject(button, touchPosition);
                 }
             }
             // The rotator is looked up once and cached.
@@ -48,11 +48,11 @@ public class MountainRaycaster : MonoBehaviour
         }
         if (InputHandler.IsTouching())
         {
-            Vector2 touchPosition2 = InputHandler.GetTouchPosition();
-            Ray ray2 = this.cam.ScreenPointToRay(touchPosition2);
-            RaycastHit raycastHit2 = default(RaycastHit);
-            Physics.Raycast(ray2, out raycastHit2, this.rayDistance);
-            Debug.DrawRay(ray2.origin, ray2.direction * this.rayDistance, Color.green, 5f);
+            Vector2 touchPosition = InputHandler.GetTouchPosition();
+            Ray ray = this.cam.ScreenPointToRay(touchPosition);
+            RaycastHit raycastHit = default(RaycastHit);
+            Physics.Raycast(ray, out raycastHit, this.rayDistance);
+            Debug.DrawRay(ray.origin, ray.direction * this.rayDistance, Color.green, 5f);
             if (this.mountainRotator != null)
             {
                 this.mountainRotator.MoveWithInput();
@@ -60,9 +60,9 @@ public class MountainRaycaster : MonoBehaviour
             // Dragging off every button clears the remembered button, cancelling the tap.
             if (this.touchedButton != null)
             {
-                if (raycastHit2.collider != null)
+                if (raycastHit.collider != null)
                 {
-                    if (!raycastHit2.collider.GetComponent<InspectorEventCaller>())
+                    if (!raycastHit.collider.GetComponent<InspectorEventCaller>())
                     {
                         this.touchedButton = null;
                     }
@@ -75,23 +75,23 @@ public class MountainRaycaster : MonoBehaviour
         }
         if (InputHandler.IsLastTouch())
         {
-            Vector2 touchPosition3 = InputHandler.GetTouchPosition();
-            Ray ray3 = this.cam.ScreenPointToRay(touchPosition3);
-            RaycastHit raycastHit3 = default(RaycastHit);
-            Physics.Raycast(ray3, out raycastHit3, this.rayDistance);
-            Debug.DrawRay(ray3.origin, ray3.direction * this.rayDistance, Color.red, 5f);
+            Vector2 touchPosition = InputHandler.GetTouchPosition();
+            Ray ray = this.cam.ScreenPointToRay(touchPosition);
+            RaycastHit raycastHit = default(RaycastHit);
+            Physics.Raycast(ray, out raycastHit, this.rayDistance);
+            Debug.DrawRay(ray.origin, ray.direction * this.rayDistance, Color.red, 5f);
             if (this.mountainRotator != null)
             {
                 this.mountainRotator.FinishedInput();
             }
-            if (raycastHit3.collider != null)
+            if (raycastHit.collider != null)
             {
-                InspectorEventCaller component2 = raycastHit3.collider.GetComponent<InspectorEventCaller>();
+                InspectorEventCaller releasedButton = raycastHit.collider.GetComponent<InspectorEventCaller>();
                 // A click needs the same button at touch start and end and a movement under 10% of
                 // screen size, so drags don't click.
-                if (component2 != null && component2 == this.touchedButton && Mathf.Abs(Vector2.Distance(this.NormalizeScreenTouch(touchPosition3), this.NormalizeScreenTouch(this.touchWhenTouchedButton))) < 0.1f)
+                if (releasedButton != null && releasedButton == this.touchedButton && Mathf.Abs(Vector2.Distance(this.NormalizeScreenTouch(touchPosition), this.NormalizeScreenTouch(this.touchWhenTouchedButton))) < 0.1f)
                 {
-                    this.touchedButton.InvokeOnClick(raycastHit3);
+                    this.touchedButton.InvokeOnClick(raycastHit);
                 }
             }
             this.ClearTouchedObject();
@@ -113,8 +113,8 @@ public class MountainRaycaster : MonoBehaviour
     private Vector2 NormalizeScreenTouch(Vector2 screenPos)
     {
         Vector2 result = screenPos;
-        result.x /= (float)Screen.width;
-        result.y /= (float)Screen.height;
+        result.x /= Screen.width;
+        result.y /= Screen.height;
         return result;
     }
 }
