@@ -18,11 +18,11 @@ public class MountainRotator : MonoBehaviour
     {
         UIHandler.GetMainMenu()
             .OnMenuOpenStateChange += this.MountainRotator_OnMenuOpenStateChange;
-        Quaternion identity = Quaternion.identity;
+        Quaternion startRotation = Quaternion.identity;
         // Random start facing of 0, 90, 180 or 270 degrees.
-        int num = UnityEngine.Random.Range(0, 4);
-        identity.eulerAngles = new Vector3(0f, (float)(90 * num), 0f);
-        base.transform.localRotation = identity;
+        int quarterTurns = UnityEngine.Random.Range(0, 4);
+        startRotation.eulerAngles = new Vector3(0f, 90 * quarterTurns, 0f);
+        base.transform.localRotation = startRotation;
     }
     private void MountainRotator_OnMenuOpenStateChange(bool state)
     {
@@ -67,10 +67,10 @@ public class MountainRotator : MonoBehaviour
     public void MoveWithInput()
     {
         Vector2 smoothTouchMovement = InputHandler.GetSmoothTouchMovement();
-        smoothTouchMovement.x /= (float)Screen.width;
+        smoothTouchMovement.x /= Screen.width;
         // Normalised by screen height overall, e.g. 54 px on a 1080×1920 screen gives 0.028 × 300
         // ≈ 8.4 degrees per frame.
-        smoothTouchMovement.x *= (float)Screen.width / (float)Screen.height;
+        smoothTouchMovement.x *= (float)Screen.width / Screen.height;
         this.yRotator = smoothTouchMovement.x * this.sensitivity;
         this.doSoftBrake = false;
         this.timer = 0f;
