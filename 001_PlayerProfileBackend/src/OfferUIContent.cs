@@ -27,11 +27,11 @@ public class OfferUIContent : MonoBehaviour
         // this call still runs.
         if (timeLeftOnOffer.TotalMilliseconds < 1)
         {
-            LimitedTimeOfferUI tempCondition =
+            LimitedTimeOfferUI offerUI =
                 GetComponentInParent<LimitedTimeOfferUI>();
-            if (tempCondition)
+            if (offerUI)
             {
-                tempCondition.UpdateOffers();
+                offerUI.UpdateOffers();
             }
         }
         timeDisplayParams.SetParameterValue("TIME",

@@ -19,12 +19,12 @@ public class OnboardingObjectHider : MonoBehaviour
 
 	private void UpdateObjectStates()
 	{
-		bool flag = PlayerProfileHandler.GetTutorialCompletionProfile().IsTutorialComplete(tutorialToComplete);
+		bool isTutorialComplete = PlayerProfileHandler.GetTutorialCompletionProfile().IsTutorialComplete(tutorialToComplete);
 		if (objectsToHideIfNotComplete.Length > 0)
 		{
 			for (int i = 0; i < objectsToHideIfNotComplete.Length; i++)
 			{
-				objectsToHideIfNotComplete[i].SetActive(flag);
+				objectsToHideIfNotComplete[i].SetActive(isTutorialComplete);
 			}
 		}
 	}

@@ -11,15 +11,15 @@ public class OrchardIconNotificationBadge : MonoBehaviour
     private void Update()
     {
         List<FruitTree> playerProfile_Trees = PlayerProfileHandler.GetPlayerProfile_Trees();
-        int num = 0;
+        int fruitCount = 0;
         foreach (FruitTree fruitTree in playerProfile_Trees)
         {
-            num += fruitTree.GetNumberOfFruitOnTree();
+            fruitCount += fruitTree.GetNumberOfFruitOnTree();
         }
-        this.root.SetActive(num > 0);
-        if (num > 0)
+        this.root.SetActive(fruitCount > 0);
+        if (fruitCount > 0)
         {
-            this.number.text = num.ToString();
+            this.number.text = fruitCount.ToString();
         }
     }
 }
