@@ -85,8 +85,8 @@ public class MenuStageCannon : MenuStage
         if (PlayerProfileHandler.GetPlayerProfile_Scrap() >= PlayerProfileHandler.GetPersistantDistanceProfile().GetCurrentUpgradeCost())
         {
             // The prompt shows the range at the next level, cut to whole units by the int cast.
-            String n = Environment.NewLine + Environment.NewLine + "<sprite name=\"cannonrange\"> " + StringUtilities.FormatDistanceOutput((int)PlayerProfileHandler.GetPersistantDistanceProfile().GetNextLevelStartingDistance());
-            TwoStepSystemHandler.OpenTwoStepPrompt_Purchase("Verifications/CannonUpgrade", new string[] { n }, "Verifications/CannonUpgradeButton", StringUtilities.FormatScrapOutput(PlayerProfileHandler.GetPersistantDistanceProfile().GetCurrentUpgradeCost()), UpgradeConfirmCallback, null);
+            String rangeLine = Environment.NewLine + Environment.NewLine + "<sprite name=\"cannonrange\"> " + StringUtilities.FormatDistanceOutput((int)PlayerProfileHandler.GetPersistantDistanceProfile().GetNextLevelStartingDistance());
+            TwoStepSystemHandler.OpenTwoStepPrompt_Purchase("Verifications/CannonUpgrade", new string[] { rangeLine }, "Verifications/CannonUpgradeButton", StringUtilities.FormatScrapOutput(PlayerProfileHandler.GetPersistantDistanceProfile().GetCurrentUpgradeCost()), UpgradeConfirmCallback, null);
         }
     }
 

@@ -181,12 +181,12 @@ public class MenuStageSettings : MenuStage
 
 	public void DeleteSave() {
 		// Ask for confirmation - then delete save file
-		TwoStepSystem settings = TwoStepSystemHandler.OpenTwoStepPrompt_Basic("Verifications/DeleteProfile", null, OnDeleteConfirm);
+		TwoStepSystem twoStep = TwoStepSystemHandler.OpenTwoStepPrompt_Basic("Verifications/DeleteProfile", null, OnDeleteConfirm);
 
-		if (settings != null) {
+		if (twoStep != null) {
 			// Ensure that the Two Step stuff sits ontop of this settings menu
 			int menuPosition = GetComponentInParent<Canvas>().sortingOrder;
-			settings.GetComponent<Canvas>().sortingOrder = menuPosition + 1;
+			twoStep.GetComponent<Canvas>().sortingOrder = menuPosition + 1;
 		}
 	}
 

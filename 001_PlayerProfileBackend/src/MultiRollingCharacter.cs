@@ -394,16 +394,16 @@ public class MultiRollingCharacter : Character
     private void CheckFocusedPlayer()
     {
         int index = focusedIndex;
-        float closestCharacter = 1000000f;
+        float closestSquareDistance = 1000000f;
         for (int i = 0; i < characters.Length; i++)
         {
             if (characters[i])
             {
                 Vector3 dir = averagedPosition - characters[i].transform.position;
-                if (dir.sqrMagnitude < closestCharacter)
+                if (dir.sqrMagnitude < closestSquareDistance)
                 {
                     index = i;
-                    closestCharacter = dir.sqrMagnitude;
+                    closestSquareDistance = dir.sqrMagnitude;
                 }
             }
         }
