@@ -60,7 +60,7 @@ public class CumulativeMountsUsedChallenge : Challenge {
         currentMounts += PlayerScoreTracker.GetMountsEntered();
 
         // Integer goal is cast to float so the division is not integer division.
-        float updatedProgress = Mathf.Clamp01((float)currentMounts / (float)mountsToAcheive);
+        float updatedProgress = Mathf.Clamp01(currentMounts / (float)mountsToAcheive);
         if (updatedProgress > currentProgress) {
             return updatedProgress;
         }

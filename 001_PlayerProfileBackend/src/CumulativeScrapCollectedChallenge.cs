@@ -26,9 +26,9 @@ public class CumulativeScrapCollectedChallenge : Challenge {
     /// <param name="progress"></param>
     /// <returns></returns>
     public override string GetProgressText(float progress) {
-        int SCrapProgress = Mathf.RoundToInt(progress * scrapToCollect);
+        int scrapProgress = Mathf.RoundToInt(progress * scrapToCollect);
         if (progress < 1) {
-            return SCrapProgress.ToString() + "/" + scrapToCollect.ToString();
+            return scrapProgress.ToString() + "/" + scrapToCollect.ToString();
         } else {
             return LocalizationManager.GetTranslation("ChallengeDescriptions/Complete");
         }
@@ -49,11 +49,11 @@ public class CumulativeScrapCollectedChallenge : Challenge {
     public override float GetUpdatedProgress(float currentProgress) {
         // Converts the stored fraction back to a whole scrap count, rounded, before adding this
         // run's scrap.
-        int currentMounts = Mathf.RoundToInt(currentProgress * scrapToCollect);
-        currentMounts += PlayerScoreTracker.GetScrapCollected();
+        int currentScrap = Mathf.RoundToInt(currentProgress * scrapToCollect);
+        currentScrap += PlayerScoreTracker.GetScrapCollected();
 
         // Goal 3 with 1 stored and 1 collected now gives 2/3, about 0.67.
-        float updatedProgress = Mathf.Clamp01((float)currentMounts / (float)scrapToCollect);
+        float updatedProgress = Mathf.Clamp01(currentScrap / (float)scrapToCollect);
         if (updatedProgress > currentProgress) {
             return updatedProgress;
         }

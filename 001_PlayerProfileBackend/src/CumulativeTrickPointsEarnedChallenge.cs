@@ -36,9 +36,9 @@ public class CumulativeTrickPointsEarnedChallenge : Challenge {
     /// <summary>
     /// Set the goal for this challenge
     /// </summary>
-    /// <param name="_scrapToCollect"></param>
-    public void SetPointsGoal(int _scrapToCollect) {
-        pointsToEarn = _scrapToCollect;
+    /// <param name="_pointsToEarn"></param>
+    public void SetPointsGoal(int _pointsToEarn) {
+        pointsToEarn = _pointsToEarn;
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ public class CumulativeTrickPointsEarnedChallenge : Challenge {
         currentPoints += PlayerScoreTracker.GetTrickPoints();
 
         // Goal 20 with 10 stored and 6 earned gives 16/20, or 0.8.
-        float updatedProgress = Mathf.Clamp01((float)currentPoints / (float)pointsToEarn);
+        float updatedProgress = Mathf.Clamp01(currentPoints / pointsToEarn);
         if (updatedProgress > currentProgress) {
             return updatedProgress;
         }
