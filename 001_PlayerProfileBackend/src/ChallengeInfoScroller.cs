@@ -19,7 +19,7 @@ public class ChallengeInfoScroller : MonoBehaviour
         ChallengeLevelInfo challengeInfo = ChallengeHandler.GetChallengeInfo(m_FruitType);
 
         bool foundFirstIncomplete = false;
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < ChallengeLevel.CHALLENGES_PER_LEVEL; i++)
         {
             if (!foundFirstIncomplete && challengeInfo.progress.GetProgress(i) < 1.0f)
             {
@@ -38,7 +38,7 @@ public class ChallengeInfoScroller : MonoBehaviour
         challengeLevelTitleParams.SetParameterValue("LVL", challengeInfo.progress.GetCurrentLevel().ToString());
 
         int completeCount = 0;
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < ChallengeLevel.CHALLENGES_PER_LEVEL; i++)
         {
             if (challengeInfo.progress.GetProgress(i) >= 1.0f)
             {
@@ -46,7 +46,7 @@ public class ChallengeInfoScroller : MonoBehaviour
             }
         }
 
-        string challengeCountString = completeCount.ToString() + "/" + 3;
+        string challengeCountString = completeCount.ToString() + "/" + ChallengeLevel.CHALLENGES_PER_LEVEL;
         challengeCountParams.SetParameterValue("COUNT", challengeCountString);
 
         challengeDisplayer.UpdateData(challengeInfo, currentChallengeIndex);
@@ -56,10 +56,10 @@ public class ChallengeInfoScroller : MonoBehaviour
     {
         currentChallengeIndex += direction;
 
-        if (currentChallengeIndex >= 3)
+        if (currentChallengeIndex >= ChallengeLevel.CHALLENGES_PER_LEVEL)
             currentChallengeIndex = 0;
         else if (currentChallengeIndex < 0)
-            currentChallengeIndex = 2;
+            currentChallengeIndex = ChallengeLevel.CHALLENGES_PER_LEVEL - 1;
 
         UpdateInfo();
     }

@@ -19,9 +19,7 @@ public class ChallengeLevel : ScriptableObject
 
     public Challenge GetChallenge(int index)
     {
-        // The bound 2 is hard-coded and matches CHALLENGES_PER_LEVEL only while that constant is
-        // 3.
-        if (index < 0 || index > 2)
+        if (index < 0 || index >= CHALLENGES_PER_LEVEL)
         {
             Debug.LogError("Invalid Index");
             return null;
@@ -35,7 +33,7 @@ public class ChallengeLevel : ScriptableObject
 
     public void SetChallenge(int index, Challenge challenge)
     {
-        if (index < 0 || index > 2)
+        if (index < 0 || index >= CHALLENGES_PER_LEVEL)
         {
             Debug.LogError("Invalid Index");
             return;
@@ -47,7 +45,7 @@ public class ChallengeLevel : ScriptableObject
 
     public ChallengeData.ChallengeTypes GetChallengeType(int index)
     {
-        if (index < 0 || index > 2)
+        if (index < 0 || index >= CHALLENGES_PER_LEVEL)
         {
             Debug.LogError("Invalid Index");
             return ChallengeData.ChallengeTypes.None;
@@ -59,7 +57,7 @@ public class ChallengeLevel : ScriptableObject
 
     public void SetChallengeType(int index, ChallengeData.ChallengeTypes _challengeType)
     {
-        if (index < 0 || index > 2)
+        if (index < 0 || index >= CHALLENGES_PER_LEVEL)
         {
             Debug.LogError("Invalid Index");
             return;

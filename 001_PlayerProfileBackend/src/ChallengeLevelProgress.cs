@@ -42,9 +42,9 @@ public class ChallengeLevelProgress
 
         // Only the upper bound is clamped here, unlike SetCurrentLevel, so a value of 0 or below
         // is kept as given.
-        if (_currentLevel > 10)
+        if (_currentLevel > ChallengeSet.MAX_FRUIT_LEVEL)
         {
-            _currentLevel = 10;
+            _currentLevel = ChallengeSet.MAX_FRUIT_LEVEL;
         }
         currentLevel = _currentLevel;
     }
@@ -85,7 +85,7 @@ public class ChallengeLevelProgress
     public void SetCurrentLevel(int newLevel, bool resetChallengeProgress)
     {
         // Clamped to 1..10, for example 0 becomes 1 and 12 becomes 10.
-        currentLevel = Mathf.Clamp(newLevel, 1, 10);
+        currentLevel = Mathf.Clamp(newLevel, 1, ChallengeSet.MAX_FRUIT_LEVEL);
         if (resetChallengeProgress)
         {
             for (int i = 0; i < challengeProgress.Length; i++)

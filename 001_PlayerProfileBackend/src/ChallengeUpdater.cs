@@ -59,21 +59,19 @@ public class ChallengeUpdater : MonoBehaviour
     {
         this.updateCallback = callback;
 
-        // The bars animate over 0.5 seconds here, not over the class-level lerpTime of 1 second,
-        // because the parameter of the same name shadows that constant.
         StartCoroutine(UpdateChallengeProgressRoutine(fruitType, 0.5f));
     }
 
     // Call this method after the Challenge Updater has been set up to start the update and results process.
     // We have to pass the correct arguments here because they could be "empty" if the challenge updater is called via the level up button.
-    private IEnumerator UpdateChallengeProgressRoutine(FruitTypes fruitType, float lerpTime)
+    private IEnumerator UpdateChallengeProgressRoutine(FruitTypes fruitType, float barLerpTime)
     {
         ChallengeLevelInfo challengeLevelInfo = ChallengeHandler.GetChallengeInfo(fruitType);
 
         // Start lerps and update challengeLevelInfo at the same time.
         bool challengeCompleted = false;
 
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < ChallengeLevel.CHALLENGES_PER_LEVEL; ++i)
         {
             Challenge challenge = challengeLevelInfo.levelDefinition.GetChallenge(i);
             // The previous value is read from the slider, not from saved progress, so a challenge
@@ -88,7 +86,7 @@ public class ChallengeUpdater : MonoBehaviour
                 challengeCompleted = true;
             }
 
-            challengeDisplayers[i].LerpProgressTo(updatedProgress, challenge, lerpTime);
+            challengeDisplayers[i].LerpProgressTo(updatedProgress, challenge, barLerpTime);
         }
 
         // Play sound for fill bar
@@ -96,7 +94,7 @@ public class ChallengeUpdater : MonoBehaviour
 
         // Waits 0.2 seconds past the bar animation so the completion sound plays after the bars
         // settle; realtime keeps this working while the game is paused.
-        yield return new WaitForSecondsRealtime(lerpTime + 0.2f);
+        yield return new WaitForSecondsRealtime(barLerpTime + 0.2f);
         // When it reaches that point, show results.
         if (challengeCompleted)
         {
@@ -115,7 +113,7 @@ public class ChallengeUpdater : MonoBehaviour
         do
         {
             rewardLeftToCollect = false;
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < ChallengeLevel.CHALLENGES_PER_LEVEL; ++i)
             {
                 if (challengeLevelInfo.progress.GetProgress(i) >= 1f)
                 {
@@ -142,7 +140,7 @@ public class ChallengeUpdater : MonoBehaviour
 
         // Check if we've leveled up
         bool hasLeveledUp = true;
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < ChallengeLevel.CHALLENGES_PER_LEVEL; ++i)
         {
             if (challengeLevelInfo.progress.GetProgress(i) < 1f)
             {
@@ -151,7 +149,7 @@ public class ChallengeUpdater : MonoBehaviour
         }
 
         // Level 10 is treated as the cap: finishing its challenges never triggers a level-up.
-        if (challengeLevelInfo.progress.GetCurrentLevel() == 10)
+        if (challengeLevelInfo.progress.GetCurrentLevel() == ChallengeSet.MAX_FRUIT_LEVEL)
         {
             hasLeveledUp = false;
         }
