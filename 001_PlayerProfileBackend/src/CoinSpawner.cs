@@ -60,7 +60,7 @@ public class CoinSpawner : WaypointPath
         {
             // Spacing is i/n, so the first coin sits at the path start and the last at (n-1)/n;
             // none lands exactly on the end.
-            float pathPercent = ((float)i) /((float)numberToSpawn);
+            float pathPercent = ((float)i) / numberToSpawn;
             Vector3 spawnPosition = GetPointAtPathPercentage(pathPercent);
             GameObject coin = coinPool.GetObject();
             coin.transform.position = spawnPosition;
