@@ -201,17 +201,17 @@ public class AnalyticsHandler : MonoBehaviour
 	/// </summary>
 	private static string FormatWallRideDistance(float wallRideDistance)
 	{
-		int roundedWallRideTime = Mathf.RoundToInt(wallRideDistance);
+		int roundedWallRideDistance = Mathf.RoundToInt(wallRideDistance);
 
-		if(roundedWallRideTime > 20)
+		if(roundedWallRideDistance > 20)
 		{
 			return ">20m";
 		}
-		else if(roundedWallRideTime >= 10)
+		else if(roundedWallRideDistance >= 10)
 		{
 			return "10-20m";
 		}
-		else if(roundedWallRideTime >= 5)
+		else if(roundedWallRideDistance >= 5)
 		{
 			return "5-10m";
 		}
@@ -409,7 +409,7 @@ public class AnalyticsHandler : MonoBehaviour
 	{
 		// The first argument marks the ad as rewarded and no ad network is given; the event name
 		// identifies the placement.
-		AnalyticsEvent.AdOffer(true, (string)null, ad_outOfGameRewarder_boost_money);
+		AnalyticsEvent.AdOffer(true, null, ad_outOfGameRewarder_boost_money);
 	}
 
 	/// <summary>
@@ -419,7 +419,7 @@ public class AnalyticsHandler : MonoBehaviour
 	{
 		AnalyticsEvent.AdStart(
 			true,
-			(string)null,
+			null,
 			ad_outOfGameRewarder_boost_money,
 			new Dictionary<string, object> { { "baseRewardRatio", baseRewardRatio } }
 		);
@@ -429,7 +429,7 @@ public class AnalyticsHandler : MonoBehaviour
 	{
 		AnalyticsEvent.AdComplete(
 			true,
-			(string)null,
+			null,
 			ad_outOfGameRewarder_boost_money,
 			new Dictionary<string, object> { { "baseRewardRatio", baseRewardRatio } }
 		);
@@ -471,47 +471,47 @@ public class AnalyticsHandler : MonoBehaviour
 
 	public static void InGameRewarder_Money_Boost_Ad_Offer()
 	{
-		AnalyticsEvent.AdOffer(true, (string)null, ad_inGameRewarder_boost_money);
+		AnalyticsEvent.AdOffer(true, null, ad_inGameRewarder_boost_money);
 	}
 
 	public static void InGameRewarder_Money_Boost_Ad_Start()
 	{
-		AnalyticsEvent.AdStart(true, (string)null, ad_inGameRewarder_boost_money);
+		AnalyticsEvent.AdStart(true, null, ad_inGameRewarder_boost_money);
 	}
 
 	public static void InGameRewarder_Money_Boost_Ad_Complete()
 	{
-		AnalyticsEvent.AdComplete(true, (string)null, ad_inGameRewarder_boost_money);
+		AnalyticsEvent.AdComplete(true, null, ad_inGameRewarder_boost_money);
 	}
 
 	public static void InGameRewarder_Scrap_Boost_Ad_Offer()
 	{
-		AnalyticsEvent.AdOffer(true, (string)null, ad_inGameRewarder_boost_scrap);
+		AnalyticsEvent.AdOffer(true, null, ad_inGameRewarder_boost_scrap);
 	}
 
 	public static void InGameRewarder_Scrap_Boost_Ad_Start()
 	{
-		AnalyticsEvent.AdStart(true, (string)null, ad_inGameRewarder_boost_scrap);
+		AnalyticsEvent.AdStart(true, null, ad_inGameRewarder_boost_scrap);
 	}
 
 	public static void InGameRewarder_Scrap_Boost_Ad_Complete()
 	{
-		AnalyticsEvent.AdComplete(true, (string)null, ad_inGameRewarder_boost_scrap);
+		AnalyticsEvent.AdComplete(true, null, ad_inGameRewarder_boost_scrap);
 	}
 
 	public static void InGameRewarder_Premium_Boost_Ad_Offer()
 	{
-		AnalyticsEvent.AdOffer(true, (string)null, ad_inGameRewarder_boost_premium);
+		AnalyticsEvent.AdOffer(true, null, ad_inGameRewarder_boost_premium);
 	}
 
 	public static void InGameRewarder_Premium_Boost_Ad_Start()
 	{
-		AnalyticsEvent.AdStart(true, (string)null, ad_inGameRewarder_boost_premium);
+		AnalyticsEvent.AdStart(true, null, ad_inGameRewarder_boost_premium);
 	}
 
 	public static void InGameRewarder_Premium_Boost_Ad_Complete()
 	{
-		AnalyticsEvent.AdComplete(true, (string)null, ad_inGameRewarder_boost_premium);
+		AnalyticsEvent.AdComplete(true, null, ad_inGameRewarder_boost_premium);
 	}
 
 	/// <summary>
@@ -560,7 +560,7 @@ public class AnalyticsHandler : MonoBehaviour
 
 	public static void Market_Boost_Ad_Offer()
 	{
-		AnalyticsEvent.AdOffer(true, (string)null, ad_market_boost_money);
+		AnalyticsEvent.AdOffer(true, null, ad_market_boost_money);
 	}
 
 	/// <summary>
@@ -570,7 +570,7 @@ public class AnalyticsHandler : MonoBehaviour
 	{
 		AnalyticsEvent.AdStart(
 			true,
-			(string)null,
+			null,
 			ad_market_boost_money,
 			new Dictionary<string, object> { { "saleValueRatio", saleValueRatio } }
 		);
@@ -580,7 +580,7 @@ public class AnalyticsHandler : MonoBehaviour
 	{
 		AnalyticsEvent.AdComplete(
 			true,
-			(string)null,
+			null,
 			ad_market_boost_money,
 			new Dictionary<string, object> { { "saleValueRatio", saleValueRatio } }
 		);
@@ -624,14 +624,14 @@ public class AnalyticsHandler : MonoBehaviour
 
 	public static void OnDeath_Revive_Ad_Offer()
 	{
-		AnalyticsEvent.AdOffer(true, (string)null, ad_onDeath_revive);
+		AnalyticsEvent.AdOffer(true, null, ad_onDeath_revive);
 	}
 
 	public static void OnDeath_Revive_Ad_Start(int previousRevives, float distanceTravelled)
 	{
 		AnalyticsEvent.AdStart(
 			true, 
-			(string)null,
+			null,
 			ad_onDeath_revive,
 			new Dictionary<string, object> { 
 				{ "previousRevives", previousRevives },
@@ -644,7 +644,7 @@ public class AnalyticsHandler : MonoBehaviour
 	{
 		AnalyticsEvent.AdComplete(
 			true,
-			(string)null,
+			null,
 			ad_onDeath_revive,
 			new Dictionary<string, object> { 
 				{ "previousRevives", previousRevives },
