@@ -67,8 +67,8 @@ public static class AssetLoader
     {
         InitCheck();
         CheckForFruitData();
-        FruitDefinition reward = fruitDataBundle.LoadAsset<FruitDefinition>(name);
-        return reward;
+        FruitDefinition fruit = fruitDataBundle.LoadAsset<FruitDefinition>(name);
+        return fruit;
     }
     public static FruitTreeDefinition GetTreeDefinition(string name)
     {

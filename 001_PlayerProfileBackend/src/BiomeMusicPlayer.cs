@@ -27,7 +27,7 @@ public class BiomeMusicPlayer : MonoBehaviour
 
     public void PlayMusic()
     {
-        int musicIndex = SetBiome();
+        int musicIndex = GetBiomeMusicIndex();
         // 100 marks a music type with no track, so nothing plays.
         if (musicIndex != 100)
         {
@@ -35,7 +35,7 @@ public class BiomeMusicPlayer : MonoBehaviour
         }
     }
 
-    int SetBiome()
+    int GetBiomeMusicIndex()
     {
         biomeMusicType = LevelGenerator.GetCurrentBiome().GetMusicType();
 
