@@ -73,9 +73,7 @@ public class TreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
         m_FruitTree = fruitTree;
         treeName.SetTerm(m_FruitTree.GetDefinition().GetLocalizationKey());
         upgradeButtonCost.text = StringUtilities.FormatMoneyOutput(m_FruitTree.GetUpgradeCost());
-        // Insta-grow always costs 10 premium, the same constant checked and charged elsewhere in
-        // this class.
-        instaGrowCost.text = StringUtilities.FormatPremiumOutput(10);
+        instaGrowCost.text = StringUtilities.FormatPremiumOutput(OrchardMenu.INSTA_GROW_PRICE);
     }
 
     public FruitTree GetFruitTree()
@@ -85,7 +83,6 @@ public class TreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
 
     public void UpgradeButtonPressed()
     {
-        double currentCost = m_FruitTree.GetUpgradeCost();
         m_FruitTree.Upgrade();
         // Cost is re-read after Upgrade because upgrading raises the level and with it the price.
         upgradeButtonCost.text = StringUtilities.FormatMoneyOutput(m_FruitTree.GetUpgradeCost());
@@ -100,8 +97,8 @@ public class TreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
         m_FruitTree.InstaGrow();
 
         // Analytics receives the 10 premium spent.
-        int premiumCurrencySpent = 10;
-        PlayerProfileHandler.ChangePlayerProfile_Premium(-10);
+        int premiumCurrencySpent = OrchardMenu.INSTA_GROW_PRICE;
+        PlayerProfileHandler.ChangePlayerProfile_Premium(-OrchardMenu.INSTA_GROW_PRICE);
         if (!TutorialHandler.IsInTutorial())
             AnalyticsHandler.Orchard_Instagrow(premiumCurrencySpent);
     }
@@ -154,7 +151,7 @@ public class TreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
 
             // Insta-grow also needs room on the tree; a full tree disables the button even with
             // enough premium.
-            bool hasEnoughPremiumCurrency = PlayerProfileHandler.GetPlayerProfile_Premium() >= 10;
+            bool hasEnoughPremiumCurrency = PlayerProfileHandler.GetPlayerProfile_Premium() >= OrchardMenu.INSTA_GROW_PRICE;
             bool canInstaGrow = hasEnoughPremiumCurrency && !m_FruitTree.IsTreeFull();
             instaGrowButton.interactable = canInstaGrow;
             if (canInstaGrow)
@@ -164,11 +161,11 @@ public class TreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
                 // Inside this branch the balance is always enough, so only the first case can run.
                 if (hasEnoughPremiumCurrency)
                 {
-                    instaGrowCost.text = StringUtilities.FormatPremiumOutput(10);
+                    instaGrowCost.text = StringUtilities.FormatPremiumOutput(OrchardMenu.INSTA_GROW_PRICE);
                 }
                 else
                 {
-                    instaGrowCost.text = StringUtilities.FormatPremiumOutput_Insufficient(10);
+                    instaGrowCost.text = StringUtilities.FormatPremiumOutput_Insufficient(OrchardMenu.INSTA_GROW_PRICE);
                 }
             }
             else
@@ -176,11 +173,11 @@ public class TreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
                 StringUtilities.FormatNotInteractable(instaGrowTitle);
                 if (hasEnoughPremiumCurrency)
                 {
-                    instaGrowCost.text = StringUtilities.FormatNotInteractable(StringUtilities.FormatPremiumOutput(10));
+                    instaGrowCost.text = StringUtilities.FormatNotInteractable(StringUtilities.FormatPremiumOutput(OrchardMenu.INSTA_GROW_PRICE));
                 }
                 else
                 {
-                    instaGrowCost.text = StringUtilities.FormatPremiumOutput_Insufficient(10);
+                    instaGrowCost.text = StringUtilities.FormatPremiumOutput_Insufficient(OrchardMenu.INSTA_GROW_PRICE);
                 }
             }
         }
@@ -191,8 +188,7 @@ public class TreeLayoutItem : MonoBehaviour, ILayoutItemMoveable
             // speed*dt eases in exponentially, so the position only approaches the target.
             rt.anchoredPosition = Vector2.Lerp(rt.anchoredPosition, moveTarget, speed * Time.unscaledDeltaTime);
 
-            // This compares vector lengths, not the distance between points; once they differ by
-            // less than 0.01 the card snaps to the exact target and stops.
+            // Once within 0.01 of the target the card snaps to the exact target and stops.
             if (Vector2.Distance(moveTarget, rt.anchoredPosition) < 0.01f)
             {
                 rt.anchoredPosition = moveTarget;
