@@ -224,7 +224,7 @@ public class TreeLayoutItem3D : MonoBehaviour, ILayoutItemMoveable
         Vector2 currentDifferenceFromTreeCentre = currentTouch - (Vector2)cam.WorldToScreenPoint(treeRoot.transform.position);
 
         // Vertical stretch from the pull distance
-        float currentXScale = Mathf.Abs(currentDifferenceFromTreeCentre.y / initialDifferenceFromTreeCentre.y);
+        float currentYScale = Mathf.Abs(currentDifferenceFromTreeCentre.y / initialDifferenceFromTreeCentre.y);
 
         // Calculate angle between the start and current pull.
         float angle = Vector2.Angle(initialDifferenceFromTreeCentre, currentDifferenceFromTreeCentre);
@@ -238,13 +238,13 @@ public class TreeLayoutItem3D : MonoBehaviour, ILayoutItemMoveable
         // Reset and force lower and upper bound on tree scaling.
         float lowerBoundScaling = 0.7f;
         float upperBoundScaling = 1.3f;
-        if(currentXScale < lowerBoundScaling)
+        if(currentYScale < lowerBoundScaling)
         {
-            currentXScale = lowerBoundScaling;
+            currentYScale = lowerBoundScaling;
         }
-        else if (currentXScale > upperBoundScaling)
+        else if (currentYScale > upperBoundScaling)
         {
-            currentXScale = upperBoundScaling;
+            currentYScale = upperBoundScaling;
         }
 
         // Sway the other way when pulling to the right.
@@ -258,7 +258,7 @@ public class TreeLayoutItem3D : MonoBehaviour, ILayoutItemMoveable
 
         // Set the scale and rotation of the tree accordingly.
         treeRoot.eulerAngles = new Vector3(treeRoot.eulerAngles.x, treeRoot.eulerAngles.y, currentZRotation);
-        treeRoot.localScale = new Vector3(treeRoot.localScale.x, initialTreeModelScale.y * currentXScale, treeRoot.localScale.z);
+        treeRoot.localScale = new Vector3(treeRoot.localScale.x, initialTreeModelScale.y * currentYScale, treeRoot.localScale.z);
     }
 
     void PickFruit()
@@ -327,12 +327,12 @@ public class TreeLayoutItem3D : MonoBehaviour, ILayoutItemMoveable
 
     bool CheckTouchDistanceForTreeSnap(Vector2 currentTouch)
     {
-        Vector2 touchDifferenceFromTreeCentre = currentTouch - initialTouchScreenPos;
+        Vector2 touchDifferenceFromStart = currentTouch - initialTouchScreenPos;
         // Each axis is normalized separately. On a 1000x2000 screen, a 120 px horizontal pull
         // reaches 0.12 but a vertical pull needs 240 px.
-        touchDifferenceFromTreeCentre.x /= Screen.width;
-        touchDifferenceFromTreeCentre.y /= Screen.height;
-        if (touchDifferenceFromTreeCentre.magnitude >= NORMAILIZED_TREE_SNAP_DISTANCE)
+        touchDifferenceFromStart.x /= Screen.width;
+        touchDifferenceFromStart.y /= Screen.height;
+        if (touchDifferenceFromStart.magnitude >= NORMAILIZED_TREE_SNAP_DISTANCE)
         {
             return true;
         }
