@@ -96,15 +96,14 @@ public class TreeStoreTierLayoutItem : MonoBehaviour
 		}
 		// A single copy is shared by every tuft, so tufts[0] must exist and carries the material
 		// that all of them take.
-		Material material = new Material(tufts[0].material);
-		if (material.HasProperty("_ForegroundColor"))
+		Material tuftMaterial = new Material(tufts[0].material);
+		if (tuftMaterial.HasProperty("_ForegroundColor"))
 		{
-			material.SetColor("_ForegroundColor", tier.GetBackgroundColor());
+			tuftMaterial.SetColor("_ForegroundColor", tier.GetBackgroundColor());
 		}
-		Image[] array = tufts;
-		foreach (Image image in array)
+		foreach (Image tuft in tufts)
 		{
-			image.material = material;
+			tuft.material = tuftMaterial;
 		}
 		// buttonMat is kept because Update swaps it back in when scrap becomes sufficient, and the
 		// tree items take it through ConfigUIMaterials.
@@ -114,15 +113,14 @@ public class TreeStoreTierLayoutItem : MonoBehaviour
 			buttonMat.SetColor("_ForegroundColor", tier.GetBackgroundColor());
 		}
 		unlockButton.image.material = buttonMat;
-		TextMeshProUGUI[] componentsInChildren = GetComponentsInChildren<TextMeshProUGUI>();
-		if (componentsInChildren.Length > 0)
+		TextMeshProUGUI[] texts = GetComponentsInChildren<TextMeshProUGUI>();
+		if (texts.Length > 0)
 		{
-			TextMeshProUGUI[] array2 = componentsInChildren;
-			foreach (TextMeshProUGUI textMeshProUGUI in array2)
+			foreach (TextMeshProUGUI text in texts)
 			{
-				if (textMeshProUGUI.fontMaterial.HasProperty("_FaceColor"))
+				if (text.fontMaterial.HasProperty("_FaceColor"))
 				{
-					textMeshProUGUI.fontMaterial.SetColor("_FaceColor", tier.GetFontColor());
+					text.fontMaterial.SetColor("_FaceColor", tier.GetFontColor());
 				}
 			}
 		}
@@ -166,9 +164,9 @@ public class TreeStoreTierLayoutItem : MonoBehaviour
 			{
 				SetUnlockButtonActive(state: true);
 			}
-			bool flag = PlayerProfileHandler.GetPlayerProfile_Scrap() >= tier.GetUnlockPrice();
-			unlockButton.interactable = flag;
-			if (!flag)
+			bool canAfford = PlayerProfileHandler.GetPlayerProfile_Scrap() >= tier.GetUnlockPrice();
+			unlockButton.interactable = canAfford;
+			if (!canAfford)
 			{
 				StringUtilities.FormatNotInteractable(unlockTitle);
 				unlockPrice.text = StringUtilities.FormatScrapOutput_Insufficient(tier.GetUnlockPrice());
@@ -180,7 +178,7 @@ public class TreeStoreTierLayoutItem : MonoBehaviour
 			}
 			// Clearing the material to null leaves the default UI material, which marks the button
 			// as unaffordable.
-			if (flag)
+			if (canAfford)
 			{
 				if (buttonMat != null && unlockButton.image.material != buttonMat)
 				{
@@ -216,10 +214,10 @@ public class TreeStoreTierLayoutItem : MonoBehaviour
 		PlayerProfileHandler.ChangePlayerProfile_Scrap(-tier.GetUnlockPrice());
 		PlayerProfileHandler.IncreasePlayerProfile_TreeStoreTier();
 		AnalyticsHandler.Orchard_UnlockTreeTier(tierNumber);
-		MenuStageTreeStore componentInParent = GetComponentInParent<MenuStageTreeStore>();
-		if (componentInParent != null)
+		MenuStageTreeStore treeStore = GetComponentInParent<MenuStageTreeStore>();
+		if (treeStore != null)
 		{
-			componentInParent.UpdateScalableBackgroundUVs();
+			treeStore.UpdateScalableBackgroundUVs();
 		}
 	}
 
@@ -251,10 +249,10 @@ public class TreeStoreTierLayoutItem : MonoBehaviour
 		{
 			Debug.LogWarning("This TreeStoreTier does not have any trees!", base.gameObject);
 		}
-		MenuStageTreeStore componentInParent = GetComponentInParent<MenuStageTreeStore>();
-		if (componentInParent != null)
+		MenuStageTreeStore treeStore = GetComponentInParent<MenuStageTreeStore>();
+		if (treeStore != null)
 		{
-			componentInParent.UpdateFrame();
+			treeStore.UpdateFrame();
 		}
 		// The rebuild is forced on the parent so that sibling rows reflow this frame after items
 		// are added.

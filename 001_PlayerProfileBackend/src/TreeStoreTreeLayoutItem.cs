@@ -94,13 +94,13 @@ public class TreeStoreTreeLayoutItem : MonoBehaviour
 	{
 		// Affordability is read before the button null check, so GetTree() must already be set
 		// when this runs.
-		bool flag = PlayerProfileHandler.GetPlayerProfile_Money() >= GetTree().GetPurchaseCost();
+		bool canAfford = PlayerProfileHandler.GetPlayerProfile_Money() >= GetTree().GetPurchaseCost();
 		if (button == null)
 		{
 			return;
 		}
-		button.interactable = flag;
-		if (flag)
+		button.interactable = canAfford;
+		if (canAfford)
 		{
 			StringUtilities.ClearTMProColor(price);
 			StringUtilities.ClearTMProColor(treeNameDisplay);
@@ -158,24 +158,24 @@ public class TreeStoreTreeLayoutItem : MonoBehaviour
 				{
 					// The prompt's replacement strings are ordered with the old tree name first
 					// and the new one second.
-					string text = PlayerProfileHandler.GetPlayerProfile_TreeSlots()[treeSlotIndex].GetTreeName();
-					text = StringUtilities.OutputHighlightedString(text);
-					string text2 = StringUtilities.OutputHighlightedString(GetTree().GetName());
+					string oldTreeName = PlayerProfileHandler.GetPlayerProfile_TreeSlots()[treeSlotIndex].GetTreeName();
+					oldTreeName = StringUtilities.OutputHighlightedString(oldTreeName);
+					string newTreeName = StringUtilities.OutputHighlightedString(GetTree().GetName());
 					string[] str_replacements = new string[2]
 					{
-						text,
-						text2
+						oldTreeName,
+						newTreeName
 					};
 					TwoStepSystemHandler.OpenTwoStepPrompt_Purchase("Verifications/ReplaceTree", str_replacements, "Verifications/BuyTreeConfirmButton", StringUtilities.FormatMoneyOutput(GetTree().GetPurchaseCost()), OnConfirmReplace, null);
 				}
 				else
 				{
-					string str = StringUtilities.OutputHighlightedString(GetTree().GetName());
-					string[] str_replacements2 = new string[1]
+					string newTreeName = StringUtilities.OutputHighlightedString(GetTree().GetName());
+					string[] str_replacements = new string[1]
 					{
-						str
+						newTreeName
 					};
-					TwoStepSystemHandler.OpenTwoStepPrompt_Purchase("Verifications/BuyTree", str_replacements2, "Verifications/BuyTreeConfirmButton", StringUtilities.FormatMoneyOutput(GetTree().GetPurchaseCost()), OnConfirmPurchase, null);
+					TwoStepSystemHandler.OpenTwoStepPrompt_Purchase("Verifications/BuyTree", str_replacements, "Verifications/BuyTreeConfirmButton", StringUtilities.FormatMoneyOutput(GetTree().GetPurchaseCost()), OnConfirmPurchase, null);
 				}
 			}
 		}
@@ -189,12 +189,10 @@ public class TreeStoreTreeLayoutItem : MonoBehaviour
 	{
 		// The old tree is captured before removal so analytics can report it.
 		FruitTree oldTree = PlayerProfileHandler.GetPlayerProfile_TreeSlots()[treeSlotIndex];
-		bool flag = PlayerProfileHandler.RemovePlayerProfile_TreeAtSlot(treeSlotIndex);
-		if (flag)
+		if (PlayerProfileHandler.RemovePlayerProfile_TreeAtSlot(treeSlotIndex))
 		{
 			FruitTree treeToAdd = FruitTree.CreateInstance(GetTree(), DateTimeUtilities.GetDateTime());
-			bool flag2 = PlayerProfileHandler.GivePlayerProfile_TreeAtSlot(treeToAdd, treeSlotIndex);
-			if (flag2)
+			if (PlayerProfileHandler.GivePlayerProfile_TreeAtSlot(treeToAdd, treeSlotIndex))
 			{
 				// Money is deducted only after the tree is placed, and the cost is not rechecked
 				// at this point.
@@ -223,8 +221,7 @@ public class TreeStoreTreeLayoutItem : MonoBehaviour
 	private void OnConfirmPurchase()
 	{
 		FruitTree fruitTree = FruitTree.CreateInstance(GetTree(), DateTimeUtilities.GetDateTime());
-		bool flag = PlayerProfileHandler.GivePlayerProfile_TreeAtSlot(fruitTree, treeSlotIndex);
-		if (flag)
+		if (PlayerProfileHandler.GivePlayerProfile_TreeAtSlot(fruitTree, treeSlotIndex))
 		{
 			PlayerProfileHandler.ChangePlayerProfile_Money(-GetTree().GetPurchaseCost());
 			PlayerProfileHandler.GetPlayerProfile_TreeSlots()[treeSlotIndex].InstaGrow();
@@ -273,16 +270,16 @@ public class TreeStoreTreeLayoutItem : MonoBehaviour
 			colouredNumberMat = new Material(price.fontMaterial);
 			if (colouredTextMat.HasProperty("_FaceColor"))
 			{
-				Color color = colouredTextMat.GetColor("_FaceColor");
-				if (color != tier.GetFontColor())
+				Color faceColor = colouredTextMat.GetColor("_FaceColor");
+				if (faceColor != tier.GetFontColor())
 				{
 					colouredTextMat.SetColor("_FaceColor", tier.GetFontColor());
 				}
 			}
 			if (colouredNumberMat.HasProperty("_FaceColor"))
 			{
-				Color color2 = colouredNumberMat.GetColor("_FaceColor");
-				if (color2 != tier.GetFontColor())
+				Color faceColor = colouredNumberMat.GetColor("_FaceColor");
+				if (faceColor != tier.GetFontColor())
 				{
 					colouredNumberMat.SetColor("_FaceColor", tier.GetFontColor());
 				}
