@@ -21,7 +21,7 @@ public class Tutorial : MonoBehaviour
 	{
 		// The blocker is moved last among its siblings so that it draws over, and receives
 		// raycasts before, every other child.
-		if ((bool)raycastBlocker)
+		if (raycastBlocker)
 		{
 			raycastBlocker.transform.SetAsLastSibling();
 		}
@@ -56,14 +56,13 @@ public class Tutorial : MonoBehaviour
 
 	public int GetIndexOfStage(TutorialStage stage)
 	{
-		int num = -1;
-		num = Stages.IndexOf(stage);
-		if (num == -1)
+		int stageIndex = Stages.IndexOf(stage);
+		if (stageIndex == -1)
 		{
 			Debug.LogWarning("There is no matching TutorialStage in this list.", base.gameObject);
-			return num;
+			return stageIndex;
 		}
-		return num;
+		return stageIndex;
 	}
 
 	public void SetStageIndex(int index)

@@ -82,7 +82,7 @@ public class TutorialStage : MonoBehaviour
 				Debug.LogError("Recieved an invalid index!  Aborting OpenStage().", base.gameObject);
 				return;
 			}
-			if ((bool)m_Animator && !playIntroAnim)
+			if (m_Animator && !playIntroAnim)
 			{
 				m_Animator.SetTrigger("SkipIntro");
 			}
@@ -132,7 +132,7 @@ public class TutorialStage : MonoBehaviour
 
 	public virtual void CloseStage()
 	{
-		if ((bool)m_Animator && playOutroAnim)
+		if (m_Animator && playOutroAnim)
 		{
 			m_Animator.SetTrigger("FinishedTutorial");
 			if (backButtonSound != null)
