@@ -43,9 +43,9 @@ public class TutorialIntroduction : Tutorial
     /// Unity passes the previous scene first and the newly active scene second; only the new one is
     /// checked.
     /// </summary>
-    private void SceneManager_activeSceneChanged(Scene arg0, Scene arg1)
+    private void SceneManager_activeSceneChanged(Scene previousScene, Scene newScene)
     {
-        if (arg1.name.Equals("Endless_Tutorial_Level"))
+        if (newScene.name.Equals("Endless_Tutorial_Level"))
         {
 
             // The index comes from the inspector and must be within Stages, or this throws.
