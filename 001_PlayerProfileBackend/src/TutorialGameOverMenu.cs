@@ -10,8 +10,8 @@ public class TutorialGameOverMenu : MonoBehaviour
     {
         if (reviveCost != null)
         {
-            // The displayed revive price is fixed at 4 premium currency here.
-            reviveCost.text = StringUtilities.FormatPremiumOutput(4);
+            // The displayed revive price is fixed at the base premium revive cost here.
+            reviveCost.text = StringUtilities.FormatPremiumOutput(PlayerReviver.premiumBaseReviveCost);
         }
     }
 }

@@ -9,9 +9,9 @@ public class TutorialStage_WaitForGoldTriple : TutorialStage
     {
         base.OpenStage();
         FruitMarketMenu.OnPremiumBoosted += SellBoosted;
-        // Grants 10 premium currency each time the stage opens so the player can afford the boost
-        // being taught.
-        PlayerProfileHandler.ChangePlayerProfile_Premium(10);
+        // Grants the boost cost in premium currency each time the stage opens so the player can
+        // afford the boost being taught.
+        PlayerProfileHandler.ChangePlayerProfile_Premium(FruitMarketMenu.PREMIUM_BOOST_COST);
     }
 
     public override void CloseStage()

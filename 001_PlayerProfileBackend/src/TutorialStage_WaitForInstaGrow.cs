@@ -11,7 +11,7 @@ public class TutorialStage_WaitForInstaGrow : TutorialStage
 
         // Price in premium currency; topped up by its own amount when premium is below it, so the
         // insta-grow step can always be paid for.
-        int instaGrowPrice = 10;
+        int instaGrowPrice = OrchardMenu.INSTA_GROW_PRICE;
 
         if (PlayerProfileHandler.GetPlayerProfile_Premium() < instaGrowPrice)
         {
