@@ -36,9 +36,9 @@ public class TrickPointsEarnedChallenge : Challenge {
     /// <summary>
     /// Set the goal for this challenge
     /// </summary>
-    /// <param name="_scrapToCollect"></param>
-    public void SetPointsGoal(int _scrapToCollect) {
-        pointsToEarn = _scrapToCollect;
+    /// <param name="_pointsToEarn"></param>
+    public void SetPointsGoal(int _pointsToEarn) {
+        pointsToEarn = _pointsToEarn;
     }
 
     /// <summary>
