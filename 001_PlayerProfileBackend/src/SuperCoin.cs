@@ -97,7 +97,7 @@ public class SuperCoin : MonoBehaviour
                 {
                     // Each coin gets a later finish: with 10 coins, coin 0 reaches 1 at 10% of the
                     // phase and coin 9 at 100%. The offset can exceed 1 for early coins.
-                    float lerpOffset = lerpPercentage / ((float)(i + 1) / (float)smallCoins.Length);
+                    float lerpOffset = lerpPercentage / ((float)(i + 1) / smallCoins.Length);
 
                     smallCoins[i].transform.position = Vector3.Lerp(coinStartPositions[i], playerPosition, Mathf.Pow(lerpOffset, 1.5f));
                     smallCoins[i].transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one / 4, lerpOffset);

@@ -25,11 +25,11 @@ public class UI_PlayerPremiumDisplay : MonoBehaviour
     {
         int target = PlayerProfileHandler.GetPlayerProfile_Premium();
         // Linear interpolation on a float never quite reaches the target, hence the snap below.
-        displayNumber = Mathf.Lerp(displayNumber, (float)target, LERP_SPEED * Time.unscaledDeltaTime);
+        displayNumber = Mathf.Lerp(displayNumber, target, LERP_SPEED * Time.unscaledDeltaTime);
 
         if (Mathf.Abs(target - displayNumber) < 1) // snap to the target value once it gets close.
         {
-            displayNumber = (float)target;
+            displayNumber = target;
         }
 
         // Truncates, so while rising the display stays below the true value until the snap.
@@ -44,7 +44,7 @@ public class UI_PlayerPremiumDisplay : MonoBehaviour
     {
         int target = PlayerProfileHandler.GetPlayerProfile_Premium();
         displayText.text = StringUtilities.FormatPremiumOutputWithoutIcon(target);
-        displayNumber = (float)target;
+        displayNumber = target;
         firstStarted = true;
     }
 }

@@ -25,11 +25,11 @@ public class UI_PlayerScrapDisplay : MonoBehaviour
     {
         int target = PlayerProfileHandler.GetPlayerProfile_Scrap();
         // Eases toward the target without being affected by time scale.
-        displayNumber = Mathf.Lerp(displayNumber, (float)target, LERP_SPEED * Time.unscaledDeltaTime);
+        displayNumber = Mathf.Lerp(displayNumber, target, LERP_SPEED * Time.unscaledDeltaTime);
 
         if (Mathf.Abs(target - displayNumber) < 1) // snap to the target value once it gets close.
         {
-            displayNumber = (float)target;
+            displayNumber = target;
         }
 
         // Truncation keeps an unfinished roll from showing a value above the target while counting
@@ -45,7 +45,7 @@ public class UI_PlayerScrapDisplay : MonoBehaviour
     {
         int target = PlayerProfileHandler.GetPlayerProfile_Scrap();
         displayText.text = StringUtilities.FormatScrapOutputWithoutIcon(target);
-        displayNumber = (float)target;
+        displayNumber = target;
         firstStarted = true;
     }
 }
