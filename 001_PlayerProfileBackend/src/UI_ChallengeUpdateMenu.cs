@@ -28,16 +28,16 @@ public class UI_ChallengeUpdateMenu : Menu
 
         // A ChallengeUpdater child is required; without one the calls below throw.
         ChallengeUpdater updater = GetComponentInChildren<ChallengeUpdater>();
-        FruitTypes typesFruit = PlayerCharacter.GetEquippedFruit().GetDefinition().GetFruitType();
+        FruitTypes fruitType = PlayerCharacter.GetEquippedFruit().GetDefinition().GetFruitType();
 
         titleDisplay.SetTerm(PlayerCharacter.GetEquippedFruit().GetDefinition().GetNameLocalizationKey());
-        subTitleDisplay.text = "<sprite name=\"fruitlevel\">  " + PlayerProfileHandler.GetChallengeProfile().GetProgress(typesFruit).GetCurrentLevel();
+        subTitleDisplay.text = "<sprite name=\"fruitlevel\">  " + PlayerProfileHandler.GetChallengeProfile().GetProgress(fruitType).GetCurrentLevel();
 
         fruitIconDisplay.sprite = PlayerCharacter.GetEquippedFruit().GetDefinition().GetSprite();
-        updater.FillInDisplayInformation(typesFruit);
+        updater.FillInDisplayInformation(fruitType);
 
         // The profile is saved only once the update routine reports completion.
-        updater.RunUpdateRoutine(typesFruit, OnUpdateComplete);        
+        updater.RunUpdateRoutine(fruitType, OnUpdateComplete);        
     }
 
     private void OnUpdateComplete()

@@ -96,8 +96,8 @@ public class UI_SingleChallengeDisplayer : MonoBehaviour
         {
             // Puts the particle canvas one sorting order above this screen's canvas so the
             // particles draw on top.
-            int resetSortingOrder = GetComponentInParent<Canvas>().sortingOrder;
-            cps.GetComponent<Canvas>().sortingOrder = resetSortingOrder + 1;
+            int parentSortingOrder = GetComponentInParent<Canvas>().sortingOrder;
+            cps.GetComponent<Canvas>().sortingOrder = parentSortingOrder + 1;
         }
 
         // Store the fact that the reward has been claimed.

@@ -165,7 +165,7 @@ public class WaypointPath : MonoBehaviour
             {
                 float totalLength = GetPathLength();
 
-                float currentPathDistance = 0;
+                float currentPathPercentage = 0;
                 for(int i = 0; i < waypoints.Count - 1; i++)
                 {
                     float distanceToNextWaypoint = Vector3.Distance(waypoints[i].position, waypoints[i + 1].position);
@@ -173,13 +173,13 @@ public class WaypointPath : MonoBehaviour
                     // and are passed over.
                     float sectionPercentage = distanceToNextWaypoint / totalLength;
                     
-                    float sectionStartPercentage = currentPathDistance;
-                    currentPathDistance += sectionPercentage;
+                    float sectionStartPercentage = currentPathPercentage;
+                    currentPathPercentage += sectionPercentage;
 
-                    if(currentPathDistance >= t && sectionPercentage > 0)
+                    if(currentPathPercentage >= t && sectionPercentage > 0)
                     {
-                        float distanceIntoCurrentSection = t - sectionStartPercentage;
-                        float sectionPercentageIntoSection = distanceIntoCurrentSection / sectionPercentage;
+                        float percentageIntoCurrentSection = t - sectionStartPercentage;
+                        float sectionPercentageIntoSection = percentageIntoCurrentSection / sectionPercentage;
 
                         Vector3 directionFromPoint1ToPoint2 = (waypoints[i + 1].position - waypoints[i].position);
                         directionFromPoint1ToPoint2.Normalize();

@@ -149,12 +149,12 @@ public class WorldUIDisplayer : MonoBehaviour
 
         Vector3 pos = PlayerCharacter.GetPlayerPosition();
         // Converts to screen pixels, which assumes the wheel sits in a screen-space canvas.
-        Vector3 display = mainCamera.WorldToScreenPoint(pos + displayWorldOffset);
+        Vector3 screenPosition = mainCamera.WorldToScreenPoint(pos + displayWorldOffset);
 
         // A frame-rate-based smoothing toward the target: each frame the wheel closes 3 ×
         // deltaTime of the remaining gap. At 60 fps that is 5%. This gives smooth following, not a
         // fixed-duration move.
-        fillWheel.transform.position = Vector3.Lerp(fillWheel.transform.position, display, 3.0f * Time.deltaTime);
+        fillWheel.transform.position = Vector3.Lerp(fillWheel.transform.position, screenPosition, 3.0f * Time.deltaTime);
     }
 	#endregion // END UNITY_METHODS
 
